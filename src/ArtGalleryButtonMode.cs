@@ -1,0 +1,6 @@
+public enum ArtGalleryButtonMode
+{
+    Next,
+    Prev,
+    Back
+}

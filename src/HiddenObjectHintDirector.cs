@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class HiddenObjectHintDirector : MonoBehaviour
+{    
+    public abstract GameObject GetHintTarget();
+}

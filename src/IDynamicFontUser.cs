@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IDynamicFontUser
+{
+    Font Font { get; }
+    void RebuildMesh();
+    void RequestCharacters();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IHasCustomCursor
+{
+    CustomCursor Cursor { get; }
+}

@@ -1,0 +1,5 @@
+public interface IHintUser
+{
+    HintMode GetHintMode();
+    HintUsageMode OnHintRequest();
+}

@@ -1,0 +1,5 @@
+public interface ILockoutWatcher
+{
+    void OnLockoutEnable();
+    void OnLockoutDisable();
+}

@@ -1,0 +1,6 @@
+public interface IMetaStateControlled
+{
+    MetaState Controller { get; set; }
+    void OnMetaStateChange();
+    void SyncToMetaState();
+}

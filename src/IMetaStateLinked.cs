@@ -1,0 +1,4 @@
+public interface IMetaStateLinked
+{
+    int StateID { get; set; }
+}

@@ -1,0 +1,4 @@
+public interface IOptionControlled
+{
+    void OnOptionChange();
+}

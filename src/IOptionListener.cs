@@ -1,0 +1,4 @@
+public interface IOptionListener
+{
+    void OnOptionChange();
+}

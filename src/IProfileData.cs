@@ -1,0 +1,6 @@
+public interface IProfileData
+{
+    string FileName { get; }
+    string[] SaveToStrings();
+    void LoadFromStrings(string[] strings);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IRewindableAction
+{
+    void Rewind(bool skipped);
+}

@@ -1,0 +1,347 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+[RequireComponent(typeof(ItemCatcher))]
+[AddComponentMenu("Activity/Jigsaw/Puzzle")]
+public class JigsawPuzzle : Puzzle, ICaughtItemUser
+{
+	public Camera InCamera
+	{
+		get
+		{
+			return this.m_dragger.GetComponent<Draggable>().m_inCamera;
+		}
+	}
+
+	public override bool CanBeActive
+	{
+		get
+		{
+			if (!Layer.IsActiveLayer(base.gameObject))
+			{
+				return false;
+			}
+
+			// make sure that puzzle isn't activated if we don't 
+			// have the chance to solve it because of insufficient
+			// quantity of pieces
+
+			Dictionary<InventoryItem,int> itemMap = new Dictionary<InventoryItem, int>();
+			for (int i = 0; i < m_pieces.Length; i++)
+			{
+				JigsawPiece piece = m_pieces[i];
+				if (!piece.Placed)
+				{
+					if (itemMap.ContainsKey(piece.m_item))
+					{
+						itemMap[piece.m_item]++;
+					}
+					else
+					{
+						itemMap[piece.m_item] = 1;
+					}
+
+					if (itemMap[piece.m_item] > piece.m_item.Quantity)
+					{
+						return false;
+					}
+				}
+			}
+
+			return true;
+		}
+	}
+
+	public bool ItemUsed(InventoryItem item)
+	{
+		int index = 0;
+		for (int i = 0; i < m_pieces.Length; i++)
+		{
+			if (this.m_pieces[i].m_item == null)
+			{
+				continue;
+			}
+			if (this.m_pieces[i].m_item == item && !this.m_pieces[i].Placed)
+			{
+				this.m_pieces[i].Placed = true;
+				Vector3 inputPosition = HybridInput.GetInputPosition(this.InCamera);
+				inputPosition.z = this.m_pieces[i].transform.position.z;
+				this.m_pieces[i].transform.position = inputPosition;
+				this.m_pieces[i].m_itemConsumedCountVar.Value++;
+				this.m_pieces[i].CheckProximity();
+				this.SaveState();
+				return true;
+            }
+            index++;
+		}
+		return false;
+	}
+
+	public void CheckCompleted()
+	{
+		if (this.m_floatingAssembly && !this.m_absoluteAssembly)
+		{
+			for (int i = 0; i < this.m_pieces.Length - 1; i++)
+			{
+				if (this.m_pieces[i].ClusterRoot != this.m_pieces[i + 1].ClusterRoot)
+				{
+					return;
+				}
+			}
+		}
+		if (this.m_absoluteAssembly)
+		{
+			for (int j = 0; j < this.m_pieces.Length; j++)
+			{
+				if (!this.m_pieces[j].ClusterRoot.AbsoluteInPlace)
+				{
+					return;
+				}
+			}
+		}
+		base.StartCoroutine(this.OnCompleted());
+	}
+
+	public void SortPieces()
+	{
+		JigsawPiece[] unsortedPieces = new JigsawPiece[this.m_pieces.Length];
+		Array.Copy(this.m_pieces, unsortedPieces, this.m_pieces.Length);
+
+		Array.Sort(
+				unsortedPieces, 
+				delegate(JigsawPiece x, JigsawPiece y)
+				{
+					if (x.ClusterRoot != x)
+					{
+						return 1;
+					}
+					if (y.ClusterRoot != y)
+					{
+						return -1;
+					}
+					if (x.Timestamp > y.Timestamp)
+					{
+						return 1;
+					}
+					if (x.Timestamp < y.Timestamp)
+					{
+						return -1;
+					}
+					return 0;
+				});
+
+		for (int i = 0; i < unsortedPieces.Length; i++)
+		{
+			JigsawPiece p = unsortedPieces[i];
+			// termination cond
+			if (p.ClusterRoot != p)
+			{
+				break;
+			}
+
+			if (p.Placed)
+			{
+				if (this.m_finalPieceParent != null)
+				{
+					p.transform.parent = this.m_finalPieceParent.transform;
+				}
+
+				if (p.AbsoluteInPlace)
+				{
+					p.transform.position = new Vector3(p.transform.position.x, p.transform.position.y, this.m_lockedPieceZ);
+				}
+				else
+				{
+					p.transform.position = new Vector3(p.transform.position.x, p.transform.position.y, this.m_loosePieceZ - (i*2));			
+				}
+			}
+		}
+	}
+
+	public List<InventoryItem> DesiredItems()
+	{
+		List<InventoryItem> itemList = new List<InventoryItem>();
+		foreach (JigsawPiece p in m_pieces)
+		{
+			itemList.Add(p.m_item);
+		}
+
+		return itemList;
+	}
+
+	public override void Skip()
+	{
+		for (int i = 0; i < this.m_pieces.Length; i++)
+		{
+			if (!this.m_pieces[i].Placed)
+			{
+				this.m_pieces[i].m_itemConsumedCountVar.Value++;
+				this.m_pieces[i].Placed = true;
+			}
+		}
+		for (int j = 0; j < this.m_pieces.Length; j++)
+		{
+			this.m_pieces[j].MoveToGoalPoint();
+			this.m_pieces[j].LockTo(this.m_pieces[j]);
+		}
+		this.SaveState();
+		base.Skip();
+	}
+
+	public void Drag(JigsawPiece jp, Vector2 position)
+	{
+		this.m_dragger.transform.position = jp.transform.position;
+		JigsawPiece clusterRoot = jp.ClusterRoot;
+		clusterRoot.transform.parent = this.m_dragger.transform;
+		clusterRoot.transform.position = new Vector3(clusterRoot.transform.position.x, clusterRoot.transform.position.y, this.m_activePieceZ);
+		clusterRoot.Timestamp = Time.time;
+		this.m_dragger.GetComponent<Draggable>().OnInputDown(position);
+	}
+
+	public void CorrectPlacementSFX()
+	{
+		if (this.m_correctPlacementSFX != null)
+		{
+			AudioManager.PlaySFX(this.m_correctPlacementSFX);
+		}
+	}
+
+	[ContextMenu("Anchor all pieces")]
+	public void AnchorAll()
+	{
+		for (int i = 0; i < this.m_pieces.Length; i++)
+		{
+			this.m_pieces[i].SetGoalAtCurrent();
+		}
+	}
+
+	public void SaveState()
+	{
+		string serializedState = string.Empty;
+		for (int i = 0; i < m_pieces.Length; i++)
+		{
+			if (!m_pieces[i].Placed)
+			{
+				serializedState += "x"; // unplaced piece
+			}
+			else if (m_pieces[i].AbsoluteInPlace)
+			{
+				serializedState += i; // absolutely placed piece
+			}
+			else if (m_pieces[i].ClusterRoot != m_pieces[i]) // member of a floating cluster
+			{
+				serializedState += m_pieces[i].ClusterRoot.Index; // relative position
+			}
+			else
+			{
+				serializedState += "p"; // neither locked nor loose, just placed
+			}
+
+			if (i < m_pieces.Length - 1)
+			{
+				serializedState += " ";
+			}
+		}
+
+		this.m_serializedState.Value = serializedState;
+	}
+
+	public JigsawPiece[] m_pieces;
+	public JigsawPieceDragger m_dragger;
+	public StateString m_serializedState;
+	public bool m_absoluteAssembly;
+	public bool m_floatingAssembly;
+	public bool m_moveToAbsoluteOnComplete;
+	public GameObject m_finalPieceParent;
+	public float m_lockedPieceZ = -10f;
+	public float m_loosePieceZ = -50f;
+	public float m_activePieceZ = -100f;
+	public AudioClip[] m_correctPlacementSFX = new AudioClip[0];
+
+	protected override void Start()
+    {
+		this.GetComponent<ItemCatcher>().User = this;
+		this.m_dragger.ParentPuzzle = this;
+
+		for (int i = 0; i < this.m_pieces.Length; i++)
+		{
+			this.m_pieces[i].ParentPuzzle = this;
+			this.m_pieces[i].FloatingAssembly = this.m_floatingAssembly;
+			this.m_pieces[i].AbsoluteAssembly = this.m_absoluteAssembly;
+			this.m_pieces[i].Index = i;
+		}
+
+		if (this.m_serializedState.Value == string.Empty)
+		{
+			for (int j = 0; j < this.m_pieces.Length; j++)
+			{
+				if (this.m_pieces[j].m_item == null)
+				{
+					this.m_pieces[j].Placed = true;
+				}
+				else
+				{
+					this.m_pieces[j].Placed = false;
+				}
+			}
+		}
+		else
+		{
+			string[] tokens = this.m_serializedState.Value.Split(' ');
+			for (int k = 0; k < this.m_pieces.Length; k++)
+			{
+				if (tokens[k] == "x")
+				{
+					this.m_pieces[k].Placed = false;
+				}
+				else if (tokens[k] == "p")
+				{
+					this.m_pieces[k].Placed = true;
+				}
+				else // floating, indexed
+				{
+					this.m_pieces[k].Placed = true;
+					int index = int.Parse(tokens[k]);
+					this.m_pieces[k].LockTo(this.m_pieces[index]);
+				}
+			}
+		}
+
+		this.SortPieces();
+		base.Start();
+		return;
+	}
+
+	protected override IEnumerator OnCompleted()
+	{
+		SkippableLockout.Add();
+		if (this.m_floatingAssembly && !this.m_absoluteAssembly && m_moveToAbsoluteOnComplete)
+		{
+			yield return this.m_pieces[0].ClusterRoot.FlyToGoalPoint();
+			foreach(JigsawPiece jp in m_pieces)
+			{
+				jp.LockTo(jp);
+				jp.transform.parent = this.m_finalPieceParent.transform;
+			}
+		}
+		this.Active = false;
+		SkippableLockout.Subtract();
+		if (m_actionQueueOnCompleted)
+		{
+			m_actionQueueOnCompleted.StartActionQueue();
+		}
+		yield break;
+	}
+
+	[ContextMenu("Move all pieces to goal")]
+	protected void MovePiecesToGoal()
+	{
+		foreach (JigsawPiece p in m_pieces)
+		{
+			p.ParentPuzzle = this;
+			p.transform.position = new Vector3(p.GoalPoint.x, p.GoalPoint.y, m_lockedPieceZ);
+		}
+	}
+}

@@ -1,0 +1,6 @@
+public enum LocalizationMode
+{
+    Off,
+    Development,
+    On
+}

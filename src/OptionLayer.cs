@@ -1,0 +1,6 @@
+public enum OptionLayer
+{
+    Build,
+    Global,
+    Profile
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class RatingTeaserCancel : MonoBehaviour 
+{
+	private void OnInputUp()
+	{
+		BFGLib.LogRateMainMenuCanceled();
+		RatingTeaser.StopShowing();
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SaveGameSettingsOnExit : MonoBehaviour {
+
+void OnApplicationQuit()
+{
+	Debug.Log( "Quit detected. Saving Game Settings." );
+	GameSettings.SaveSettings();
+}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SignalOnInput : MonoBehaviour
+{
+	void OnInputDown()
+	{
+		WaitForSignalAction.Continue ();
+	}
+}

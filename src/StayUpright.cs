@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class StayUpright : MonoBehaviour
+{
+	private void LateUpdate()
+	{
+		transform.LookAt(transform.position - Vector3.forward); 
+	}
+}

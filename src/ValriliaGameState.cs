@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum ValriliaGameState
+{
+    SelectGem,
+    SelectBucket,
+    MojoMode,
+    NoClick
+}
