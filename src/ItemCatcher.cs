@@ -4,12 +4,6 @@ using System.Collections.Generic;
 // Item catchers are quickie replacements for the item users (sprites)
 // that optionally remain applyable even when displayed.
 
-public interface ICaughtItemUser
-{
-	bool ItemUsed(InventoryItem item);						// Return 'true' if the item gets used.
-	List<InventoryItem> DesiredItems();						// Return those items you want me to use.
-}
-
 [AddComponentMenu("Input/Item Catcher")]
 public class ItemCatcher : ItemUser
 {

@@ -5,6 +5,8 @@ using System;
 [AddComponentMenu("Game Building/Meta State")]
 public class MetaState : MonoBehaviour, IStateListener
 {
+	public enum PostState { Unsolved }
+	
 	[SerializeField]
 	protected MetaStateInfo[] m_states = new MetaStateInfo[1];
 	

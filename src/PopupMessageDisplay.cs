@@ -21,6 +21,11 @@ public class PopupMessageDisplay : MonoBehaviour
 	protected int m_currentCoroutineId = 0;
 	
     public delegate void OnMessageCleared();
+	public static void ShowMessage(PopupMessage pm)
+	{
+        ShowMessage(pm, null, null);
+	}
+	
 	public static void ShowMessage(PopupMessage pm, PopupMessageStyle style)
 	{
         ShowMessage(pm, style, null);

@@ -14,7 +14,7 @@ public class QuestBar : GameGUIItem, IMetaStateControlled, IProfileDependent
 	protected static TaggedText s_currentText;
 	protected static QuestBar s_instance;
 	
-	public static event Action QuestBarUpdated;
+	public static event System.Action QuestBarUpdated;
 	
 	public static TaggedText CurrentText
 	{

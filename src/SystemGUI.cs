@@ -1,4 +1,3 @@
-using P31RestKit;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -93,7 +92,7 @@ public class SystemGUI : MonoBehaviour
 		}
 	}
 
-	public static void SetStateStack(string[] newStack)
+	public static void SetStateStack(params string[] newStack)
 	{
 		if (s_instance)
 		{

@@ -1,0 +1,25 @@
+// Stand-in for Unity 4's Random (seedable; Range(int,int) excludes max, Range(float,float) includes it).
+namespace UnityEngine
+{
+	public sealed class Random
+	{
+		static int s_seed = System.Environment.TickCount;
+		static System.Random s_random = new System.Random(s_seed);
+
+		public static int seed
+		{
+			get { return s_seed; }
+			set { s_seed = value; s_random = new System.Random(value); }
+		}
+
+		public static float value { get { return (float)(s_random.Next(0, 16777217) / 16777216.0); } }
+
+		public static float Range(float min, float max) { return min + (max - min) * value; }
+
+		public static int Range(int min, int max)
+		{
+			if (max <= min) return min;
+			return s_random.Next(min, max);
+		}
+	}
+}
