@@ -1,0 +1,44 @@
+using System;
+using UnityEngine;
+
+/// <summary>Starts the game at its title scene and plays it from the commands typed on standard input.</summary>
+public static class Program
+{
+	public static void Main()
+	{
+		TitleScene.Start();
+		Engine.Run(1f);
+		Show();
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] w = line.Trim().Split(' ', 2);
+			string arg = w.Length > 1 ? w[1] : "";
+			Console.WriteLine("> " + line.Trim());
+			switch (w[0])
+			{
+				case "click":
+					string[] xy = arg.Split(' ');
+					Engine.Click(float.Parse(xy[0]), float.Parse(xy[1]));
+					break;
+				case "key": Engine.Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+				case "type": Engine.Type(arg); Engine.Frame(); break;
+				case "wait": Engine.Run(float.Parse(arg)); break;
+				case "screen": break;
+				case "quit": Application.Quit(); return;
+				default: Console.WriteLine("commands: click X Y, key NAME, type TEXT, wait SECONDS, screen, quit"); continue;
+			}
+			Engine.Run(0.5f);
+			Show();
+			if (Engine.QuitRequested)
+				return;
+		}
+		Application.Quit();
+	}
+
+	static void Show()
+	{
+		foreach (Engine.Control c in Engine.Controls)
+			Console.WriteLine("  " + c);
+	}
+}
