@@ -19,14 +19,16 @@ public static class Program
 			{
 				case "click":
 					string[] xy = arg.Split(' ');
-					Engine.Click(float.Parse(xy[0]), float.Parse(xy[1]));
+					Engine.MouseDown(float.Parse(xy[0]), float.Parse(xy[1]));
+					Engine.Run(xy.Length > 2 ? float.Parse(xy[2]) : Engine.FrameTime);
+					Engine.MouseUp(float.Parse(xy[0]), float.Parse(xy[1]));
 					break;
 				case "key": Engine.Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
 				case "type": Engine.Type(arg); Engine.Frame(); break;
 				case "wait": Engine.Run(float.Parse(arg)); break;
 				case "screen": break;
 				case "quit": Application.Quit(); return;
-				default: Console.WriteLine("commands: click X Y, key NAME, type TEXT, wait SECONDS, screen, quit"); continue;
+				default: Console.WriteLine("commands: click X Y [SECONDS HELD], key NAME, type TEXT, wait SECONDS, screen, quit"); continue;
 			}
 			Engine.Run(0.5f);
 			Show();

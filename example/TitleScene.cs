@@ -16,6 +16,10 @@ public static class TitleScene
 		StateInt seed = Var<StateInt>("hoSeed");
 		TextAsset graph = new TextAsset(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "ChallengeGraph.txt")));
 
+		InputSettings input = ScriptableObject.CreateInstance<InputSettings>();
+		Engine.Set(input, "m_allowCustomCursors", true);
+		Engine.RegisterResource("InputSettings", input);
+
 		Engine.RegisterScene("Boot", () => { TitleNode(); Add<LocalText>(new GameObject("Boot"), "m_nextScene", "Logos"); });
 		Engine.RegisterScene("Logos", () =>
 		{

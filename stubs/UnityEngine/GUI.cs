@@ -144,7 +144,7 @@ namespace UnityEngine
 			Event e = Event.current;
 			if (e == null || !enabled || !Input.GetMouseButton(0) || !Inside(r)) return false;
 			if (e.type == EventType.MouseDown) e.Use();
-			return true;
+			return e.type == EventType.Repaint;
 		}
 
 		internal static void ResetAll()

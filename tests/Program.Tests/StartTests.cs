@@ -1,14 +1,17 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The start and its menus (jobs M1-M7), played from the example's title scene.</summary>
 public class StartTests
 {
-	// A profile left on disk by an earlier session, chosen last.
-	static void Saved(string name)
+	// A profile left on disk by an earlier session and chosen last; its saved story variables if given.
+	static void Saved(string name, string vars = null)
 	{
 		Directory.CreateDirectory(ProfileManager.ProfilesPath + name);
+		if (vars != null)
+			File.WriteAllText(ProfileManager.ProfilesPath + name + "/vars.txt", vars);
 		File.WriteAllText(Paths.GameAppDataPath + "lastprofile.txt", name);
 	}
 
@@ -16,6 +19,46 @@ public class StartTests
 	{
 		TitleScene.Start();
 		Engine.Run(1f);
+	}
+
+	// The game started again on the same app-data folder.
+	static void Restart(System.Action before = null)
+	{
+		string data = Engine.PersistentDataPath;
+		Scene.Fresh();
+		Engine.PersistentDataPath = data;
+		if (before != null)
+			before();
+		Start();
+	}
+
+	static void OneProfileOnly()
+	{
+		ProfileSettings single = ScriptableObject.CreateInstance<ProfileSettings>();
+		Engine.Set(single, "m_allowMultipleProfiles", false);
+		Engine.RegisterResource("ProfileSettings", single);
+	}
+
+	static void Press(string text)
+	{
+		Engine.ClickControl(text);
+		Engine.Run(0.5f);
+	}
+
+	static Engine.Control[] All(string kind)
+	{
+		return Engine.Controls.Where(c => c.Kind == kind).ToArray();
+	}
+
+	static void ClickAt(Engine.Control c, float fraction = 0.5f)
+	{
+		Engine.Click(c.Rect.x + c.Rect.width * fraction, c.Rect.y + c.Rect.height / 2f);
+		Engine.Run(0.5f);
+	}
+
+	static string Vars(string profile)
+	{
+		return File.ReadAllText(ProfileManager.ProfilesPath + profile + "/vars.txt");
 	}
 
 	[Fact]
@@ -28,5 +71,206 @@ public class StartTests
 			Assert.Equal("Button", Engine.FindControl(b).Kind);
 		Assert.NotNull(Engine.FindControl("Ann"));
 		Assert.Equal("Title", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void BootGoesOnThroughTheLogoParadeToTheTitle()
+	{
+		Scene.Fresh();
+		TitleScene.Register();
+		Application.LoadLevel("Boot");
+		Engine.Run(1.5f);
+		Assert.Equal("Title", Application.loadedLevelName);
+		Assert.Contains("Found 0 logos to display.", Engine.Log);
+		Assert.NotNull(Engine.FindControl("What is your Name?"));
+	}
+
+	[Fact]
+	public void ProfilesAreCreatedChosenSwitchedDeletedAndRemembered()
+	{
+		Scene.Fresh();
+		Start();
+		Press("Ok");
+		Assert.NotNull(Engine.FindControl("Please choose a different name."));
+		Engine.Type("Ann");
+		Engine.Frame();
+		Engine.Key(KeyCode.Return);
+		Engine.Run(0.5f);
+		Assert.NotNull(Engine.FindControl("Ann"));
+		Press("Not you?");
+		Press("New Profile");
+		Engine.Type("ann");
+		Engine.Frame();
+		Press("Ok");
+		Assert.NotNull(Engine.FindControl("Please choose a different name."));
+		Press("Cancel");
+		Press("Not you?");
+		Press("New Profile");
+		Engine.Type("Bob");
+		Engine.Frame();
+		Press("Ok");
+		Assert.NotNull(Engine.FindControl("Bob"));
+		Press("Not you?");
+		Press("Ann");
+		Assert.NotNull(Engine.FindControl("Ann"));
+		Press("Not you?");
+		Engine.Control[] buttons = All("Button");
+		ClickAt(buttons[System.Array.FindIndex(buttons, b => b.Text == "Bob") + 1]);
+		Press("Yes, delete");
+		Assert.Null(Engine.FindControl("Bob"));
+		Assert.Equal(new[] { "Ann" }, Directory.GetDirectories(ProfileManager.ProfilesPath).Select(Path.GetFileName));
+
+		Restart();
+		Assert.Equal("Ann", ProfileManager.CurrentProfile.Name);
+		Assert.NotNull(Engine.FindControl("Play"));
+	}
+
+	[Fact]
+	public void PlayLoadsTheStartSceneAndSavesTheLocationThere()
+	{
+		Scene.Fresh();
+		Saved("Ann");
+		Start();
+		Press("Play");
+		Engine.Run(1f);
+		Assert.Equal("Start", Application.loadedLevelName);
+		Assert.Contains("location\tStart", Vars("Ann"));
+		Assert.Empty(All("Button"));
+	}
+
+	[Fact]
+	public void SettingsAreSavedByOkOrOnQuitAndReadAtTheNextStart()
+	{
+		Scene.Fresh();
+		Engine.SetScreenSize(1440, 900);
+		Saved("Ann");
+		Start();
+		Press("Options");
+		ClickAt(All("Slider")[0], 0.25f);
+		foreach (Engine.Control toggle in All("Toggle"))
+			ClickAt(toggle);
+		Engine.Control version = All("RepeatButton")[0];
+		Assert.Equal("", version.Text);
+		Engine.MouseDown(version.Rect.center.x, version.Rect.center.y);
+		Engine.Run(5.5f);
+		Engine.MouseUp(version.Rect.center.x, version.Rect.center.y);
+		Engine.Run(0.5f);
+		Assert.StartsWith(VersionInfo.ProductName, All("RepeatButton")[0].Text);
+		Press("Ok");
+		string prefs = File.ReadAllText(GameSettings.SettingsFilePath);
+		Assert.Contains("bgmVolume=0.25", prefs);
+		Assert.Contains("fullscreen=False", prefs);
+		Assert.Contains("customCursor=False", prefs);
+
+		Press("Options");
+		ClickAt(All("Slider")[2], 0.5f);
+		Engine.Key(KeyCode.Escape);
+		Engine.Run(0.5f);
+		Press("Exit");
+		Assert.True(Engine.QuitRequested);
+		Assert.Contains("sfxVolume=0.5", File.ReadAllText(GameSettings.SettingsFilePath));
+
+		Restart();
+		Assert.Equal(0.25f, AudioManager.BGMVolume, 3);
+		Assert.Equal(0.5f, AudioManager.SFXVolume, 3);
+		Assert.False(Screen.fullScreen);
+		Assert.False(CursorManager.UseCustomCursors);
+	}
+
+	[Fact]
+	public void InGameMenuOpensResumesAndExitsToTitleThroughBlack()
+	{
+		Scene.Fresh();
+		Saved("Ann");
+		Start();
+		Press("Play");
+		Engine.Run(1f);
+		Engine.Key(KeyCode.Escape);
+		Engine.Run(0.5f);
+		Press("Resume Game");
+		Assert.Null(Engine.FindControl("Exit to Title"));
+		Engine.Click(984f, 40f); // the MenuButton, top right
+		Engine.Run(0.5f);
+		int cleanups = 0;
+		SystemGUI.OnExitToTitleCleanup += () => cleanups++;
+		Engine.ClickControl("Exit to Title");
+		Assert.True(FullscreenFader.Visible);
+		Assert.Equal("Start", Application.loadedLevelName);
+		Engine.Run(2f);
+		Assert.Equal(1, cleanups);
+		Assert.Equal("Title", Application.loadedLevelName);
+		Assert.False(FullscreenFader.Visible);
+		Assert.NotNull(Engine.FindControl("Play"));
+		Assert.Contains("location\tStart", Vars("Ann"));
+	}
+
+	[Fact]
+	public void NoticesShowAndGoAway()
+	{
+		Scene.Fresh();
+		Saved("Ann");
+		Start();
+		Press("Options");
+		ClickAt(All("Toggle")[0]);
+		Assert.Equal(new[] { "Your current resolution is not supported in windowed mode.", "Go to fullscreen mode" },
+			Engine.Controls.Select(c => c.Text));
+		Press("Go to fullscreen mode");
+		Assert.True(Screen.fullScreen);
+		Press("Ok");
+
+		SystemGUI.PushState("unavailableContent");
+		Engine.Run(0.5f);
+		Press("Ok");
+		Assert.NotNull(Engine.FindControl("Play"));
+
+		PopupMessage message = ScriptableObject.CreateInstance<PopupMessage>();
+		message.key = "The door is locked.";
+		PopupMessageDisplay.ShowMessage(message);
+		Engine.Run(0.5f);
+		Assert.True(PopupMessageDisplay.IsOpen);
+		Assert.NotNull(Engine.FindControl("The door is locked."));
+		Engine.Click(100f, 700f);
+		Engine.Run(0.5f);
+		Assert.False(PopupMessageDisplay.IsOpen);
+		Assert.Null(Engine.FindControl("The door is locked."));
+	}
+
+	[Fact]
+	public void ACorruptedProfileIsDroppedWithANotice()
+	{
+		Scene.Fresh();
+		Saved("Ann", "garbage");
+		Start();
+		Press("Play");
+		Assert.NotNull(Engine.FindControl("One or more profiles are corrupted. The corrupted profiles have been lost."));
+		Press("Ok");
+		Assert.NotNull(Engine.FindControl("What is your Name?"));
+		Assert.False(Directory.Exists(ProfileManager.ProfilesPath + "Ann"));
+		Assert.Equal("Title", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void OneProfileContinuesAtItsLocationOrStartsANewGameOnceConfirmed()
+	{
+		Scene.Fresh();
+		OneProfileOnly();
+		Saved("Player", "2\nlocation\tTemple\nhoSeed\t7\n");
+		Start();
+		Assert.Null(Engine.FindControl("Not you?"));
+		Press("New Game");
+		Engine.Key(KeyCode.Escape);
+		Engine.Run(0.5f);
+		Press("New Game");
+		Press("No");
+		Press("Continue");
+		Engine.Run(1f);
+		Assert.Equal("Temple", Application.loadedLevelName);
+
+		Restart(OneProfileOnly);
+		Press("New Game");
+		Press("Yes");
+		Engine.Run(1f);
+		Assert.Equal("Start", Application.loadedLevelName);
+		Assert.Contains("location\tStart", Vars("Player"));
 	}
 }
