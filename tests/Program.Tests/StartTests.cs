@@ -86,6 +86,31 @@ public class StartTests
 	}
 
 	[Fact]
+	public void ALogoShowsUntilAClickSkipsIt()
+	{
+		Scene.Fresh();
+		TitleScene.Register();
+		string assets = Path.Combine(Engine.PersistentDataPath, "StreamingAssets");
+		Directory.CreateDirectory(Path.Combine(assets, "Logos"));
+		File.WriteAllBytes(Path.Combine(assets, "Logos", "Logo0.png"), new byte[8]);
+		System.Environment.SetEnvironmentVariable("PROGRAM_STREAMING_ASSETS", assets);
+		try
+		{
+			Application.LoadLevel("Boot");
+			Engine.Run(1.5f);
+			Assert.Equal("Logos", Application.loadedLevelName);
+			Assert.Contains("Playing animation for logo 0", Engine.Log);
+			Engine.Click(512f, 384f);
+			Engine.Frame();
+			Assert.Equal("Title", Application.loadedLevelName);
+		}
+		finally
+		{
+			System.Environment.SetEnvironmentVariable("PROGRAM_STREAMING_ASSETS", null);
+		}
+	}
+
+	[Fact]
 	public void ProfilesAreCreatedChosenSwitchedDeletedAndRemembered()
 	{
 		Scene.Fresh();
@@ -185,6 +210,11 @@ public class StartTests
 		Start();
 		Press("Play");
 		Engine.Run(1f);
+		PopupMessageDisplay.ShowMessage(ScriptableObject.CreateInstance<PopupMessage>());
+		Engine.Run(0.5f);
+		Engine.Key(KeyCode.Escape); // not while a popup is open
+		Assert.Null(Engine.FindControl("Resume Game"));
+		Engine.Click(100f, 700f);
 		Engine.Key(KeyCode.Escape);
 		Engine.Run(0.5f);
 		Press("Resume Game");
@@ -247,6 +277,21 @@ public class StartTests
 		Assert.NotNull(Engine.FindControl("What is your Name?"));
 		Assert.False(Directory.Exists(ProfileManager.ProfilesPath + "Ann"));
 		Assert.Equal("Title", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void WithoutALastProfileThePlayerMustChooseOne()
+	{
+		Scene.Fresh();
+		Saved("Ann");
+		Saved("Bob");
+		File.Delete(Paths.GameAppDataPath + "lastprofile.txt");
+		Start();
+		Assert.NotNull(Engine.FindControl("Choose a Profile"));
+		Assert.Null(Engine.FindControl("Cancel"));
+		Press("Bob");
+		Assert.Equal("Bob", ProfileManager.CurrentProfile.Name);
+		Assert.NotNull(Engine.FindControl("Play"));
 	}
 
 	[Fact]
