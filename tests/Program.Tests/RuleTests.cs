@@ -29,4 +29,45 @@ public class RuleTests
 		Engine.Frame();
 		Assert.False(music.isPlaying);
 	}
+
+	[Fact]
+	public void ASavedProfileLoadsBackItsVariablesAndAnUnreadableOneIsCorrupted()
+	{
+		Scene.Fresh();
+		StateString location = ScriptableObject.CreateInstance<StateString>();
+		StateInt seed = ScriptableObject.CreateInstance<StateInt>();
+		location.name = "location";
+		seed.name = "seed";
+		Engine.Build(() => Scene.Add<StateManager>("StateManager", "m_allVars", new StateVariable[] { location, seed }, "m_profileHOSeedVar", seed));
+		UserProfile anna = ProfileManager.CreateProfile("Anna");
+		Assert.Null(ProfileManager.CreateProfile("anna"));
+		ProfileManager.CurrentProfile = anna;
+		location.Value = "Harbour\\n2\nroom";
+		anna.Save();
+		location.Value = string.Empty;
+
+		ProfileManager.RefreshProfiles();
+		ProfileManager.CurrentProfile = ProfileManager.GetLastProfile();
+		Assert.Equal("Anna", ProfileManager.CurrentProfile.Name);
+		Assert.Equal("Harbour\\n2\nroom", location.Value);
+
+		System.IO.File.WriteAllText(System.IO.Path.Combine(anna.Folder, "vars.txt"), "5\nonly one\n");
+		ProfileManager.RefreshProfiles();
+		Assert.True(ProfileManager.Profiles[0].Corrupted);
+	}
+
+	[Fact]
+	public void RichTextTagsAreStrippedAndTheirStylesKeptFromTheirOffsets()
+	{
+		RichTextMarkup.Parser parser = new RichTextMarkup.Parser();
+		parser.Parse("a<b>b<color=red>c</color></b><i>d</b>");
+		Assert.Equal("abcd</b>", parser.PostParseText);
+		RichTextMarkup.Markup at = new RichTextMarkup.Markup();
+		RichTextMarkup.Markup.GetActiveMarkup(at, 2, parser.AllMarkup);
+		Assert.Equal(FontStyle.Bold, at.FontStyle);
+		Assert.Equal(new Color32(255, 0, 0, 255), at.Color32.Value);
+		RichTextMarkup.Markup.GetActiveMarkup(at, 3, parser.AllMarkup);
+		Assert.Equal(FontStyle.Italic, at.FontStyle);
+		Assert.Null(at.Color32);
+	}
 }
