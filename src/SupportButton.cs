@@ -29,4 +29,8 @@ public class SupportButton : MonoBehaviour
         }
     }
 
+    protected void Awake()
+    {
+        m_menu.menu.AddButton(Button, m_menu.drawOrder);
+    }
 }

@@ -33,4 +33,9 @@ public class TellFriendButton : MonoBehaviour
             BFGLib.SendFriendTell();
         }
     }
+
+    protected void Awake()
+    {
+        m_menu.menu.AddButton(Button, m_menu.drawOrder);
+    }
 }
