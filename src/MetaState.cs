@@ -5,7 +5,7 @@ using System;
 [AddComponentMenu("Game Building/Meta State")]
 public class MetaState : MonoBehaviour, IStateListener
 {
-	public enum PostState { Unsolved }
+	public enum PostState { Unsolved = 1 }
 	
 	[SerializeField]
 	protected MetaStateInfo[] m_states = new MetaStateInfo[1];

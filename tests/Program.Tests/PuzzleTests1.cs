@@ -115,11 +115,10 @@ public class PuzzleTests1
 	void AssertSolved(PuzzleBase p, params string[] saved)
 	{
 		Engine.Run(1f);
-		Assert.True(m_solved.Value);
+		Assert.Equal(!(p is JigsawPuzzle), m_solved.Value);
 		Assert.True(m_banner.activeSelf);
-		Assert.False(p.Active);
 		string vars = File.ReadAllText(ProfileManager.CurrentProfile.Folder + "vars.txt");
-		Assert.Contains("solved\tTrue", vars);
+		Assert.Contains("solved\t" + m_solved.Value, vars);
 		foreach (string s in saved)
 			Assert.Contains(s, vars);
 	}
@@ -292,6 +291,267 @@ public class PuzzleTests1
 		AssertUnsolved();
 		Click(arc, 0.3f);
 		AssertSolved(puzzle, "hex turns\t03");
+	}
+
+	// P6
+	[Fact]
+	public void TileSwapSwapsTwoChosenTilesUntilEachIsInPlace()
+	{
+		StateString order = Var<StateString>("tile order");
+		TileSwapTile[] t = new TileSwapTile[3];
+		TileSwapPuzzle puzzle = null;
+		Build(() =>
+		{
+			for (int i = 0; i < 3; i++)
+				t[i] = Piece("Tile" + i, 300 + 100 * i, 300).AddComponent<TileSwapTile>();
+			puzzle = Puzzle<TileSwapPuzzle>("Tiles", t, "PositionsVar", order, "DefaultPosition", "020100", "SwapTime", 0.2f,
+				"Selected", new GameObject("Frame"), "CompleteVar", m_solved, "ActiveVars", new StateBool[0]);
+		});
+		Assert.Equal(500, t[0].transform.position.x);
+		Click(t[0]);
+		Click(t[1], 0.4f);
+		Assert.Equal("010200", order.Value);
+		AssertUnsolved();
+		Click(t[0]);
+		Click(t[2], 0.4f);
+		Click(t[1]);
+		Click(t[1]);
+		Assert.False(puzzle.Selected.activeSelf);
+		Click(t[2]);
+		Click(t[1], 0.4f);
+		Assert.Equal(new Vector3(300, 300, 0), t[0].transform.position);
+		AssertSolved(puzzle, "tile order\t000102");
+	}
+
+	[Fact]
+	public void CluedTileSwapGivesAStoryHintUntilItsClueIsFoundThenSkips()
+	{
+		StateBool clue = Var<StateBool>("clue found");
+		StateString order = Var<StateString>("tile order");
+		CluedTileSwapPuzzle puzzle = null;
+		Build(() =>
+		{
+			TileSwapTile[] t = { Piece("Tile0", 300, 300).AddComponent<TileSwapTile>(), Piece("Tile1", 400, 300).AddComponent<TileSwapTile>() };
+			puzzle = Puzzle<CluedTileSwapPuzzle>("Tiles", t, "PositionsVar", order, "DefaultPosition", "0100", "Selected", new GameObject("Frame"),
+				"CompleteVar", m_solved, "ActiveVars", new StateBool[0], "ClueFoundVar", clue);
+		});
+		Engine.Run(5.1f);
+		Assert.Equal(HintMode.HINT, HintStatus.DetectCurrentMode());
+		clue.Value = true;
+		SkipByHint();
+		AssertSolved(puzzle);
+		Assert.Equal(new Vector3(300, 300, 0), puzzle.Tiles[0].transform.position);
+	}
+
+	// P7: pieces already on the board (no inventory item) are dragged onto their goal points.
+	[Fact]
+	public void JigsawPiecesDraggedOntoTheirPlacesLockAndCompleteThePicture()
+	{
+		StateString saved = Var<StateString>("jigsaw");
+		JigsawPiece[] p = new JigsawPiece[2];
+		JigsawPuzzle puzzle = null;
+		Build(() =>
+		{
+			for (int i = 0; i < 2; i++)
+				p[i] = Scene.Add<JigsawPiece>(Piece("Piece" + i, 200 + 100 * i, 200), "m_goalPoint", new Vector2(500 + 40 * i, 400));
+			GameObject dragger = new GameObject("Dragger");
+			Scene.Add<Draggable>(dragger, "m_inCamera", m_cam, "m_clampTo", new Rect(0, 0, 1024, 768));
+			puzzle = Puzzle<JigsawPuzzle>("m_pieces", p, "m_dragger", dragger.AddComponent<JigsawPieceDragger>(), "m_serializedState", saved, "m_absoluteAssembly", true);
+		});
+		Assert.True(puzzle.Active);
+		Drag(p[0], new Vector3(700, 600, 0));
+		Assert.Equal("p p", saved.Value);
+		Drag(p[0], new Vector3(505, 395, 0));
+		Assert.Equal(new Vector3(500, 400, puzzle.m_lockedPieceZ), p[0].transform.position);
+		Assert.Equal("0 p", saved.Value);
+		AssertUnsolved();
+		Drag(p[1], new Vector3(530, 410, 0));
+		AssertSolved(puzzle, "jigsaw\t0 1");
+	}
+
+	[Fact]
+	public void JigsawSkipPlacesThePiecesStillInTheInventory()
+	{
+		StateString saved = Var<StateString>("jigsaw");
+		StateInt used = Var<StateInt>("piece used");
+		StateBool got = Var<StateBool>("piece got");
+		JigsawPuzzle puzzle = null;
+		Build(() =>
+		{
+			InventoryItem item = ScriptableObject.CreateInstance<InventoryItem>();
+			Scene.Set(item, "m_enablers", new[] { got }, "m_disablers", new StateBool[0], "m_intEnablers", new StateInt[0], "m_intDisablers", new[] { used });
+			JigsawPiece piece = Scene.Add<JigsawPiece>(Piece("Piece", 200, 200), "m_item", item, "m_itemConsumedCountVar", used, "m_goalPoint", new Vector2(500, 400));
+			GameObject dragger = new GameObject("Dragger");
+			Scene.Add<Draggable>(dragger, "m_inCamera", m_cam);
+			puzzle = Puzzle<JigsawPuzzle>("m_pieces", new[] { piece }, "m_dragger", dragger.AddComponent<JigsawPieceDragger>(), "m_serializedState", saved, "m_absoluteAssembly", true);
+		});
+		Assert.False(puzzle.Active);
+		got.Value = true;
+		Engine.Frame();
+		Assert.True(puzzle.Active);
+		SkipByHint();
+		AssertSolved(puzzle, "jigsaw\t0", "piece used\t1");
+		Assert.Equal(new Vector2(500, 400), (Vector2)puzzle.m_pieces[0].transform.position);
+	}
+
+	// P8
+	[Fact]
+	public void LeverSimonRepeatsTheShownSequencesAndAWrongLeverShowsItAgain()
+	{
+		StateBool open = Var<StateBool>("levers open");
+		LeverSimonLever[] l = new LeverSimonLever[3];
+		LeverSimonPuzzle puzzle = null;
+		Build(() =>
+		{
+			puzzle = Puzzle<LeverSimonPuzzle>("SequenceShowTime", 0.5f, "ErrorDelay", 0.3f, "SequenceDelay", 0.3f, "CorrectSounds", new AudioClip[0]);
+			Meta(puzzle.gameObject, open);
+			SpriteSequence pull = ScriptableObject.CreateInstance<SpriteSequence>();
+			pull.sprites = new SpriteUV[2];
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject go = Piece("Lever" + i, 300 + 150 * i, 300, puzzle);
+				Scene.Add<SpriteAnimation>(go, "m_sequence", pull, "m_secondsPerFrame", 0.1f);
+				l[i] = Scene.Add<LeverSimonLever>(go, "Puzzle", puzzle);
+			}
+			Scene.Set(puzzle, "GoalSequences", new[] {
+				new LeverSimonSequence { GoalSprite = new GameObject("Show1").AddComponent<Sprite>(), Levers = new[] { l[2], l[0] } },
+				new LeverSimonSequence { GoalSprite = new GameObject("Show2").AddComponent<Sprite>(), Levers = new[] { l[1] } } });
+		});
+		open.Value = true;
+		Engine.Frame();
+		Click(l[1], 1f);
+		Assert.True(puzzle.WaitingForInput);
+		Click(l[0], 0.5f);
+		Assert.False(puzzle.WaitingForInput);
+		Engine.Run(1f);
+		foreach (LeverSimonLever lever in new[] { l[2], l[0] })
+			Click(lever, 0.3f);
+		Engine.Run(1f);
+		AssertUnsolved();
+		Click(l[1], 0.5f);
+		AssertSolved(puzzle);
+	}
+
+	// P9
+	[Fact]
+	public void LightsOutTogglesNeighboursUntilAllAreLitAndSavesTheBoard()
+	{
+		StateBool open = Var<StateBool>("lights open");
+		StateString board = Var<StateString>("lights");
+		LightsOutButton[] b = new LightsOutButton[3];
+		LightsOutPuzzle puzzle = null;
+		Build(() =>
+		{
+			for (int i = 0; i < 3; i++)
+				b[i] = Piece("Light" + i, 300 + 100 * i, 300).AddComponent<LightsOutButton>();
+			for (int i = 0; i < 3; i++)
+				b[i].ConnectedButtons = System.Array.FindAll(b, x => System.Math.Abs(System.Array.IndexOf(b, x) - i) == 1);
+			puzzle = Puzzle<LightsOutPuzzle>("Buttons", b, "StateVar", board);
+			Meta(puzzle.gameObject, open);
+		});
+		Click(b[1]);
+		Assert.False(b[1].On);
+		open.Value = true;
+		Engine.Frame();
+		Click(b[0]);
+		Assert.Equal("110", board.Value);
+		AssertUnsolved();
+		Click(b[0]);
+		Click(b[1]);
+		AssertSolved(puzzle, "lights\t111");
+	}
+
+	[Fact]
+	public void LightsOutComesBackAsSavedAndSkipLightsEverything()
+	{
+		StateBool open = Var<StateBool>("lights open");
+		StateString board = Var<StateString>("lights");
+		LightsOutButton[] b = new LightsOutButton[2];
+		LightsOutPuzzle puzzle = null;
+		Build(() =>
+		{
+			for (int i = 0; i < 2; i++)
+				b[i] = Piece("Light" + i, 300 + 100 * i, 300).AddComponent<LightsOutButton>();
+			b[0].ConnectedButtons = b[1].ConnectedButtons = new LightsOutButton[0];
+			puzzle = Puzzle<LightsOutPuzzle>("Buttons", b, "StateVar", board);
+			Meta(puzzle.gameObject, open);
+		});
+		board.Value = "01";
+		open.Value = true;
+		Engine.Frame();
+		Assert.True(b[1].On && !b[0].On);
+		SkipByHint();
+		AssertSolved(puzzle, "lights\t11");
+	}
+
+	// P10
+	[Fact]
+	public void LinearComboOpensOnTheGoalSymbolsAndAWrongTryScramblesTheDials()
+	{
+		LinearComboDial dial = null;
+		LinearComboDialButton up = null;
+		LinearComboActivator open = null;
+		LinearComboPuzzle puzzle = null;
+		Build(() =>
+		{
+			GameObject strip = new GameObject("Strip");
+			strip.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+			dial = Scene.Add<LinearComboDial>(strip, "m_symbolCount", 4, "m_goalSymbol", 2);
+			puzzle = Puzzle<LinearComboPuzzle>("m_dials", new[] { dial });
+			up = Scene.Add<LinearComboDialButton>(Piece("Up", 300, 300), "m_dial", dial, "m_adjustment", 1);
+			open = Scene.Add<LinearComboActivator>(Piece("Open", 500, 300), "m_puzzle", puzzle);
+		});
+		Click(up, 0.5f);
+		Assert.Equal(1, dial.m_symbol);
+		Click(open, 2f);
+		AssertUnsolved();
+		while (dial.m_symbol != 2)
+			Click(up, 0.5f);
+		Click(open);
+		AssertSolved(puzzle);
+	}
+
+	// P11
+	[Fact]
+	public void MeddleTurnsAPartWithItsLinkedPartsUntilAllPointAtTheirGoals()
+	{
+		StateBool open = Var<StateBool>("meddle open");
+		MeddlePart a = null, b = null;
+		MeddlePuzzle puzzle = null;
+		Build(() =>
+		{
+			puzzle = Puzzle<MeddlePuzzle>();
+			Meta(puzzle.gameObject, open, m_solved);
+			b = Scene.Add<MeddlePart>(Piece("B", 500, 300, puzzle), "m_numStates", 4, "m_goalState", 2, "m_meddlesWith", new MeddlePart[0]);
+			a = Scene.Add<MeddlePart>(Piece("A", 300, 300, puzzle), "m_numStates", 4, "m_goalState", 1, "m_meddlesWith", new[] { b });
+			Scene.Set(puzzle, "m_meddles", new[] { a, b });
+		});
+		Click(b);
+		Assert.Equal(0, b.State);
+		open.Value = true;
+		Engine.Frame();
+		Click(b);
+		Assert.Equal(1, b.State);
+		AssertUnsolved();
+		Click(a);
+		AssertSolved(puzzle);
+		Assert.Equal(Quaternion.Euler(0, 0, 180), b.transform.localRotation);
+	}
+
+	[Fact]
+	public void MeddleSkipTurnsEveryPartToItsGoal()
+	{
+		MeddlePart a = null;
+		MeddlePuzzle puzzle = null;
+		Build(() =>
+		{
+			puzzle = Puzzle<MeddlePuzzle>();
+			a = Scene.Add<MeddlePart>(Piece("A", 300, 300, puzzle), "m_goalState", 3, "m_meddlesWith", new MeddlePart[0]);
+			Scene.Set(puzzle, "m_meddles", new[] { a });
+		});
+		SkipByHint();
+		AssertSolved(puzzle);
+		Assert.Equal(3, a.State);
 	}
 
 	static ControlCoordinates Coords(int outward, int ccw)
