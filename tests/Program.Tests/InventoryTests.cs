@@ -1,0 +1,219 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Inventory jobs I1–I3: the in-game inventory (three slots, scroll arrows, tab) and hotspots, played with the mouse.</summary>
+public class InventoryTests
+{
+	Camera m_cam;
+	InventoryDisplay m_display;
+	ParamAnimation m_slide;
+	PixelCorrectSpriteText m_tooltip;
+	GameObject[] m_slots = new GameObject[3];
+	Sprite m_leftArrow, m_rightArrow;
+	GameObject m_tab, m_held;
+	List<StateVariable> m_vars = new List<StateVariable>();
+	StateBool m_gotKey, m_gotRing, m_gotShell;
+	StateInt m_coins;
+	InventoryItem m_key, m_ring, m_coin, m_shell;
+	Atlas m_atlas = ScriptableObject.CreateInstance<Atlas>();
+	SpriteUV m_bigUV, m_arrowUV, m_hoverUV;
+	SpriteUV[] m_digits = new SpriteUV[10];
+
+	public InventoryTests()
+	{
+		Scene.Fresh();
+		m_bigUV = UV(200); m_arrowUV = UV(40); m_hoverUV = UV(40);
+		for (int i = 0; i < 10; i++) m_digits[i] = UV(16);
+		m_key = Item("Key", m_gotKey = Var<StateBool>("got key"));
+		m_ring = Item("Ring", m_gotRing = Var<StateBool>("got ring"));
+		m_coin = Item("Coin");
+		m_coin.m_intEnablers = new[] { m_coins = Var<StateInt>("coins") };
+		m_shell = Item("Shell", m_gotShell = Var<StateBool>("got shell"));
+		Engine.Build(() =>
+		{
+			m_cam = Go("Camera", 0, 0, -500).AddComponent<Camera>();
+			m_cam.orthographicSize = 384;
+			new GameObject("Input").AddComponent<HybridInput>();
+			Scene.Add<StateManager>("State", "m_allVars", m_vars.ToArray(), "m_profileHOSeedVar", ScriptableObject.CreateInstance<StateInt>(),
+				"m_profileLocationVar", ScriptableObject.CreateInstance<StateString>());
+			GameObject hint = new GameObject("Hint");
+			Scene.Add<HintDisplay>(hint, "m_hintElements", Go("Hint text", 0, 0, 0, hint), "m_anim", hint.AddComponent<Animation>(),
+				"m_closeAnimClip", new AnimationClip("close", 0.2f));
+			GameObject prefab = Engine.Prefab("Item Display");
+			Scene.Add<InventoryDisplayItem>(prefab, "m_icon", Child<Sprite>(prefab), "m_numeratorSprite", Child<Sprite>(prefab),
+				"m_denominatorSprite", Child<Sprite>(prefab), "m_separatorSprite", Child<Sprite>(prefab), "m_quantitySpriteUVs", m_digits,
+				"m_numeratorAlonePos", Go("Alone", 0, 0, 0, prefab).transform, "m_numeratorWithDenomPos", Go("With", 0, 0, 0, prefab).transform);
+			for (int i = 0; i < 3; i++)
+				Scene.Add<InventoryButton>(m_slots[i] = Box(Go("Slot " + i, -100 + 100 * i, -330, 0), 80), "m_slotNumber", i);
+			m_leftArrow = Child<Sprite>(Box(Go("Left", -200, -330, 0), 40));
+			m_rightArrow = Child<Sprite>(Box(Go("Right", 200, -330, 0), 40));
+			Scene.Add<InventoryScrollButton>(m_leftArrow.transform.parent.gameObject, "m_adjustment", -1, "m_sprite", m_leftArrow, "m_regularUV", m_arrowUV, "m_hoverUV", m_hoverUV);
+			Scene.Add<InventoryScrollButton>(m_rightArrow.transform.parent.gameObject, "m_adjustment", 1, "m_sprite", m_rightArrow, "m_regularUV", m_arrowUV, "m_hoverUV", m_hoverUV);
+			m_held = Go("Held item", 0, 0, -400);
+			Scene.Add<CursorFollower>(m_held, "m_inCamera", m_cam);
+			InventoryItemList list = ScriptableObject.CreateInstance<InventoryItemList>();
+			list.m_inventoryItems = new[] { m_key, m_ring, m_coin, m_shell };
+			m_display = Scene.Add<InventoryDisplay>("Inventory", "m_itemList", list, "m_itemDisplayPrefab", prefab.GetComponent<InventoryDisplayItem>(),
+				"m_itemSlots", m_slots, "m_inventoryItemCursorFollower", m_held.GetComponent<CursorFollower>(), "m_retractDelayAfterItemAnimation", 0.5f,
+				"m_inventoryScrollLeft", m_leftArrow.transform.parent.GetComponent<InventoryScrollButton>(),
+				"m_inventoryScrollRight", m_rightArrow.transform.parent.GetComponent<InventoryScrollButton>());
+			m_tab = Box(Go("Tab", 300, -330, 0), 60);
+			m_tab.AddComponent<Animation>().clip = new AnimationClip("slide", 1f);
+			m_slide = m_tab.AddComponent<ParamAnimation>();
+			m_tooltip = Child<PixelCorrectSpriteText>(m_tab);
+			m_tooltip.renderer.sharedMaterial = new Material(Shader.Find("Text"));
+			Scene.Add<InventoryTab>(m_tab, "m_hidingTransform", Go("Hider", 0, 0, 0, m_tab).transform, "m_slideTime", 0.5f,
+				"m_tooltipFadeOutTime", 0.2f, "m_tooltipBacking", With(Child<Sprite>(m_tab), "m_spriteUV", m_arrowUV), "m_tooltipTextMesh", m_tooltip);
+		});
+		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann");
+		Engine.Frame();
+	}
+
+	// ---- scene building ----
+
+	SpriteUV UV(float size)
+	{
+		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
+		uv.atlas = m_atlas;
+		uv.size = new Vector2(size, size);
+		uv.uvs = new Rect(0, 0, 1, 1);
+		return uv;
+	}
+
+	T Var<T>(string name) where T : StateVariable
+	{
+		T v = ScriptableObject.CreateInstance<T>();
+		v.name = name;
+		m_vars.Add(v);
+		return v;
+	}
+
+	InventoryItem Item(string name, params StateBool[] enablers)
+	{
+		InventoryItem item = ScriptableObject.CreateInstance<InventoryItem>();
+		item.name = item.m_name = name;
+		item.m_icon = UV(64);
+		item.m_enablers = enablers;
+		return item;
+	}
+
+	static GameObject Go(string name, float x, float y, float z, GameObject parent = null)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent.transform;
+		go.transform.position = new Vector3(x, y, z);
+		return go;
+	}
+
+	static T Child<T>(GameObject parent) where T : Component
+	{
+		return Go(typeof(T).Name, parent.transform.position.x, parent.transform.position.y, parent.transform.position.z, parent).AddComponent<T>();
+	}
+
+	static GameObject Box(GameObject go, float size)
+	{
+		go.AddComponent<BoxCollider>().size = new Vector3(size, size, 1);
+		return go;
+	}
+
+	/// <summary>An action queue on its own object; its actions are made by the callback.</summary>
+	static ActionQueue Queue(string name, bool profileLock, System.Func<GameObject, Action[]> actions)
+	{
+		GameObject go = new GameObject(name);
+		return Scene.Add<ActionQueue>(go, "m_actions", actions(go), "m_requiresProfileLock", profileLock);
+	}
+
+	/// <summary>A hotspot as the scene holds it: sprite, collider, meta state and click launcher.</summary>
+	GameObject Hotspot(string name, float x, float y, ActionQueue onClick)
+	{
+		GameObject go = Box(Go(name, x, y, 0), 100);
+		Scene.Add<Sprite>(go, "m_spriteUV", m_bigUV);
+		Scene.Add<MetaState>(go, "m_states", new[] { new MetaStateInfo(null) });
+		Scene.Add<ClickLauncher>(go, "m_queues", new[] { new LaunchInfo { actionQueue = onClick } });
+		return go;
+	}
+
+	static T With<T>(T c, params object[] fields) { Scene.Set(c, fields); return c; }
+
+	static SetActiveAction Show(GameObject host, GameObject target)
+	{
+		return Scene.Add<SetActiveAction>(host, "m_target", target, "m_active", true);
+	}
+
+	// ---- the player ----
+
+	Vector2 At(GameObject go)
+	{
+		Vector3 p = m_cam.WorldToScreenPoint(go.transform.position);
+		return new Vector2(p.x, Screen.height - p.y);
+	}
+
+	void Click(GameObject go) { Vector2 p = At(go); Engine.Click(p.x, p.y); }
+
+	void Drag(GameObject from, GameObject to)
+	{
+		Vector2 a = At(from), b = At(to);
+		Engine.MouseDown(a.x, a.y); Engine.Frame();
+		Engine.MouseMove(b.x, b.y); Engine.Frame();
+		Engine.MouseUp(b.x, b.y); Engine.Frame();
+	}
+
+	/// <summary>The item whose icon is shown in the slot.</summary>
+	InventoryItem Shown(int slot)
+	{
+		foreach (InventoryDisplayItem d in m_display.GetComponentsInChildren<InventoryDisplayItem>())
+			if (d.m_icon.GetSpriteUV() == d.Item.m_icon && d.transform.position == m_slots[slot].transform.position)
+				return d.Item;
+		return null;
+	}
+
+	string SavedVars()
+	{
+		return File.ReadAllText(ProfileManager.CurrentProfile.Folder + "vars.txt");
+	}
+
+	// ---- I1 receiving items ----
+
+	[Fact]
+	public void StateVariablesPutItemsInTheirSlotsWithTheirQuantity()
+	{
+		Assert.Null(Shown(0));
+		m_coins.Value = 3;
+		m_gotKey.Value = true;
+		Engine.Frame();
+		Assert.Same(m_coin, Shown(0));
+		Assert.Same(m_key, Shown(1));
+		InventoryDisplayItem coin = System.Array.Find(m_display.GetComponentsInChildren<InventoryDisplayItem>(), d => d.Item == m_coin);
+		Assert.Same(m_digits[3], coin.m_numeratorSprite.GetSpriteUV());
+		m_gotKey.Value = false;
+		Engine.Frame();
+		Assert.Null(Shown(1));
+	}
+
+	[Fact]
+	public void ClickedItemFliesIntoItsSlotWhileTheTabSlidesOpenAndIsSaved()
+	{
+		Engine.Build(() =>
+		{
+			ActionQueue take = Queue("Take key", true, go => new Action[] { Scene.Add<GetItemAction>(go, "m_item", m_key, "m_stateVar", m_gotKey) });
+			GameObject spot = Hotspot("Key on table", 0, 100, take);
+			Scene.Set(take.GetComponent<GetItemAction>(), "m_sprite", spot.GetComponent<Sprite>());
+		});
+		Engine.Frame();
+		Click(GameObject.Find("Key on table"));
+		Assert.True(m_gotKey.Value);
+		Assert.NotNull(GameObject.Find("Inventory Pickup Actor Key"));
+		Assert.Null(Shown(0));
+		Engine.Run(0.3f);
+		Assert.True(m_slide.Position > 0f);
+		Engine.Run(1f);
+		Assert.Null(GameObject.Find("Inventory Pickup Actor Key"));
+		Assert.Same(m_key, Shown(0));
+		Assert.Equal(1f, m_slide.Position);
+		Engine.Run(1.5f);
+		Assert.Equal(0f, m_slide.Position);
+		Assert.Contains("got key\tTrue", SavedVars());
+	}
+}
