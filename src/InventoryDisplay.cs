@@ -487,7 +487,7 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
             Debug.Log("The item you picked up has no icon.");
         }
 
-        float scale = Mathf.Min(item.m_icon.size.x / spriteUV.size.x, item.m_icon.size.y / spriteUV.size.y);
+        float scale = item.m_icon == null ? 1f : Mathf.Min(item.m_icon.size.x / spriteUV.size.x, item.m_icon.size.y / spriteUV.size.y);
         Vector3 endScale = new Vector3(scale, scale, 1f);
 
         int targetIndex = m_displayList.FindIndex(x => x.Item == item);

@@ -216,4 +216,95 @@ public class InventoryTests
 		Assert.Equal(0f, m_slide.Position);
 		Assert.Contains("got key\tTrue", SavedVars());
 	}
+
+	[Fact]
+	public void PresentedItemWaitsForTheClickThenFliesIn()
+	{
+		ItemPresenter presenter = null;
+		Engine.Build(() =>
+		{
+			GameObject stage = Box(Go("Presenter", 0, 0, -300), 600);
+			GameObject shown = Go("Presentation", 0, 0, -300, stage);
+			presenter = Scene.Add<ItemPresenter>(stage, "m_hero", Child<Sprite>(shown), "m_itemNameText", Child<SpriteText>(shown),
+				"m_descriptionText", Child<SpriteText>(shown), "m_animation", stage.AddComponent<Animation>(), "m_presentationObject", shown,
+				"m_introAnimation", new AnimationClip("in", 0.5f), "m_outroAnimation", new AnimationClip("out", 0.5f));
+			Hotspot("Ring in shell", 0, 100, Queue("Present ring", true, go => new Action[] {
+				Scene.Add<ItemPresentationAction>(go, "m_item", m_ring, "m_getVar", m_gotRing, "m_heroUV", m_bigUV) }));
+		});
+		Engine.Frame();
+		Click(GameObject.Find("Ring in shell"));
+		Engine.Run(3f);
+		Assert.True(ItemPresenter.Showing);
+		Assert.True(presenter.m_presentationObject.activeSelf);
+		Assert.Equal("Ring", presenter.m_itemNameText.Text);
+		Assert.Null(Shown(0));
+		Click(presenter.gameObject);
+		Engine.Run(2.5f);
+		Assert.False(ItemPresenter.Showing);
+		Assert.False(presenter.m_presentationObject.activeSelf);
+		Assert.Same(m_ring, Shown(0));
+		Assert.Contains("got ring\tTrue", SavedVars());
+	}
+
+	[Fact]
+	public void ItemParadeCollectsTheItemsSetsItsVariablesAndLeaves()
+	{
+		StateBool done = Var<StateBool>("beach done");
+		GameObject scroll = null;
+		Engine.RegisterScene("Beach", () => new GameObject("Beach"));
+		Engine.Build(() =>
+		{
+			new GameObject("Lockout").AddComponent<SkippableLockout>();
+			GameObject fader = new GameObject("Fader");
+			fader.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Fade"));
+			fader.AddComponent<FullscreenFader>();
+			GameObject prefab = Engine.Prefab("Parade item");
+			prefab.AddComponent<Animation>().clip = new AnimationClip("pop", 0.3f);
+			prefab.AddComponent<BoxCollider>();
+			Scene.Add<ItemParadeItem>(prefab);
+			GameObject parade = new GameObject("Parade");
+			parade.AddComponent<Animation>().clip = new AnimationClip("unroll", 0.5f);
+			Scene.Add<ItemParade>(parade, "m_items", new[] { new ItemParadePair { item = m_key, largeSprite = m_bigUV, m_stateVariable = m_gotKey },
+				new ItemParadePair { item = m_shell, largeSprite = m_bigUV, m_stateVariable = m_gotShell } },
+				"m_itemPrefab", Scene.Add<Sprite>(prefab), "m_setToTrueWhenDone", new[] { done }, "m_exitNode", "Beach", "m_exitNodeDelay", 1f,
+				"m_children", new[] { scroll = Go("Scroll", 0, 0, 0, parade) }, "m_maxItemSpriteSize", new Vector2(100, 100), "m_appearSFX", new AudioClip[0]);
+		});
+		Engine.Frame();
+		Assert.True(scroll.activeSelf);
+		Engine.Run(2.5f);
+		Assert.True(m_gotKey.Value && m_gotShell.Value);
+		Assert.False(done.Value);
+		Engine.Run(1f);
+		Assert.Same(m_key, Shown(0));
+		Assert.Same(m_shell, Shown(1));
+		Engine.Run(2f);
+		Assert.True(done.Value);
+		Assert.Equal("Beach", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void ItemsNeedTheQueuesProfileLockAndAMissingIconIsOnlyLogged()
+	{
+		InventoryItem bare = m_key;
+		bare.m_icon = null;
+		Engine.Build(() =>
+		{
+			GameObject spot = Hotspot("Unlocked", -200, 100, Queue("Take without lock", false, go => new Action[] { Scene.Add<GetItemAction>(go, "m_item", m_ring, "m_stateVar", m_gotRing) }));
+			Scene.Set(GameObject.Find("Take without lock").GetComponent<GetItemAction>(), "m_sprite", spot.GetComponent<Sprite>());
+			spot = Hotspot("Iconless", 200, 100, Queue("Take key", true, go => new Action[] { Scene.Add<GetItemAction>(go, "m_item", m_key, "m_stateVar", m_gotKey) }));
+			Scene.Set(GameObject.Find("Take key").GetComponent<GetItemAction>(), "m_sprite", spot.GetComponent<Sprite>());
+		});
+		Engine.Frame();
+		Click(GameObject.Find("Unlocked"));
+		Engine.Run(2f);
+		Assert.False(m_gotRing.Value);
+		Assert.Contains(Engine.Log, l => l.Contains("without a profile lock"));
+		Click(GameObject.Find("Iconless"));
+		Engine.Run(3f);
+		Assert.True(m_gotKey.Value);
+		Assert.Contains(Engine.Log, l => l.Contains("has no icon"));
+		Assert.Null(GameObject.Find("Inventory Pickup Actor Key"));
+		Assert.Equal(0f, m_slide.Position);
+		Assert.Contains("got key\tTrue", SavedVars());
+	}
 }
