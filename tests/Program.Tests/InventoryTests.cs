@@ -307,4 +307,112 @@ public class InventoryTests
 		Assert.Equal(0f, m_slide.Position);
 		Assert.Contains("got key\tTrue", SavedVars());
 	}
+
+	// ---- I2 browsing ----
+
+	[Fact]
+	public void ArrowsScrollTheSlotsHoverShowsTheNameAndTheTabSlidesOnClick()
+	{
+		m_gotKey.Value = true;
+		m_gotRing.Value = true;
+		m_gotShell.Value = true;
+		m_coins.Value = 2;
+		Engine.Frame();
+		Assert.Same(m_key, Shown(0));
+		Assert.Null(m_leftArrow.GetSpriteUV());
+		Assert.Same(m_arrowUV, m_rightArrow.GetSpriteUV());
+		Click(m_rightArrow.transform.parent.gameObject);
+		Assert.Same(m_ring, Shown(0));
+		Assert.Same(m_coin, Shown(2));
+		Assert.Null(m_rightArrow.GetSpriteUV());
+		Assert.Same(m_arrowUV, m_leftArrow.GetSpriteUV());
+		Vector2 p = At(m_slots[1]);
+		Engine.MouseMove(p.x, p.y);
+		Engine.Run(0.1f);
+		Assert.Equal("Shell", m_tooltip.Text);
+		Assert.Equal(1f, m_tooltip.renderer.material.color.a);
+		Engine.MouseMove(0, 0);
+		Engine.Run(0.5f);
+		Assert.Equal("", m_tooltip.Text);
+		Click(m_tab);
+		Engine.Run(0.5f);
+		Assert.Equal(1f, m_slide.Position);
+		Click(m_tab);
+		Engine.Run(0.5f);
+		Assert.Equal(0f, m_slide.Position);
+	}
+
+	// ---- I3 using items ----
+
+	GameObject m_done, m_nope;
+
+	ActionQueue Reveal(string name, GameObject target)
+	{
+		return Queue(name, false, go => new Action[] { Show(go, target) });
+	}
+
+	void Reset()
+	{
+		m_done.SetActive(false);
+		m_nope.SetActive(false);
+		Engine.Run(2f);
+	}
+
+	GameObject ItemHotspot<T>(string name, params object[] fields) where T : ItemUser
+	{
+		GameObject spot = null;
+		Engine.Build(() =>
+		{
+			m_done = new GameObject("Done");
+			m_nope = new GameObject("Nope");
+			m_done.SetActive(false);
+			m_nope.SetActive(false);
+			spot = Hotspot(name, 0, 100, null);
+			List<object> all = new List<object>(fields) { "m_info", new[] { new LinkedBool { val = true } },
+				"m_actionQueue", Reveal("Right", m_done), "m_wrongItemActionQueue", Reveal("Wrong", m_nope) };
+			Scene.Add<T>(spot, all.ToArray());
+		});
+		m_gotKey.Value = true;
+		m_gotRing.Value = true;
+		Engine.Frame();
+		return spot;
+	}
+
+	[Fact]
+	public void ItemDroppedOnAnItemClickLauncherRunsTheRightOrWrongQueueOrFliesBack()
+	{
+		GameObject door = ItemHotspot<ItemClickLauncher>("Door", "m_item", m_key);
+		Engine.Run(0.5f);
+		Assert.Equal(1f, m_slide.Position);
+		Drag(m_slots[0], door);
+		Assert.True(m_done.activeSelf);
+		Assert.False(m_nope.activeSelf);
+		Assert.Null(InventoryDisplay.CurrentlySelectedItem);
+		Assert.False(m_held.activeSelf);
+		Assert.Null(GameObject.Find("Inventory Pickup Actor Key"));
+		Reset();
+		Drag(m_slots[1], door);
+		Assert.True(m_nope.activeSelf);
+		Assert.False(m_done.activeSelf);
+		Assert.NotNull(GameObject.Find("Inventory Pickup Actor Ring"));
+		Reset();
+		Drag(m_slots[1], Go("Nowhere", 0, 300, 0));
+		Assert.NotNull(GameObject.Find("Inventory Pickup Actor Ring"));
+		Assert.Null(Shown(1));
+		Engine.Run(1.5f);
+		Assert.Same(m_ring, Shown(1));
+		Assert.False(m_nope.activeSelf || m_done.activeSelf);
+	}
+
+	[Fact]
+	public void ItemClickMultiplexerTakesItsSpecialItemAndRefusesOthers()
+	{
+		GameObject altar = ItemHotspot<ItemClickMultiplexer>("Altar", "m_specialItem", m_ring, "m_acceptedItems", new List<InventoryItem>());
+		Drag(m_slots[0], altar);
+		Assert.True(m_nope.activeSelf);
+		Reset();
+		Drag(m_slots[1], altar);
+		Assert.True(m_done.activeSelf);
+		Assert.False(m_nope.activeSelf);
+	}
 }
