@@ -8,6 +8,7 @@ public class Mover : MonoBehaviour {
 	private float moveEndTime;
 	private callbackDelegate callback;
 	public bool isMoving;
+	private bool moveLocal;
    
     public IEnumerator  MoveTo ( Vector3 point, float time, bool localSpace ) {
 		yield return StartCoroutine (MoveTo(point, time, null, localSpace));
@@ -20,6 +21,7 @@ public class Mover : MonoBehaviour {
         isMoving        = true;
         moveStartPoint  = localSpace ? transform.localPosition : transform.position;
         moveEndPoint    = point;
+        moveLocal       = localSpace;
         moveStartTime   = Time.time;
         moveEndTime     = moveStartTime + time;
         float u = 0;
@@ -59,6 +61,7 @@ public class Mover : MonoBehaviour {
     public IEnumerator DelayedMoveTo(Vector3 point, float time, float delayTime, AudioClip moveSound, bool localSpace) {
         isMoving = true;
         moveEndPoint = point;
+        moveLocal = localSpace;
         yield return new WaitForSeconds(delayTime);
         yield return StartCoroutine(MoveTo(point, time, moveSound, localSpace));
     }
@@ -66,7 +69,7 @@ public class Mover : MonoBehaviour {
     public void FinishMovement() {
         if (isMoving) {
             isMoving = false;
-            transform.position = moveEndPoint;
+            if (moveLocal) transform.localPosition = moveEndPoint; else transform.position = moveEndPoint;
         }
     }
 

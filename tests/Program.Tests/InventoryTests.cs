@@ -415,4 +415,16 @@ public class InventoryTests
 		Assert.True(m_done.activeSelf);
 		Assert.False(m_nope.activeSelf);
 	}
+
+	[Fact]
+	public void CuttingAMoveShortPutsTheObjectAtItsEndInTheMovesOwnSpace()
+	{
+		Mover gem = Go("Gem", 100, 0, 0, Go("Bucket", 100, 0, 0)).AddComponent<Mover>();
+		gem.StartCoroutine(gem.DelayedMoveTo(new Vector3(10, 0, 0), 0.3f, 0.5f, true));
+		Engine.Frame();
+		gem.FinishMovement();
+		Assert.Equal(new Vector3(110, 0, 0), gem.transform.position);
+		Engine.Run(0.6f);
+		Assert.Equal(new Vector3(110, 0, 0), gem.transform.position);
+	}
 }
