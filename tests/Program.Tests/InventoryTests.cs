@@ -351,7 +351,7 @@ public class InventoryTests
 		return Queue(name, false, go => new Action[] { Show(go, target) });
 	}
 
-	void Reset()
+	void PutBack()
 	{
 		m_done.SetActive(false);
 		m_nope.SetActive(false);
@@ -390,12 +390,12 @@ public class InventoryTests
 		Assert.Null(InventoryDisplay.CurrentlySelectedItem);
 		Assert.False(m_held.activeSelf);
 		Assert.Null(GameObject.Find("Inventory Pickup Actor Key"));
-		Reset();
+		PutBack();
 		Drag(m_slots[1], door);
 		Assert.True(m_nope.activeSelf);
 		Assert.False(m_done.activeSelf);
 		Assert.NotNull(GameObject.Find("Inventory Pickup Actor Ring"));
-		Reset();
+		PutBack();
 		Drag(m_slots[1], Go("Nowhere", 0, 300, 0));
 		Assert.NotNull(GameObject.Find("Inventory Pickup Actor Ring"));
 		Assert.Null(Shown(1));
@@ -410,7 +410,7 @@ public class InventoryTests
 		GameObject altar = ItemHotspot<ItemClickMultiplexer>("Altar", "m_specialItem", m_ring, "m_acceptedItems", new List<InventoryItem>());
 		Drag(m_slots[0], altar);
 		Assert.True(m_nope.activeSelf);
-		Reset();
+		PutBack();
 		Drag(m_slots[1], altar);
 		Assert.True(m_done.activeSelf);
 		Assert.False(m_nope.activeSelf);
