@@ -1,0 +1,315 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Valrilia, its high scores, the credits, the concept-art gallery and the cheat console (jobs V1-V5).</summary>
+public class ExtrasTests
+{
+	static Camera s_cam;
+	static SystemGUI s_gui;
+
+	// What the title init prefabs leave standing (kept across loads): a camera with HybridInput, the state manager,
+	// the lockout, the fader, a minimal SystemGUI with the menus these jobs use, and a chosen profile; and a title node.
+	static void World(params string[] bools)
+	{
+		Scene.Fresh();
+		Engine.Build(() =>
+		{
+			s_cam = Scene.Add<Camera>(Kept("Camera"), "orthographicSize", 384f);
+			s_cam.transform.position = new Vector3(0, 0, -500);
+			s_cam.gameObject.AddComponent<HybridInput>();
+			StateVariable[] all = bools.Select(Var<StateBool>).Concat(new StateVariable[] { Var<StateInt>("seed"), Var<StateString>("location") }).ToArray();
+			Scene.Add<StateManager>(Kept("State"), "m_allVars", all, "m_profileHOSeedVar", all[all.Length - 2], "m_profileLocationVar", all[all.Length - 1]);
+			GameObject lockout = Kept("Lockout");
+			lockout.AddComponent<SkippableLockout>();
+			Blocker(lockout);
+			Rend(Kept("Fader")).gameObject.AddComponent<FullscreenFader>();
+			s_gui = Scene.Add<SystemGUI>(Kept("SystemGUI"), "m_guiSkin", new GUISkin(), "m_inputBlocker", Blocker(new GameObject("Blocker")));
+			s_gui.m_inputBlocker.transform.parent = s_gui.transform;
+			Button(Menu("valriliaChoice"), "Play", "");
+			SystemGUIMenu ingame = Menu("ingame");
+			Button(ingame, "Resume", "");
+			Scene.Add<ExitValriliaButton>(Child(s_gui.gameObject, "Quit Valrilia"), "m_menu", new SystemGUIMenuSignup { menu = ingame, drawOrder = 1 });
+			Button(Menu("ingamePostValrilia"), "Continue", "");
+			Scene.Add<ValriliaHighScoreDisplay>(Child(s_gui.gameObject, "High scores"), "m_area", Area(), "m_valriliaNodeName", "Valrilia");
+			Scene.Add<Node>("Title", "m_titleInitOnly", true, "m_sceneHasGUI", false);
+		});
+		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann");
+	}
+
+	static GameObject Kept(string name)
+	{
+		GameObject g = new GameObject(name);
+		g.AddComponent<DontDestroyOnLoad>();
+		return g;
+	}
+
+	static Collider Blocker(GameObject g)
+	{
+		g.layer = 2;
+		g.transform.position = new Vector3(0, 0, -100);
+		BoxCollider c = g.AddComponent<BoxCollider>();
+		c.size = new Vector3(4000, 4000, 1);
+		return c;
+	}
+
+	static Renderer Rend(GameObject g)
+	{
+		Renderer r = g.AddComponent<MeshRenderer>();
+		r.material = new Material((Shader)null);
+		return r;
+	}
+
+	static ScriptableRect Area()
+	{
+		ScriptableRect r = ScriptableObject.CreateInstance<ScriptableRect>();
+		r.x = 312; r.y = 100; r.width = 400; r.height = 600;
+		return r;
+	}
+
+	static SystemGUIMenu Menu(string mode)
+	{
+		return Scene.Add<SystemGUIMenu>(Child(s_gui.gameObject, mode), "m_menuName", mode, "m_area", Area());
+	}
+
+	static void Button(SystemGUIMenu menu, string label, string push)
+	{
+		TaggedText text = ScriptableObject.CreateInstance<TaggedText>();
+		text.text = label;
+		Scene.Add<StateChangeButton>(Child(menu.gameObject, label), "m_buttonLabel", text, "m_statePushed", push,
+			"m_menu", new SystemGUIMenuSignup { menu = menu });
+	}
+
+	static StateBool Bool(string name)
+	{
+		return (StateBool)StateManager.FindVariable(name);
+	}
+
+	static T Var<T>(string name) where T : StateVariable
+	{
+		T v = ScriptableObject.CreateInstance<T>();
+		v.name = name;
+		return v;
+	}
+
+	static GameObject Child(GameObject parent, string name, float x = 0, float y = 0)
+	{
+		GameObject g = new GameObject(name);
+		g.transform.parent = parent.transform;
+		g.transform.localPosition = new Vector3(x, y, 0);
+		return g;
+	}
+
+	static GameObject Box(string name, float x, float y, float size, GameObject parent = null)
+	{
+		GameObject g = parent != null ? Child(parent, name, x, y) : new GameObject(name);
+		g.transform.position = new Vector3(x, y, 0);
+		g.AddComponent<BoxCollider>().size = new Vector3(size, size, 1);
+		return g;
+	}
+
+	static void ClickAt(Vector3 world)
+	{
+		Vector3 p = s_cam.WorldToScreenPoint(world);
+		Engine.Click(p.x, Screen.height - p.y);
+	}
+
+	static bool Drawn(string text)
+	{
+		return Engine.FindControl(text) != null;
+	}
+
+	// ---- V1: Valrilia ----
+
+	static ValriliaToast Toast(string name)
+	{
+		GameObject g = new GameObject(name);
+		return Scene.Add<ValriliaToast>(g, "m_background", Rend(g), "m_text", new Renderer[0], "m_textColor", new Gradient(), "m_textColorPeriod", 1f);
+	}
+
+	static Number3D Digits(string name)
+	{
+		GameObject plackard = Engine.Prefab("Digit");
+		Rend(plackard);
+		return Scene.Add<Number3D>(name, "plackardMesh", plackard.transform, "initialDisplay", "");
+	}
+
+	static GameObject Fx(string name)
+	{
+		GameObject g = Engine.Prefab(name);
+		Rend(g);
+		g.AddComponent<Animation>().clip = new AnimationClip("show", 1f);
+		Scene.Add<ParticleSystemGroup>(g, "m_systems", new ParticleSystem[0]);
+		return g;
+	}
+
+	static Gem GemPrefab(int type)
+	{
+		GameObject g = Engine.Prefab("Gem " + type);
+		g.AddComponent<SphereCollider>().radius = 20;
+		g.AddComponent<Mover>();
+		GameObject fx = Child(g, "Sparkle");
+		fx.AddComponent<ParticleEmitter>();
+		fx.AddComponent<ParticleRenderer>();
+		return Scene.Add<Gem>(g, "type", type, "m_normalRenderer", Child(g, "Normal"), "m_burntRenderer", Child(g, "Burnt"), "m_burnTime", 6f,
+			"m_fireParticles", Child(g, "Fire").AddComponent<ParticleSystem>(), "m_pureParticles", new ParticleSystem[0], "m_matchable", true, "m_normalSpawn", type != 4);
+	}
+
+	static Bucket MakeBucket(string name, float x)
+	{
+		GameObject b = Box(name, x, 0, 150);
+		GameObject ice = Child(b, "Ice");
+		Sprite iceSprite = ice.AddComponent<Sprite>();
+		iceSprite.renderer.enabled = false;
+		SpriteUV[] cracks = { ScriptableObject.CreateInstance<SpriteUV>(), ScriptableObject.CreateInstance<SpriteUV>() };
+		return Scene.Add<Bucket>(b, "m_gemParent", Child(b, "Gems").transform, "m_fireParticles", new[] { Child(b, "Fire").AddComponent<ParticleSystem>() },
+			"m_frozenSprite", iceSprite, "m_frozenSpriteUVs", cracks);
+	}
+
+	static ValriliaManager s_valrilia;
+	static ValriliaTutorial s_tutorial;
+
+	// The Valrilia scene as its file holds it: a node, the table with a central bucket and two outer ones, the gem prefabs,
+	// indicator, mojo meter, clock, toasts, trophy presenter, tutorial pages, the adversary's claws and bomb,
+	// and the menu button. The adversary wakes at m_adversaryWakeScore and each hazard from its own score.
+	static void ValriliaScene(params object[] fields)
+	{
+		Engine.RegisterScene("Valrilia", () =>
+		{
+			Scene.Add<Node>("Valrilia", "m_sceneHasGUI", false);
+			Scene.Add<SpecialFX>("SpecialFX");
+			GameObject indicator = new GameObject("Indicator");
+			GameObject bar = new GameObject("Mojo add");
+			Rend(bar);
+			GameObject page1 = new GameObject("Page 1"), page2 = new GameObject("Page 2");
+			GameObject tutorial = new GameObject("Tutorial");
+			s_tutorial = Scene.Add<ValriliaTutorial>(tutorial, "m_pages", new[] { page1, page2 });
+			page1.transform.parent = page2.transform.parent = tutorial.transform;
+			TutorialButton(page1, "Next", "m_nextPage");
+			TutorialButton(page2, "Play", "m_endTutorial");
+			tutorial.SetActive(false);
+			GameObject cont = Box("Continue", 0, 0, 1000);
+			cont.transform.position = new Vector3(0, 0, -50);
+			Sprite trophy = new GameObject("Trophy").AddComponent<Sprite>();
+			GameObject claw1 = new GameObject("Freezer"), claw2 = new GameObject("Flamer");
+			GameObject menuButton = Box("Menu button", 450, 330, 60);
+			Rend(menuButton);
+			menuButton.AddComponent<MenuButton>();
+			menuButton.AddComponent<FadingButton3DValriliaOverride>();
+			s_valrilia = Scene.Add<ValriliaManager>("Valrilia", "m_centralBucket", MakeBucket("Centre", 0),
+				"m_buckets", new[] { MakeBucket("West", -250), MakeBucket("East", 250) },
+				"m_gemPrefabs", Enumerable.Range(0, 5).Select(GemPrefab).ToArray(), "m_initialGems", 3,
+				"m_indicator", Scene.Add<Indicator>(indicator, "arrowGraphic", Child(indicator, "Arrow"), "bucketGlow", Child(indicator, "Glow"),
+					"bigBucketGlow", Child(indicator, "Big glow"), "pipGlow", Child(indicator, "Pip")),
+				"m_mojoMeter", Scene.Add<MojoMeterDisplay>("Mojo meter", "m_fullBar", new GameObject("Mojo full"), "m_addBar", bar, "m_addColor", new Gradient(),
+					"m_normalParticlePrefab", Fx("Mojo normal").GetComponent<ParticleSystemGroup>(), "m_pureParticlePrefab", Fx("Mojo pure").GetComponent<ParticleSystemGroup>(),
+					"m_superParticlePrefab", Fx("Mojo super").GetComponent<ParticleSystemGroup>(), "m_superPureParticlePrefab", Fx("Mojo super pure").GetComponent<ParticleSystemGroup>()),
+				"m_mojoModeEffect", Scene.Add<MojoModeEffect>("Mojo effect", "m_animations", new Animation[0]),
+				"m_mojoSelectorPrefab", Fx("Selector"), "m_mojoSelectionSfx", new AudioClip[3], "m_mojoActiveTime", 10f, "m_mojoDecayMin", 0f, "m_mojoDecayMax", 0f, "m_mojoDecayMaxRound", 1,
+				"m_normalMojoBonus", 0.1f, "m_superMojoBonus", 0.2f, "m_pureMojoMultiplier", 2f, "m_pointsPerGem", 100f, "m_pointsPerSuperGem", 300f,
+				"m_pureScoreMultiplier", 2f, "m_flamingScoreMultiplier", 2f, "m_timeLimit", 100f, "m_timeGainedPerLevel", 30f, "m_speedBonuses", new TimeBonus[0],
+				"m_speedBonusToast", Toast("Speed toast"), "m_speedBonusText", new GameObject("Speed").AddComponent<SpriteText>(),
+				"m_timeDisplay", Digits("Clock"), "m_timeLowSounds", new AudioClip[4], "m_timeAddedToast", Toast("Time toast"),
+				"m_timeAddedText", new GameObject("Time added").AddComponent<SpriteText>(), "m_levelClearToast", Toast("Clear toast"),
+				"m_levelClearText", new GameObject("Level clear").AddComponent<LevelClearText>(), "m_roundEndCollectTime", 0.1f,
+				"m_pureMatchPrefab", Fx("Pure match"), "m_superMatchPrefab", Fx("Super match"),
+				"m_trophyPresenter", Scene.Add<ValriliaTrophyPresenter>("Trophies", "m_continueCollider", cont, "m_trophySprite", trophy),
+				"m_tutorial", s_tutorial, "m_showedTutorialVar", Bool("showedTutorial"), "m_showedMojoTutorialVar", Bool("showedMojo"),
+				"m_mojoTutorial", Scene.Add<ActionQueue>("Mojo tutorial", "m_actions", new ActionQueueElement[0]),
+				"m_adversaryWakeScore", 1000000, "m_canFreezeScore", 1000000, "m_canIgniteScore", 1000000, "m_canBombScore", 1000000,
+				"m_freezer", Scene.Add<RobotClaw>(claw1, "m_joints", new RobotClawJoint[0]), "m_flamer", Scene.Add<RobotClaw>(claw2, "m_joints", new RobotClawJoint[0]),
+				"m_bomb", new GameObject("Bomb").AddComponent<Bomb>(), "m_table", new GameObject("Table"), "m_gears", new GameObject[0],
+				"m_tableAccelerationCurve", new AnimationCurve(), "m_tableRotateSpeedMaxRounds", 1, "m_exitNode", "Harbour");
+			Scene.Set(s_valrilia, fields);
+			Number3D total = Digits("Score");
+			Scene.Set(s_valrilia.GetComponent<ScoreDisplay>(), "totalDisplay", total, "prizePrefab", Chunk("Prize"), "penaltyPrefab", Chunk("Penalty"),
+				"countSpeed", 10f, "m_trophyScores", new int[0], "m_gotTrophyVars", new StateBool[0]);
+		});
+	}
+
+	static ScoreChunk Chunk(string name)
+	{
+		GameObject g = Fx(name);
+		return Scene.Add<ScoreChunk>(g, "m_number3D", Digits(name + " digits"));
+	}
+
+	static void TutorialButton(GameObject page, string name, string kind)
+	{
+		GameObject b = Box(name, 0, -200, 100, page);
+		b.transform.position = new Vector3(0, -200, -60);
+		Scene.Add<ValriliaTutorialButton>(b, kind, true, "m_tutorial", page.transform.parent.GetComponent<ValriliaTutorial>(), "m_sprite", b.AddComponent<Sprite>());
+	}
+
+	[Fact]
+	public void ValriliaIsPlayedByClicksAndItsFinalScoreIsSavedAndShown()
+	{
+		World("showedTutorial", "showedMojo");
+		ValriliaScene();
+		Engine.RegisterScene("Harbour", () =>
+		{
+			Scene.Add<Node>("Harbour");
+			Scene.Add<FinalScoreToast>("Final score", "m_toast", Toast("Final toast"), "m_scoreText", new GameObject("Final").AddComponent<SpriteText>());
+		});
+		Node.LoadNode("Valrilia");
+		Engine.Run(1f);
+		Assert.True(Drawn("Play"));
+		Engine.ClickControl("Play");
+		Engine.Run(1f);
+		Assert.True(s_tutorial.gameObject.activeSelf);
+		ClickAt(new Vector3(0, -200, -60));
+		ClickAt(new Vector3(0, -200, -60));
+		Assert.False(s_tutorial.gameObject.activeSelf);
+		Assert.True(Bool("showedTutorial").Value);
+		Engine.Run(3f);
+		Assert.Equal(ValriliaGameState.SelectBucket, s_valrilia.GameState);
+
+		// Three gems of one kind lie two in one bucket, one in the other. Clicking the pair pours it into the centre;
+		// each gem clicked there goes to the bucket the indicator points at, round the table.
+		Bucket centre = s_valrilia.CentralBucket, pair = Outer().First(b => b.Gems.Count == 2), single = pair.nextBucket;
+		ClickAt(pair.transform.position);
+		Engine.Run(1f);
+		Assert.Equal(2, centre.Gems.Count);
+		Assert.Equal(ValriliaGameState.SelectGem, s_valrilia.GameState);
+		Assert.Same(single, ((Indicator)Object.FindObjectOfType(typeof(Indicator))).CurrentBucket);
+		ClickAt(centre.Gems[0].transform.position);
+		Engine.Run(1f);
+		Assert.Equal(2, single.Gems.Count);
+		ClickAt(centre.Gems[0].transform.position);
+		Engine.Run(1f);
+		Assert.Equal(ValriliaGameState.SelectBucket, s_valrilia.GameState);
+		Assert.Single(pair.Gems);
+		// A lone gem clicked moves on to the next bucket: three alike there make a pure match, scored and replaced by a super gem.
+		ClickAt(pair.transform.position);
+		Engine.Run(2.5f);
+		Assert.Equal("600", s_valrilia.GetComponent<ScoreDisplay>().totalDisplay.display);
+		Assert.NotNull(GameObject.Find("Pure match(Clone)"));
+
+		// The board is cleared, time is added and the next round is laid out; the clock stands while the menu is open.
+		Engine.Run(12f);
+		Assert.Equal(3, s_valrilia.TotalGemCount);
+		Assert.Equal(ValriliaGameState.SelectBucket, s_valrilia.GameState);
+		ClickAt(new Vector3(450, 330, 0));
+		Engine.Run(1f);
+		Number3D clock = GameObject.Find("Clock").GetComponent<Number3D>();
+		string shown = clock.display;
+		Engine.Run(3f);
+		Assert.Equal(shown, clock.display);
+
+		// "Quit Valrilia" saves the score and leaves for the exit node, where the final score is shown until the menu is closed.
+		Engine.ClickControl("Quit Valrilia");
+		Engine.Run(2f);
+		Assert.Equal("Harbour", Application.loadedLevelName);
+		Assert.Equal(new[] { "Ann\t600" }, File.ReadAllLines(Paths.GameAppDataPath + "zemscore.txt"));
+		Assert.Equal("600", GameObject.Find("Final").GetComponent<SpriteText>().Text);
+		Assert.True(GameObject.Find("Final toast").GetComponent<ValriliaToast>().Show);
+		Engine.ClickControl("Continue");
+		Engine.Run(1f);
+		Assert.False(GameObject.Find("Final toast").GetComponent<ValriliaToast>().Show);
+	}
+
+	static Bucket[] Outer()
+	{
+		return Object.FindObjectsOfType(typeof(Bucket)).Cast<Bucket>().Where(b => b != s_valrilia.CentralBucket).ToArray();
+	}
+}
