@@ -14,6 +14,7 @@ namespace UnityEngine
 			public string Text { get; internal set; }
 			public Rect Rect { get; internal set; }
 			public object Value { get; internal set; }
+			public Color Color { get; internal set; }
 			public override string ToString() { return Kind + " \"" + Text + "\" " + Rect + (Value != null ? " = " + Value : ""); }
 		}
 

@@ -109,7 +109,7 @@ namespace UnityEngine
 			Vector3 b = matrix.MultiplyPoint3x4(new Vector3(r.xMax + s_origin.x, r.yMax + s_origin.y, 0f));
 			s_controls.Add(new Engine.Control
 			{
-				Kind = kind, Text = text ?? "", Value = value,
+				Kind = kind, Text = text ?? "", Value = value, Color = color,
 				Rect = new Rect(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Abs(b.x - a.x), Mathf.Abs(b.y - a.y))
 			});
 			return id;

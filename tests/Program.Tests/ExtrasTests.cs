@@ -27,6 +27,7 @@ public class ExtrasTests
 			Rend(Kept("Fader")).gameObject.AddComponent<FullscreenFader>();
 			s_gui = Scene.Add<SystemGUI>(Kept("SystemGUI"), "m_guiSkin", new GUISkin(), "m_inputBlocker", Blocker(new GameObject("Blocker")));
 			s_gui.m_inputBlocker.transform.parent = s_gui.transform;
+			Button(Menu("main"), "High Scores", "valrilia");
 			Button(Menu("valriliaChoice"), "Play", "");
 			SystemGUIMenu ingame = Menu("ingame");
 			Button(ingame, "Resume", "");
@@ -311,5 +312,35 @@ public class ExtrasTests
 	static Bucket[] Outer()
 	{
 		return Object.FindObjectsOfType(typeof(Bucket)).Cast<Bucket>().Where(b => b != s_valrilia.CentralBucket).ToArray();
+	}
+
+	// ---- V2: high scores ----
+
+	[Fact]
+	public void HighScoresShowTheTopTenAndTheProfilesBestThenPlayOrGoBack()
+	{
+		World();
+		string[] others = { "Bo", "Cy", "Di", "Ed", "Flo", "Gus", "Hal", "Ida", "Jo", "Kit" };
+		File.WriteAllLines(Paths.GameAppDataPath + "zemscore.txt", others.Select((n, i) => n + "\t" + (1000 - 90 * i)).Concat(new[] { "Ann\t50", "Zed\t10" }));
+		Engine.RegisterScene("Valrilia", () => Scene.Add<Node>("Valrilia node"));
+		Engine.Frame();
+		SystemGUI.StartMainMenu();
+		Engine.Run(1f);
+		Engine.ClickControl("High Scores");
+		Engine.Run(1f);
+		Assert.True(others.All(Drawn));
+		Assert.Equal(Color.yellow, Engine.FindControl("Ann").Color);
+		Assert.Equal(Color.yellow, Engine.FindControl("50").Color);
+		Assert.Equal(Color.white, Engine.FindControl("Bo").Color);
+		Assert.False(Drawn("Zed"));
+		Engine.ClickControl("Back");
+		Engine.Run(1f);
+		Assert.Equal("main", SystemGUI.GetCurrentMode());
+		Engine.ClickControl("High Scores");
+		Engine.Run(1f);
+		Engine.ClickControl("Play Valrilia 2");
+		Engine.Run(2f);
+		Assert.Equal("Valrilia", Application.loadedLevelName);
+		Assert.False(SystemGUI.IsOpen);
 	}
 }
