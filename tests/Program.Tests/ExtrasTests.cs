@@ -87,7 +87,7 @@ public class ExtrasTests
 		return (StateBool)StateManager.FindVariable(name);
 	}
 
-	static T Var<T>(string name) where T : StateVariable
+	static T Var<T>(string name) where T : ScriptableObject
 	{
 		T v = ScriptableObject.CreateInstance<T>();
 		v.name = name;
@@ -342,5 +342,36 @@ public class ExtrasTests
 		Engine.Run(2f);
 		Assert.Equal("Valrilia", Application.loadedLevelName);
 		Assert.False(SystemGUI.IsOpen);
+	}
+
+	// ---- V3: credits ----
+
+	[Fact]
+	public void CreditsRollWithTheCollectorsLineByOptionThenLeaveThroughWhite()
+	{
+		World("spoilers");
+		OptionBool ce = Var<OptionBool>("ce");
+		Engine.RegisterScene("Credits", () => Scene.Add<Credits>("Credits", "m_exitToLevel", "Title", "m_skin", new GUISkin(), "m_fadeTime", 0.2f,
+			"m_baseDelay", 0.5f, "m_perNameDelay", 0.1f, "m_betweenEntryDelay", 0.1f, "m_initialWait", 0.5f, "m_showSpoilerCreditsVar", Bool("spoilers"), "m_showCESubtitleVar", ce));
+		Engine.RegisterScene("Title", () => Scene.Add<Node>("Title node", "m_titleInitOnly", true));
+		Node.LoadNode("Credits");
+		Engine.Run(1f);
+		Assert.True(Drawn("Empress of the Deep 3") && Drawn("Legacy of the Phoenix"));
+		Assert.False(Drawn("Collector's Edition"));
+		Engine.Set(ce, "m_value", true);
+		Engine.Frame();
+		Assert.True(Drawn("Collector's Edition"));
+		Engine.Run(1f);
+		Assert.True(Drawn("Northgate Studio"));
+		Assert.False(Drawn("Empress of the Deep 3"));
+		bool white = false, thanks = false;
+		for (int i = 0; i < 30 * 40 && Application.loadedLevelName != "Title"; i++)
+		{
+			Engine.Frame();
+			thanks |= Drawn("Mr. Pickering (for the coffee)");
+			white |= FullscreenFader.Visible && GameObject.Find("Fader").renderer.material.color == Color.white;
+		}
+		Assert.True(thanks && white);
+		Assert.Equal("Title", Application.loadedLevelName);
 	}
 }
