@@ -374,4 +374,100 @@ public class ExtrasTests
 		Assert.True(thanks && white);
 		Assert.Equal("Title", Application.loadedLevelName);
 	}
+
+	// ---- V4: concept-art gallery ----
+
+	static SpriteUV UV(float w, float h)
+	{
+		Atlas atlas = ScriptableObject.CreateInstance<Atlas>();
+		atlas.texture = new Texture2D((int)w, (int)h);
+		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
+		uv.atlas = atlas;
+		uv.size = new Vector2(w, h);
+		return uv;
+	}
+
+	static Sprite SpriteAt(string name, float x, float y, float z = 0, SpriteUV uv = null)
+	{
+		GameObject g = Box(name, x, y, 80);
+		g.transform.position = new Vector3(x, y, z);
+		return Scene.Add<Sprite>(g, "m_spriteUV", uv);
+	}
+
+	static Sprite PageButton(string name, float x, float y, ArtGalleryButtonMode mode)
+	{
+		Sprite s = SpriteAt(name, x, y, -20);
+		Scene.Add<ArtGalleryButton>(s.gameObject, "m_mode", mode);
+		return s;
+	}
+
+	[Fact]
+	public void TheGalleryShowsUnlockedArtLargeAndPagesAndGivesTheHintForALockedTrophy()
+	{
+		World("trophy 1", "trophy 2");
+		Bool("trophy 1").Value = true;
+		foreach (int i in new[] { 1, 2, 7, 8 })
+			Engine.RegisterResource("Concept Art/ce concept " + i, new Texture2D(800, 600) { name = "concept " + i });
+		ActionQueue open = null;
+		GameObject large = null;
+		ArtGalleryThumbnail[] thumbs = null;
+		ValriliaToast toast = null;
+		Engine.Build(() =>
+		{
+			thumbs = new[] { -150f, 150f }.Select((x, i) =>
+			{
+				GameObject t = Box("Thumb " + i, x, 0, 100);
+				t.AddComponent<MeshFilter>();
+				return Scene.Add<ArtGalleryThumbnail>(t, "m_graphic", Rend(t), "m_index", i, "m_meshMaker", t.AddComponent<RoundRectMeshMaker>(), "m_auxRenderers", new Renderer[0]);
+			}).ToArray();
+			large = new GameObject("Large view");
+			GameObject mesh = Child(large, "Large mesh");
+			Rend(mesh);
+			large.SetActive(false);
+			TaggedText hint = ScriptableObject.CreateInstance<TaggedText>();
+			hint.text = "Score 5000 in Valrilia to unlock";
+			ArtGallery gallery = Scene.Add<ArtGallery>("Gallery", "m_largeTrophySprite", SpriteAt("Large trophy", 0, 200, 0), "m_largeTrophyUVs", new[] { UV(200, 200), UV(200, 200) },
+				"m_smallTrophies", new[] { SpriteAt("Small 1", -300, -300, 0, UV(50, 50)), SpriteAt("Small 2", 300, -300, 0, UV(50, 50)) },
+				"m_trophyVars", new[] { Bool("trophy 1"), Bool("trophy 2") }, "m_black", Rend(new GameObject("Black")).gameObject,
+				"m_projectorSfx", new GameObject("Projector").AddComponent<AudioSource>(), "m_projectorGlow", Rend(new GameObject("Glow")),
+				"m_thumbnails", thumbs, "m_largeView", large, "m_largeViewMesh", mesh,
+				"m_pageLeftButton", PageButton("Left", -400, -100, ArtGalleryButtonMode.Prev), "m_pageRightButton", PageButton("Right", 400, -100, ArtGalleryButtonMode.Next),
+				"m_pageDownButton", PageButton("Down", 0, -250, ArtGalleryButtonMode.Back), "m_largePageLeftButton", PageButton("Large left", -400, 250, ArtGalleryButtonMode.Prev),
+				"m_largePageRightButton", PageButton("Large right", 400, 250, ArtGalleryButtonMode.Next), "m_largePageDownButton", PageButton("Large down", 0, 320, ArtGalleryButtonMode.Back),
+				"m_pageLeftUV", UV(40, 40), "m_pageRightUV", UV(40, 40), "m_pageDownUV", UV(40, 40),
+				"m_unlockToast", toast = Toast("Unlock toast"), "m_unlockToastText", new GameObject("Unlock text").AddComponent<SpriteText>(), "m_unlockText", new[] { hint, hint });
+			GameObject q = new GameObject("Open gallery");
+			open = Scene.Add<ActionQueue>(q, "m_actions", new ActionQueueElement[] { Scene.Add<ArtGalleryAction>(q, "m_galleryIndex", 0) });
+		});
+		Engine.Frame();
+		open.Play();    // as the trophy case's click launcher does
+		Engine.Run(1.5f);
+		Assert.True(thumbs.All(t => t.GetComponent<Renderer>().enabled));
+		Assert.Equal("concept 1", thumbs[0].GetComponent<Renderer>().material.mainTexture.name);
+		Assert.Equal("concept 2", thumbs[1].Texture.name);
+
+		ClickAt(new Vector3(-150, 0, 0));
+		Engine.Frame();
+		Renderer view = large.transform.GetChild(0).renderer;
+		Assert.True(large.activeSelf);
+		Assert.Equal("concept 1", view.material.mainTexture.name);
+		Assert.Equal(new Vector3(800, 600, 1), view.transform.localScale);
+		ClickAt(new Vector3(400, 250, 0));
+		Assert.Equal("concept 2", view.material.mainTexture.name);
+		ClickAt(new Vector3(-400, 250, 0));
+		Assert.Equal("concept 1", view.material.mainTexture.name);
+		ClickAt(new Vector3(0, 320, 0));
+		Assert.False(large.activeSelf);
+
+		// The next trophy is locked: the gallery puts the art away and shows how to unlock it.
+		ClickAt(new Vector3(400, -100, 0));
+		Engine.Run(2.5f);
+		Assert.True(toast.Show);
+		Assert.Equal("Score 5000 in Valrilia to unlock", GameObject.Find("Unlock text").GetComponent<SpriteText>().Text);
+		Assert.True(thumbs.All(t => !t.GetComponent<Renderer>().enabled));
+		ClickAt(new Vector3(0, -250, 0));
+		Engine.Run(1.5f);
+		Assert.False(toast.Show);
+		Assert.False(GameObject.Find("Black").renderer.enabled);
+	}
 }
