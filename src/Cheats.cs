@@ -601,7 +601,7 @@ public class Cheats : MonoBehaviour
 			{
 				disqualified = true;
 			}
-			else if(n.Location == null && m_dagLoc.Length > 1)
+			else if(n.Location == null && m_dagLoc.Length > 0)
 			{
 				disqualified = true;
 			}
@@ -609,7 +609,7 @@ public class Cheats : MonoBehaviour
 			{
 				disqualified = true;
 			}
-			else if(!n.Vars.Exists(s => s.ToLower().Contains(m_dagVar.ToLower())))
+			else if(m_dagVar.Length > 0 && !n.Vars.Exists(s => s.ToLower().Contains(m_dagVar.ToLower())))
 			{
 				disqualified = true;
 			}

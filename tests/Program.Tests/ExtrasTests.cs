@@ -470,4 +470,110 @@ public class ExtrasTests
 		Assert.False(toast.Show);
 		Assert.False(GameObject.Find("Black").renderer.enabled);
 	}
+
+	// ---- V5: cheat console ----
+
+	static void Keys(string word)
+	{
+		foreach (char c in word.ToUpper())
+			Engine.Key((KeyCode)System.Enum.Parse(typeof(KeyCode), c.ToString()));
+	}
+
+	static void TypeInto(int textField, string text)
+	{
+		Engine.Control field = Engine.Controls.Where(c => c.Kind == "TextField").ElementAt(textField);
+		Engine.MouseDown(field.Rect.x + 2, field.Rect.y + 2);
+		Engine.Frame();
+		Engine.Type(text);
+		Engine.Frame();
+	}
+
+	static void ClickBefore(string label)
+	{
+		int i = Engine.Controls.ToList().FindIndex(c => c.Text == label);
+		Engine.Control c = Engine.Controls[i - 1];
+		Engine.Click(c.Rect.x + 2, c.Rect.y + 2);
+	}
+
+	[Fact]
+	public void TheCheatConsoleEditsSavesAndLoadsStateTeleportsCompletesChallengesAndFastForwards()
+	{
+		World("door open", "epilogue seen");
+		Engine.Build(() => Scene.Add<Cheats>(Kept("Cheats"), "m_cheatSkin", new GUISkin(), "m_fastForwardRate", 2.5f));
+		foreach (string node in new[] { "Harbour", "Beach" })
+			Engine.RegisterScene(node, () => Scene.Add<Node>(node + " node"));
+		ChallengeGraph.Initialize(new TextAsset("begin\tStart\nend\nbegin\tOpen door\nr\tStart\nl\tHarbour\nc\tdoor open\nend\nbegin\tEpilogue\nr\tOpen door\nl\tBeach\nc\tepilogue seen\nend\n"));
+		HintStatus.Fullness = 0;
+		Keys("chet");
+		Engine.Key(KeyCode.Alpha2);
+		Assert.Equal(0f, HintStatus.Fullness);
+		Keys("cheat");
+		Engine.Key(KeyCode.Alpha2);
+		Assert.Equal(1f, HintStatus.Fullness);
+		Engine.Key(KeyCode.BackQuote);
+		Assert.True(Drawn("State Editor") && SkippableLockout.Active);
+
+		// The teleporter loads a node by name; the state editor's toggle sets a story flag; a dump saved there
+		// and loaded elsewhere brings back its state and place.
+		Engine.ClickControl("Teleporter");
+		TypeInto(0, "Harbour");
+		Engine.ClickControl("Load Node");
+		Engine.Run(1f);
+		Assert.Equal("Harbour", Application.loadedLevelName);
+		Engine.ClickControl("State Editor");
+		ClickBefore("door open");
+		Assert.True(Bool("door open").Value);
+		Engine.ClickControl("State Loader");
+		TypeInto(0, "docks");
+		Engine.ClickControl("Save");
+		string dump = Paths.GameAppDataPath + "docks.dmp";
+		Assert.True(File.Exists(dump));
+		Engine.ClickControl("Teleporter");
+		TypeInto(0, "Beach");
+		Engine.ClickControl("Load Node");
+		Engine.Run(1f);
+		Bool("door open").Value = false;
+		Engine.ClickControl("State Loader");
+		Engine.ClickControl("docks.dmp");
+		Engine.Run(1f);
+		Assert.True(Bool("door open").Value);
+		Assert.Equal("Harbour", Application.loadedLevelName);
+		Engine.ClickControl("Del");
+		Assert.False(File.Exists(dump));
+		Assert.False(Drawn("docks.dmp"));
+
+		// The challenge-graph master lists every challenge, narrows by location, and completes one whose prerequisites are done.
+		Engine.ClickControl("DAGMaster");
+		Assert.True(Drawn("Start") && Drawn("Open door") && Drawn("Epilogue"));
+		TypeInto(2, "e");
+		Assert.True(Drawn("Epilogue") && !Drawn("Start") && !Drawn("Open door"));
+		Engine.ClickControl("Epilogue");
+		Assert.True(Bool("epilogue seen").Value);
+
+		Engine.ClickControl("Reload Translations");
+		Assert.Contains("No keys file found; dictionary is empty.", Engine.Log.Last());
+		Engine.ClickControl("Fast Forward");
+		Assert.Equal(2.5f, Time.timeScale);
+		Assert.Equal(Color.yellow, Engine.FindControl("Return to Normal Speed").Color);
+		Engine.ClickControl("Return to Normal Speed");
+		Assert.Equal(1f, Time.timeScale);
+		Engine.ClickControl("Close Panel");
+		Assert.False(Drawn("State Editor") || SkippableLockout.Active);
+	}
+
+	[Fact]
+	public void WithCheatsDisabledOnlyTheLongWordOpensTheConsole()
+	{
+		World();
+		CheatSettings settings = ScriptableObject.CreateInstance<CheatSettings>();
+		Engine.Set(settings, "m_disableCheats", true);
+		Engine.RegisterResource("CheatSettings", settings);
+		Engine.Build(() => Scene.Add<Cheats>("Cheats", "m_cheatSkin", new GUISkin()));
+		Keys("cheat");
+		Engine.Key(KeyCode.BackQuote);
+		Assert.False(Drawn("State Editor"));
+		Keys("welcometonewyork");
+		Engine.Key(KeyCode.BackQuote);
+		Assert.True(Drawn("State Editor"));
+	}
 }
