@@ -1,0 +1,140 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Hidden-object, morphing-object and detail-placement scenes, and the hint button (jobs H1-H5).</summary>
+public class HiddenObjectTests
+{
+	static Camera s_cam;
+
+	// What every activity scene stands on (after Scene.Fresh): a camera with HybridInput, the state manager holding the
+	// scene's variables, the input lockout, the fader, and a chosen profile.
+	static void World(params StateVariable[] vars)
+	{
+		Engine.Build(() =>
+		{
+			s_cam = Scene.Add<Camera>("Camera", "orthographicSize", 384f);
+			s_cam.transform.position = new Vector3(0, 0, -500);
+			s_cam.gameObject.AddComponent<HybridInput>();
+			StateVariable[] all = new StateVariable[vars.Length + 2];
+			vars.CopyTo(all, 0);
+			all[vars.Length] = Var<StateInt>("seed");
+			all[vars.Length + 1] = Var<StateString>("location");
+			Scene.Add<StateManager>("State", "m_allVars", all, "m_profileHOSeedVar", all[vars.Length], "m_profileLocationVar", all[vars.Length + 1]);
+			GameObject lockout = new GameObject("Lockout");
+			lockout.layer = 2;
+			lockout.AddComponent<SkippableLockout>();
+			lockout.AddComponent<BoxCollider>().size = new Vector3(2000, 2000, 1);
+			Painted(new GameObject("Fader")).AddComponent<FullscreenFader>();
+		});
+		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann");
+	}
+
+	// A drawn object, as a scene holds it: a renderer with its material.
+	static GameObject Painted(GameObject g)
+	{
+		g.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+		return g;
+	}
+
+	static T Var<T>(string name) where T : StateVariable
+	{
+		T v = ScriptableObject.CreateInstance<T>();
+		v.name = name;
+		return v;
+	}
+
+	// A variable as the profile saved it.
+	static string Saved(string var)
+	{
+		return File.ReadAllLines(ProfileManager.CurrentProfile.Folder + "vars.txt").First(l => l.StartsWith(var + "\t")).Split('\t')[1];
+	}
+
+	static GameObject Box(string name, float x, float y, float size)
+	{
+		GameObject g = new GameObject(name);
+		g.transform.position = new Vector3(x, y, 0);
+		g.AddComponent<BoxCollider>().size = new Vector3(size, size, 1);
+		return g;
+	}
+
+	static void ClickAt(float x, float y)
+	{
+		Vector3 p = s_cam.WorldToScreenPoint(new Vector3(x, y, 0));
+		Engine.Click(p.x, Screen.height - p.y);
+	}
+
+	static ActionQueue Queue(string name, GameObject show)
+	{
+		GameObject g = new GameObject(name);
+		Scene.Add<SetActiveAction>(g, "m_target", show, "m_active", true);
+		return Scene.Add<ActionQueue>(g, "m_actions", new ActionQueueElement[] { g.GetComponent<SetActiveAction>() });
+	}
+
+	static GameObject Hidden(string name, bool active = false)
+	{
+		GameObject g = new GameObject(name);
+		g.SetActive(active);
+		return g;
+	}
+
+	static HiddenObject HO(string name, float x, float y)
+	{
+		HiddenObject ho = Scene.Add<HiddenObject>(Box(name, x, y, 40), "m_name", name);
+		ho.animation.clip = new AnimationClip("found", 0.5f);
+		return ho;
+	}
+
+	// A hidden-object scene: two objects to find, their labels, the fanfare, the item parade and the follow-up queue.
+	static HiddenObjectScene HOScene(StateBoolArray found, GameObject fanfare, GameObject followUp)
+	{
+		HiddenObjectLabel[] labels = { Scene.Add<HiddenObjectLabel>(Painted(new GameObject("Label 1"))), Scene.Add<HiddenObjectLabel>(Painted(new GameObject("Label 2"))) };
+		HiddenObjectLabelList list = Scene.Add<HiddenObjectLabelList>("Labels", "m_labels", labels, "m_strikethroughPrefab", Engine.Prefab("Strike"));
+		GameObject go = new GameObject("HO Scene");
+		go.AddComponent<PinchZoom>().m_targetCamera = s_cam;
+		return Scene.Add<HiddenObjectScene>(go, "m_normalLabelList", list, "m_requiredObjects", new[] { HO("vase", -100, 0), HO("key", 100, 50) },
+			"m_optionalObjects", new HiddenObject[0], "m_objectsFoundVar", found, "m_hoFindingSounds", new AudioClip[0],
+			"m_fanfareActionQueue", Queue("Fanfare", fanfare), "m_actionQueue", Queue("Follow-up", followUp), "m_hintPrefab", Engine.Prefab("Hint"));
+	}
+
+	[Fact]
+	public void FindingEveryListedObjectSavesTheFlagsThenRunsTheFanfareParadeAndFollowUp()
+	{
+		Scene.Fresh();
+		StateBoolArray found = Var<StateBoolArray>("hoFound");
+		World(found);
+		GameObject fanfare = null, followUp = null, parade = null;
+		HiddenObjectScene ho = null;
+		Engine.Build(() =>
+		{
+			fanfare = Hidden("Fanfare");
+			followUp = Hidden("Follow-up shown");
+			parade = Hidden("Parade scroll");
+			ho = HOScene(found, fanfare, followUp);
+			GameObject p = new GameObject("Parade");
+			p.AddComponent<Animation>().clip = new AnimationClip("appear", 1f);
+			Scene.Add<ItemParade>(p, "m_children", new[] { parade }, "m_items", new ItemParadePair[0], "m_setToTrueWhenDone", new StateBool[0],
+				"m_appearSFX", new AudioClip[0], "m_exitNode", "Harbour");
+		});
+		Engine.Frame();
+		HiddenObjectLabel vaseLabel = System.Array.Find(ho.m_normalLabelList.Labels, l => l.Name == "vase");
+		Assert.Equal("vase", vaseLabel.GetComponent<SpriteText>().Text);
+
+		ClickAt(-100, 0);
+		Engine.Run(3f);
+		Assert.Equal(new[] { "False", "True" }, Saved("hoFound").Split(' ').OrderBy(x => x));
+		Assert.Equal(1, vaseLabel.transform.childCount);
+		Assert.False(fanfare.activeSelf);
+
+		ClickAt(100, 50);
+		Engine.Run(3f);
+		Assert.Equal("True True", Saved("hoFound"));
+		Assert.True(fanfare.activeSelf);
+		Assert.True(parade.activeSelf);
+		Assert.True(followUp.activeSelf);
+		Engine.Run(8f);
+		Assert.Equal("Harbour", Application.loadedLevelName);
+		System.Console.WriteLine("LOG: " + string.Join("\n", Engine.Log));
+	}
+}
