@@ -14,8 +14,8 @@ public class HiddenObjectTests
 	{
 		Engine.Build(() =>
 		{
-			s_cam = Scene.Add<Camera>("Camera", "orthographicSize", 384f);
-			s_cam.transform.position = new Vector3(0, 0, -500);
+			s_cam = Scene.Add<Camera>("Camera", "orthographicSize", 384f, "farClipPlane", 5000f);
+			s_cam.transform.position = new Vector3(0, 0, -2500);
 			s_cam.gameObject.AddComponent<HybridInput>();
 			StateVariable[] all = new StateVariable[vars.Length + 2];
 			vars.CopyTo(all, 0);
@@ -87,7 +87,7 @@ public class HiddenObjectTests
 	}
 
 	// A hidden-object scene: two objects to find, their labels, the fanfare, the item parade and the follow-up queue.
-	static HiddenObjectScene HOScene(StateBoolArray found, GameObject fanfare, GameObject followUp)
+	static HiddenObjectScene HOScene(StateBoolArray found, GameObject fanfare, GameObject followUp, Collider clickyPants = null)
 	{
 		HiddenObjectLabel[] labels = { Scene.Add<HiddenObjectLabel>(Painted(new GameObject("Label 1"))), Scene.Add<HiddenObjectLabel>(Painted(new GameObject("Label 2"))) };
 		HiddenObjectLabelList list = Scene.Add<HiddenObjectLabelList>("Labels", "m_labels", labels, "m_strikethroughPrefab", Engine.Prefab("Strike"));
@@ -95,7 +95,7 @@ public class HiddenObjectTests
 		go.AddComponent<PinchZoom>().m_targetCamera = s_cam;
 		return Scene.Add<HiddenObjectScene>(go, "m_normalLabelList", list, "m_requiredObjects", new[] { HO("vase", -100, 0), HO("key", 100, 50) },
 			"m_optionalObjects", new HiddenObject[0], "m_objectsFoundVar", found, "m_hoFindingSounds", new AudioClip[0],
-			"m_fanfareActionQueue", Queue("Fanfare", fanfare), "m_actionQueue", Queue("Follow-up", followUp), "m_hintPrefab", Engine.Prefab("Hint"));
+			"m_fanfareActionQueue", Queue("Fanfare", fanfare), "m_actionQueue", Queue("Follow-up", followUp), "m_hintPrefab", Engine.Prefab("Hint"), "m_clickyPants", clickyPants);
 	}
 
 	[Fact]
@@ -135,6 +135,94 @@ public class HiddenObjectTests
 		Assert.True(followUp.activeSelf);
 		Engine.Run(8f);
 		Assert.Equal("Harbour", Application.loadedLevelName);
-		System.Console.WriteLine("LOG: " + string.Join("\n", Engine.Log));
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void TooManyMissesBlockFindingForAWhileUnlessTheOptionTurnsThePenaltyOff(bool noPenalty)
+	{
+		Scene.Fresh();
+		StateBoolArray found = Var<StateBoolArray>("hoFound");
+		World(found);
+		OptionBool option = ScriptableObject.CreateInstance<OptionBool>();
+		option.Value = noPenalty;
+		HiddenObjectClickAbsorber absorber = null;
+		Engine.Build(() =>
+		{
+			GameObject back = Box("Click absorber", 0, 0, 2000);
+			back.transform.position = new Vector3(0, 0, 10);
+			GameObject sparks = new GameObject("Sparks");
+			sparks.AddComponent<ParticleSystem>();
+			absorber = Scene.Add<HiddenObjectClickAbsorber>(back, "emitter", sparks.GetComponent<ParticleSystem>(),
+				"clickypantsCursor", new GameObject("No-click cursor").AddComponent<Sprite>(), "m_noClickypantsPenaltyOption", option);
+			HOScene(found, Hidden("Fanfare"), Hidden("Follow-up"), back.collider);
+		});
+		Engine.Frame();
+		for (int i = 0; i < 3; i++)
+			ClickAt(300, -200);
+		ClickAt(-100, 0);
+		Engine.Run(1f);
+		Assert.Equal(!noPenalty, absorber.clickypantsCursor.renderer.enabled);
+		Assert.Equal(noPenalty, found.Value.Contains(true));
+		Engine.Run(4f);
+		Assert.False(absorber.clickypantsCursor.renderer.enabled);
+		ClickAt(-100, 0);
+		Engine.Run(1f);
+		Assert.Contains(true, found.Value);
+	}
+
+	static SpriteUV Look()
+	{
+		SpriteUV look = ScriptableObject.CreateInstance<SpriteUV>();
+		look.atlas = ScriptableObject.CreateInstance<Atlas>();
+		return look;
+	}
+
+	static MorphingObject Morpher(string name, float x, float y, SpriteUV first, SpriteUV second)
+	{
+		return Scene.Add<MorphingObject>(Box(name, x, y, 40), "FirstSprite", first, "SecondSprite", second, "AverageChangeTime", 1f, "ClickedSounds", new AudioClip[0]);
+	}
+
+	// A morphing-objects scene: two objects that keep changing between two looks.
+	static MorphingObjectScene MOScene(StateBoolArrayFixed found, StateBool solved, GameObject fanfare, GameObject done, SpriteUV first, SpriteUV second)
+	{
+		GameObject go = new GameObject("MO Scene");
+		return Scene.Add<MorphingObjectScene>(go, "m_morphingObjects", new[] { Morpher("clock", -100, 0, first, second), Morpher("mask", 150, 100, first, second) },
+			"m_foundObjects", found, "m_stateVar", solved, "m_fanfareActionQueue", Queue("Fanfare", fanfare), "m_completionActionQueue", Queue("Done", done),
+			"m_pinchZoom", Scene.Add<PinchZoom>(go, "m_targetCamera", s_cam), "m_hintEffect", Engine.Prefab("Hint"), "m_quantitySpriteUVs", new SpriteUV[0]);
+	}
+
+	[Fact]
+	public void ClickingEachChangingObjectFindsItAndTheLastRunsTheFanfareAndCompletionQueue()
+	{
+		Scene.Fresh();
+		StateBoolArrayFixed found = Var<StateBoolArrayFixed>("moFound");
+		found.m_length = 2;
+		StateBool solved = Var<StateBool>("moSolved");
+		World(found, solved);
+		SpriteUV first = Look(), second = Look();
+		GameObject fanfare = null, done = null;
+		MorphingObjectScene mo = null;
+		Engine.Build(() => mo = MOScene(found, solved, fanfare = Hidden("Fanfare"), done = Hidden("Done"), first, second));
+		Sprite clock = mo.m_morphingObjects[0].GetComponent<Sprite>();
+		var looks = new System.Collections.Generic.List<SpriteUV>();
+		for (int i = 0; i < 75; i++)
+		{
+			Engine.Frame();
+			if (looks.Count == 0 || looks[looks.Count - 1] != clock.GetSpriteUV())
+				looks.Add(clock.GetSpriteUV());
+		}
+		Assert.Equal(new[] { first, second, first }, looks.Take(3));
+
+		ClickAt(-100, 0);
+		Assert.Equal(new[] { true, false }, found.Value);
+		Assert.Null(clock.GetSpriteUV());
+		Assert.False(fanfare.activeSelf);
+		ClickAt(150, 100);
+		Engine.Run(1f);
+		Assert.True(fanfare.activeSelf);
+		Assert.True(solved.Value);
+		Assert.True(done.activeSelf);
 	}
 }
