@@ -225,4 +225,82 @@ public class HiddenObjectTests
 		Assert.True(solved.Value);
 		Assert.True(done.activeSelf);
 	}
+
+	static Vector2 Screen2(float x, float y)
+	{
+		Vector3 p = s_cam.WorldToScreenPoint(new Vector3(x, y, 0));
+		return new Vector2(p.x, Screen.height - p.y);
+	}
+
+	// Presses at one world point, drags to another and lets go there.
+	static void Drag(Vector3 from, float x, float y)
+	{
+		Vector2 a = Screen2(from.x, from.y), b = Screen2(x, y);
+		Engine.MouseDown(a.x, a.y);
+		Engine.Frame();
+		Engine.MouseMove((a.x + b.x) / 2, (a.y + b.y) / 2);
+		Engine.Frame();
+		Engine.MouseMove(b.x, b.y);
+		Engine.Frame();
+		Engine.MouseUp(b.x, b.y);
+		Engine.Run(1f);
+	}
+
+	static Detail MakeDetail(Transform picture, string name, float goalX, float goalY)
+	{
+		GameObject g = Box(name, goalX, goalY, 40);
+		g.transform.parent = picture;
+		g.AddComponent<Draggable>().m_clampTo = new Rect(-512, -384, 1024, 768);
+		return Scene.Add<Detail>(g, "m_goalPoint", new Vector2(goalX, goalY));
+	}
+
+	// A detail-placement scene: a picture with two details in place, and a tray with one slot to hold them.
+	static DetailPlacementScene DPScene(StateBoolArray placed, StateBool done, GameObject fanfare)
+	{
+		GameObject picture = new GameObject("Picture");
+		DetailTray[] trays = new DetailTray[2];
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject slot = Painted(new GameObject("Slot"));
+			slot.transform.position = new Vector3(0, -300, -10);
+			trays[i] = Scene.Add<DetailTray>("Tray", "m_inCamera", s_cam, "m_slots", new[] { slot });
+		}
+		return Scene.Add<DetailPlacementScene>(picture, "m_details", new[] { MakeDetail(picture.transform, "urn", -200, 100), MakeDetail(picture.transform, "bird", 200, -50) },
+			"m_detailsPlacedVar", placed, "m_stateVar", done, "m_ejectionNode", "Harbour", "m_fanfareActionQueue", Queue("Fanfare", fanfare),
+			"m_placementSFX", new[] { new AudioClip("click", 0.2f) }, "m_largeScreenTray", trays[0], "m_smallScreenTray", trays[1],
+			"m_pinchZoom", Scene.Add<PinchZoom>("Zoom", "m_targetCamera", s_cam), "m_hintEffect", Engine.Prefab("Hint"));
+	}
+
+	[Fact]
+	public void DraggingEachDetailFromTheTrayToItsPlaceSavesProgressAndTheLastLoadsTheNextNode()
+	{
+		Scene.Fresh();
+		StateBoolArray placed = Var<StateBoolArray>("dpsPlaced");
+		StateBool done = Var<StateBool>("dpsDone");
+		World(placed, done);
+		GameObject fanfare = null;
+		DetailPlacementScene dps = null;
+		Engine.Build(() => dps = DPScene(placed, done, fanfare = Hidden("Fanfare")));
+		bool arrived = false;
+		Engine.RegisterScene("Harbour", () => arrived = true);
+		Engine.Frame();
+		Detail urn = dps.m_details[0], bird = dps.m_details[1];
+		Assert.Equal(new Vector2(0, -300), (Vector2)urn.transform.position);
+		Assert.False(bird.gameObject.activeSelf);
+
+		Drag(urn.transform.position, -195, 95);
+		Assert.Equal(new Vector2(-200, 100), (Vector2)urn.transform.position);
+		Assert.Equal("True False", Saved("dpsPlaced"));
+		Assert.Equal(new Vector2(0, -300), (Vector2)bird.transform.position);
+
+		Drag(bird.transform.position, 0, 200);
+		Assert.Equal(new Vector2(0, -300), (Vector2)bird.transform.position);
+		Drag(bird.transform.position, 200, -50);
+		Assert.Equal("True True", Saved("dpsPlaced"));
+		Assert.True(fanfare.activeSelf);
+		Assert.True(done.Value);
+		Engine.Run(1f);
+		Assert.True(arrived);
+		Assert.Equal("Harbour", Application.loadedLevelName);
+	}
 }
