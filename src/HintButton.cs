@@ -26,6 +26,7 @@ public class HintButton : Button3D
     protected AudioClip m_clickedSound;
 
     protected float displayedFullness = 0.0f;
+    protected string m_fadingTo;
 
     private void OnButtonPressed()
     {
@@ -40,8 +41,8 @@ public class HintButton : Button3D
     {
         set
         {
-            if(m_label[0].Text != value)
-                StartCoroutine(FadeToText(value));
+            if(m_label[0].Text != value && m_fadingTo != value)
+                StartCoroutine(FadeToText(m_fadingTo = value));
         }
     }
 

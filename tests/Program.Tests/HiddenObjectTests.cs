@@ -72,6 +72,35 @@ public class HiddenObjectTests
 		return Scene.Add<ActionQueue>(g, "m_actions", new ActionQueueElement[] { g.GetComponent<SetActiveAction>() });
 	}
 
+	// The hidden-object hint: a diamond of particles drawn around where to look.
+	static GameObject RingPrefab()
+	{
+		GameObject ring = Engine.Prefab("HO Hint");
+		ring.AddComponent<ParticleEmitter>();
+		Scene.Set(ring.AddComponent<HOHintRing>(), "m_sideLength", 30f, "m_slashTime", 0.3f, "m_particleSpacing", 5f);
+		return ring;
+	}
+
+	static TaggedText Text(string text)
+	{
+		TaggedText t = ScriptableObject.CreateInstance<TaggedText>();
+		t.text = text;
+		return t;
+	}
+
+	// The game GUI's hint meter: the status that fills it, and the button that shows it and gives the hint.
+	static HintButton HintMeter(float secondsToFill)
+	{
+		Scene.Add<HintStatus>("Hint status", "m_secondsToFill", secondsToFill, "m_multipliers", new HintTimeMultiplier[0]);
+		GameObject meter = new GameObject("Meter");
+		meter.AddComponent<Animation>().clip = new AnimationClip("fill", 1f);
+		SpriteText label = Scene.Add<SpriteText>(Painted(new GameObject("Hint label")), "m_text", "");
+		GameObject button = Painted(Box("Hint button", 400, -300, 60));
+		button.transform.position = new Vector3(400, -300, -100);
+		return Scene.Add<HintButton>(button, "m_paramAnimation", meter.AddComponent<ParamAnimation>(), "m_label", new[] { label },
+			"m_hintText", Text("Hint"), "m_skipText", Text("Skip"), "m_skipChargingText", Text("Charging"));
+	}
+
 	static GameObject Hidden(string name, bool active = false)
 	{
 		GameObject g = new GameObject(name);
@@ -95,7 +124,7 @@ public class HiddenObjectTests
 		go.AddComponent<PinchZoom>().m_targetCamera = s_cam;
 		return Scene.Add<HiddenObjectScene>(go, "m_normalLabelList", list, "m_requiredObjects", new[] { HO("vase", -100, 0), HO("key", 100, 50) },
 			"m_optionalObjects", new HiddenObject[0], "m_objectsFoundVar", found, "m_hoFindingSounds", new AudioClip[0],
-			"m_fanfareActionQueue", Queue("Fanfare", fanfare), "m_actionQueue", Queue("Follow-up", followUp), "m_hintPrefab", Engine.Prefab("Hint"), "m_clickyPants", clickyPants);
+			"m_fanfareActionQueue", Queue("Fanfare", fanfare), "m_actionQueue", Queue("Follow-up", followUp), "m_hintPrefab", RingPrefab(), "m_clickyPants", clickyPants);
 	}
 
 	[Fact]
@@ -302,5 +331,53 @@ public class HiddenObjectTests
 		Engine.Run(1f);
 		Assert.True(arrived);
 		Assert.Equal("Harbour", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TheHintMeterFillsOverTimeAndAFullMeterRingsAnObjectStillToFind()
+	{
+		Scene.Fresh();
+		StateBoolArray found = Var<StateBoolArray>("hoFound");
+		World(found);
+		HintButton button = null;
+		Engine.Build(() =>
+		{
+			button = HintMeter(10f);
+			HOScene(found, Hidden("Fanfare"), Hidden("Follow-up"));
+		});
+		ParamAnimation meter = GameObject.Find("Meter").GetComponent<ParamAnimation>();
+		SpriteText label = GameObject.Find("Hint label").GetComponent<SpriteText>();
+		Engine.Frame();
+		ClickAt(-100, 0);
+		Engine.Run(3f);
+		ClickAt(400, -300);
+		Assert.Null(GameObject.Find("HO Hint(Clone)"));
+		Assert.InRange(meter.Position, 0.25f, 0.4f);
+		Assert.True(string.IsNullOrEmpty(label.Text));
+
+		Engine.Run(7.5f);
+		Assert.Equal(1f, meter.Position);
+		Assert.Equal("Hint", label.Text);
+		ClickAt(400, -300);
+		GameObject ring = GameObject.Find("HO Hint(Clone)");
+		Assert.Equal(new Vector3(100, 50, -900), ring.transform.position);
+		Engine.Run(1f);
+		Assert.True(ring.GetComponent<ParticleEmitter>().particleCount > 10);
+		Assert.InRange(meter.Position, 0f, 0.2f);
+		Assert.True(string.IsNullOrEmpty(label.Text));
+	}
+
+	[Fact]
+	public void TheHintLabelFadesOutAndBackInJustOnceWhenItChanges()
+	{
+		Scene.Fresh();
+		World();
+		Engine.Build(() => HintMeter(1f));
+		SpriteText label = GameObject.Find("Hint label").GetComponent<SpriteText>();
+		while (label.Text != "Hint")
+			Engine.Frame();
+		Assert.Equal(0f, label.renderer.material.color.a, 1);
+		Engine.Run(0.4f);
+		Assert.Equal(1f, label.renderer.material.color.a);
 	}
 }
