@@ -380,4 +380,106 @@ public class HiddenObjectTests
 		Engine.Run(0.4f);
 		Assert.Equal(1f, label.renderer.material.color.a);
 	}
+
+	[Theory]
+	[InlineData("detail")]
+	[InlineData("morphing")]
+	[InlineData("close-up")]
+	public void AFullMeterPointsTheActivitysHintAtWhatIsStillToDo(string activity)
+	{
+		Scene.Fresh();
+		StateBoolArray hoFound = Var<StateBoolArray>("hoFound"), placed = Var<StateBoolArray>("dpsPlaced");
+		StateBoolArrayFixed moFound = Var<StateBoolArrayFixed>("moFound");
+		moFound.m_length = 2;
+		World(hoFound, placed, moFound, Var<StateBool>("done"));
+		GameObject hotspot = Box("Cabinet", 300, 200, 80);
+		Engine.Build(() =>
+		{
+			HintMeter(1f);
+			if (activity == "detail")
+				DPScene(placed, null, Hidden("Fanfare"));
+			else if (activity == "morphing")
+				MOScene(moFound, null, Hidden("Fanfare"), Hidden("Done"), Look(), Look());
+			else
+			{
+				// The key lies in a shut close-up: its hint goes to the hotspot that opens the close-up.
+				HOScene(hoFound, Hidden("Fanfare"), Hidden("Follow-up"));
+				GameObject closeUp = new GameObject("Cabinet close-up");
+				closeUp.AddComponent<MetaState>().States = new[] { new MetaStateInfo(null) };
+				GameObject key = GameObject.Find("key");
+				key.transform.parent = closeUp.transform;
+				key.layer = (int)Layers.InactiveZoomup;
+				key.GetComponent<HiddenObject>().m_info = new[] { new LinkedBool { val = true } };
+				Scene.Add<ZoomupHintDirector>(key, "m_zoomupHotspots", new[] { new LinkedGameObject { GameObject = hotspot } });
+			}
+		});
+		Engine.Frame();
+		if (activity == "detail")
+			Drag(GameObject.Find("urn").transform.position, -200, 100);
+		else
+			ClickAt(-100, 0);
+		Engine.Run(1.5f);
+		ClickAt(400, -300);
+		GameObject hint = GameObject.Find(activity == "close-up" ? "HO Hint(Clone)" : "Hint(Clone)");
+		Vector2 expected = activity == "detail" ? new Vector2(200, -50) : activity == "morphing" ? new Vector2(150, 100) : new Vector2(300, 200);
+		Assert.Equal(expected, (Vector2)hint.transform.position);
+		Assert.Equal(-900f, hint.transform.position.z);
+	}
+
+	// The challenge graph (loaded at start by StaticInit) with one challenge here in the harbour, and the hint display.
+	static SpriteText StoryHints()
+	{
+		StateManager.CurrentLocationVar().Value = "Harbour";
+		Scene.Add<StaticInit>("Init", "m_challengeGraph", new TextAsset("begin\tboat\nl\tHarbour\nh\tLook under the boat.\nend\n"));
+		GameObject display = new GameObject("Hint display");
+		Animation anim = display.AddComponent<Animation>();
+		anim.AddClip(new AnimationClip("new", 0.5f), "new");
+		SpriteText text = Scene.Add<PixelCorrectSpriteText>(Painted(new GameObject("Hint text")), "m_text", "");
+		Scene.Add<HintDisplay>(display, "m_hintElements", text.gameObject, "m_hintText", text, "m_anim", anim, "m_newAnimClip", anim.GetClip("new"));
+		return text;
+	}
+
+	[Fact]
+	public void OutsideAnActivityAFullMeterShowsTheStoryHintForHere()
+	{
+		Scene.Fresh();
+		World();
+		SpriteText text = null;
+		Engine.Build(() =>
+		{
+			HintMeter(1f);
+			text = StoryHints();
+		});
+		Engine.Run(0.5f);
+		ClickAt(400, -300);
+		Assert.False(text.gameObject.activeSelf);
+		Engine.Run(1f);
+		ClickAt(400, -300);
+		Assert.True(text.gameObject.activeSelf);
+		Assert.Equal("Look under the boat.", text.Text);
+		Assert.Equal(0f, HintStatus.Fullness, 1);
+	}
+
+	[Fact]
+	public void AQueuesGiveDagHintShowsTheStoryHintWithoutEmptyingTheMeter()
+	{
+		Scene.Fresh();
+		StateBoolArray found = Var<StateBoolArray>("hoFound");
+		World(found);
+		SpriteText text = null;
+		Engine.Build(() =>
+		{
+			HintMeter(100f);
+			text = StoryHints();
+			GameObject followUp = new GameObject("Follow-up");
+			Scene.Set(HOScene(found, Hidden("Fanfare"), null), "m_actionQueue", Scene.Add<ActionQueue>(followUp, "m_actions", new[] { followUp.AddComponent<GiveDagHintAction>() }));
+		});
+		Engine.Frame();
+		ClickAt(-100, 0);
+		ClickAt(100, 50);
+		Engine.Run(3f);
+		Assert.True(text.gameObject.activeSelf);
+		Assert.Equal("Look under the boat.", text.Text);
+		Assert.InRange(HintStatus.Fullness, 0.03f, 0.05f);
+	}
 }
