@@ -482,4 +482,38 @@ public class HiddenObjectTests
 		Assert.Equal("Look under the boat.", text.Text);
 		Assert.InRange(HintStatus.Fullness, 0.03f, 0.05f);
 	}
+
+	[Theory]
+	[InlineData("hidden objects")]
+	[InlineData("details")]
+	public void ReenteringAHalfDoneActivityRestoresWhatWasDoneAndTheRestFinishesIt(string activity)
+	{
+		Scene.Fresh();
+		StateBoolArray found = Var<StateBoolArray>("hoFound"), placed = Var<StateBoolArray>("dpsPlaced");
+		World(found, placed);
+		File.WriteAllText(ProfileManager.CurrentProfile.Folder + "vars.txt", "2\nhoFound\tFalse True\ndpsPlaced\tTrue False\n");
+		ProfileManager.CurrentProfile = ProfileManager.CurrentProfile;
+		GameObject fanfare = Hidden("Fanfare");
+		Engine.Build(() =>
+		{
+			if (activity == "details")
+				DPScene(placed, null, fanfare);
+			else
+				HOScene(found, fanfare, Hidden("Follow-up"));
+		});
+		Engine.Frame();
+		if (activity == "details")
+		{
+			Assert.Equal(new Vector2(-200, 100), (Vector2)GameObject.Find("urn").transform.position);
+			Drag(GameObject.Find("bird").transform.position, 200, -50);
+		}
+		else
+		{
+			HiddenObject[] left = System.Array.FindAll(new[] { "vase", "key" }.Select(n => GameObject.Find(n).GetComponent<HiddenObject>()).ToArray(), h => h.renderer.enabled);
+			Assert.Single(left);
+			ClickAt(left[0].transform.position.x, left[0].transform.position.y);
+			Engine.Run(3f);
+		}
+		Assert.True(fanfare.activeSelf);
+	}
 }
