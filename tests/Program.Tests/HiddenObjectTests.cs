@@ -61,8 +61,8 @@ public class HiddenObjectTests
 
 	static void ClickAt(float x, float y)
 	{
-		Vector3 p = s_cam.WorldToScreenPoint(new Vector3(x, y, 0));
-		Engine.Click(p.x, Screen.height - p.y);
+		Vector2 p = Screen2(x, y);
+		Engine.Click(p.x, p.y);
 	}
 
 	static ActionQueue Queue(string name, GameObject show)
@@ -101,10 +101,10 @@ public class HiddenObjectTests
 			"m_hintText", Text("Hint"), "m_skipText", Text("Skip"), "m_skipChargingText", Text("Charging"));
 	}
 
-	static GameObject Hidden(string name, bool active = false)
+	static GameObject Hidden(string name)
 	{
 		GameObject g = new GameObject(name);
-		g.SetActive(active);
+		g.SetActive(false);
 		return g;
 	}
 
@@ -115,7 +115,7 @@ public class HiddenObjectTests
 		return ho;
 	}
 
-	// A hidden-object scene: two objects to find, their labels, the fanfare, the item parade and the follow-up queue.
+	// A hidden-object scene: two objects to find, their labels, the fanfare and the follow-up queue.
 	static HiddenObjectScene HOScene(StateBoolArray found, GameObject fanfare, GameObject followUp, Collider clickyPants = null)
 	{
 		HiddenObjectLabel[] labels = { Scene.Add<HiddenObjectLabel>(Painted(new GameObject("Label 1"))), Scene.Add<HiddenObjectLabel>(Painted(new GameObject("Label 2"))) };
@@ -154,6 +154,7 @@ public class HiddenObjectTests
 		Engine.Run(3f);
 		Assert.Equal(new[] { "False", "True" }, Saved("hoFound").Split(' ').OrderBy(x => x));
 		Assert.Equal(1, vaseLabel.transform.childCount);
+		Assert.False(GameObject.Find("vase").renderer.enabled);
 		Assert.False(fanfare.activeSelf);
 
 		ClickAt(100, 50);
@@ -255,6 +256,7 @@ public class HiddenObjectTests
 		Assert.True(done.activeSelf);
 	}
 
+	// The GUI point (origin top-left) where the camera shows a world point.
 	static Vector2 Screen2(float x, float y)
 	{
 		Vector3 p = s_cam.WorldToScreenPoint(new Vector3(x, y, 0));
