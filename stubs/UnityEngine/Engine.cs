@@ -365,7 +365,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		// Sends to every script on the object; true when some script had the method.
+		// Sends to every script on the object (a method that is a coroutine is started as one); true when some script had the method.
 		internal static bool SendTo(GameObject g, string name, object value)
 		{
 			bool got = false;
@@ -373,7 +373,8 @@ namespace UnityEngine
 			{
 				if (!(c is MonoBehaviour) || c.m_destroyed || FindMethod(c.GetType(), name, value != null) == null) continue;
 				got = true;
-				Send(c, name, value, value != null);
+				var routine = Send(c, name, value, value != null) as IEnumerator;
+				if (routine != null) ((MonoBehaviour)c).StartCoroutine(routine);
 			}
 			return got;
 		}

@@ -1,0 +1,181 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Exploring a scene (jobs W1–W8): nodes, travel, map, hotspots and sequences, meta states, close-ups, tips, story state.</summary>
+public class ExploreTests
+{
+	static Camera s_cam;
+
+	static T Var<T>(string name) where T : ScriptableObject
+	{
+		T v = ScriptableObject.CreateInstance<T>();
+		v.name = name;
+		return v;
+	}
+
+	// The game's init prefabs (Resources "GameInitPrefabs"): story state and input, the fader, the lockout and the skip button.
+	static void GamePrefabs(params StateVariable[] vars)
+	{
+		List<StateVariable> all = new List<StateVariable> { Var<StateString>("location"), Var<StateInt>("seed") };
+		all.AddRange(vars);
+		GameObject g = Engine.Prefab("Game");
+		g.AddComponent<DontDestroyOnLoad>();
+		Scene.Add<StateManager>(g, "m_allVars", all.ToArray(), "m_profileLocationVar", all[0], "m_profileHOSeedVar", all[1]);
+		g.AddComponent<HybridInput>();
+		Engine.RegisterResource("GameInitPrefabs/Game", g);
+		GameObject fader = Engine.Prefab("Fader");
+		fader.AddComponent<DontDestroyOnLoad>();
+		fader.AddComponent<FullscreenFader>().renderer.sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
+		Engine.RegisterResource("GameInitPrefabs/Fader", fader);
+		GameObject lockout = Engine.Prefab("Lockout");
+		lockout.layer = 2;
+		lockout.transform.position = new Vector3(0, 0, -5);
+		Scene.Add<BoxCollider>(lockout, "size", new Vector3(2000, 2000, 1));
+		lockout.AddComponent<DontDestroyOnLoad>();
+		lockout.AddComponent<SkippableLockout>();
+		Engine.RegisterResource("GameInitPrefabs/Lockout", lockout);
+	}
+
+	// A scene's camera: orthographic, one world unit a pixel, looking down +z.
+	static Camera Cam()
+	{
+		s_cam = Scene.Add<Camera>("Camera", "orthographicSize", 384f);
+		s_cam.transform.position = new Vector3(0, 0, -10);
+		return s_cam;
+	}
+
+	static GameObject Spot(string name, float x, float y, GameObject parent = null)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent.transform;
+		go.transform.position = new Vector3(x, y, 0);
+		Scene.Add<BoxCollider>(go, "size", new Vector3(100, 100, 1));
+		return go;
+	}
+
+	static void Click(GameObject go) { Click(go.transform.position); }
+
+	static void Click(Vector3 world)
+	{
+		Vector3 p = s_cam.WorldToScreenPoint(world);
+		Engine.Click(p.x, Screen.height - p.y);
+	}
+
+	static MetaStateInfo[] States(params StateVariableChecker[][] checks)
+	{
+		MetaStateInfo[] states = new MetaStateInfo[checks.Length + 1];
+		for (int i = 0; i < states.Length; i++)
+			states[i] = new MetaStateInfo(null) { id = i, checks = i == 0 ? new StateVariableChecker[0] : checks[i - 1] };
+		return states;
+	}
+
+	static ActionQueue Queue(string name, params object[] fields)
+	{
+		ActionQueue q = Scene.Add<ActionQueue>(name, fields);
+		q.m_actions = new ActionQueueElement[0];
+		return q;
+	}
+
+	static T Step<T>(ActionQueue q, params object[] fields) where T : Action
+	{
+		T a = Scene.Add<T>(q.gameObject, fields);
+		List<ActionQueueElement> list = new List<ActionQueueElement>(q.m_actions) { a };
+		q.m_actions = list.ToArray();
+		return a;
+	}
+
+	// A hotspot that starts a queue when clicked (one meta state unless the caller gives its own).
+	static ClickLauncher Launcher(GameObject spot, params ActionQueue[] perState)
+	{
+		if (spot.GetComponent<MetaState>() == null)
+			Scene.Add<MetaState>(spot, "m_states", States());
+		LaunchInfo[] info = new LaunchInfo[perState.Length];
+		for (int i = 0; i < info.Length; i++)
+			info[i] = new LaunchInfo { msiID = i, actionQueue = perState[i] };
+		return Scene.Add<ClickLauncher>(spot, "m_queues", info);
+	}
+
+	static void Load(string node)
+	{
+		Application.LoadLevel(node);
+		Engine.Frame();
+		Engine.Frame();
+	}
+
+	static string Saved(string file)
+	{
+		return File.ReadAllText(Path.Combine(ProfileManager.ProfilesPath, "Test", file + ".txt"));
+	}
+
+	[Fact]
+	public void ArrivingAtANodeSetsTheLocationSavesPlaysItsSoundPromptsAndMarksItVisited()
+	{
+		Scene.Fresh();
+		StateBool visited = Var<StateBool>("visited Harbour");
+		GamePrefabs(visited);
+		AudioClip music = new AudioClip("harbour", 60f), waves = new AudioClip("waves", 60f);
+		GameObject gull = null;
+		Engine.RegisterScene("Harbour", () =>
+		{
+			Cam();
+			gull = new GameObject("Gull");
+			gull.SetActive(false);
+			ActionQueue greet = Queue("Greeting");
+			Step<SetActiveAction>(greet, "m_target", gull, "m_active", true);
+			PromptableLauncher first = Scene.Add<PromptableLauncher>("Greeter", "m_queues", new[] { new LaunchInfo { actionQueue = greet } });
+			Scene.Add<MetaState>(first.gameObject, "m_states", States());
+			Scene.Add<Node>("Node", "m_BGM", music, "m_ambient", waves, "m_firstResponder", first);
+		});
+		GameGUIManager.Visible = false;
+		Load("Harbour");
+		Assert.Equal("Harbour", StateManager.CurrentLocationVar().Value);
+		Assert.Contains("location\tHarbour\n", Saved("vars"));
+		AudioSource[] sources = GameObject.Find("AudioManager").GetComponents<AudioSource>();
+		Assert.True(sources[0].isPlaying && sources[0].clip == music && sources[1].clip == waves);
+		Assert.True(GameGUIManager.Visible && GameGUIManager.Interactive);
+		Assert.True(gull.activeSelf);
+		Assert.True(visited.Value);
+	}
+	[Fact]
+	public void MovingToANodeFadesThroughBlackWithItsSoundAndAnAnimationEventWhitesOutBack()
+	{
+		Scene.Fresh();
+		GamePrefabs();
+		AudioClip walk = new AudioClip("walk", 1f), ladder = new AudioClip("ladder", 1f);
+		GameObject door = null, statue = null;
+		Engine.RegisterScene("Harbour", () =>
+		{
+			Cam();
+			door = Spot("ToTemple", 200, 0);
+			Scene.Add<MetaState>(door, "m_states", States());
+			Scene.Add<MoveToNode>(door, "m_nodeName", "Temple", "m_moveType", TransitionType.LADDER, "m_info", new[] { new LinkedBool { val = true } });
+			Scene.Add<TransitionSounds>("Sounds", "m_sounds", new[] { walk, ladder });
+			Scene.Add<Node>("Node");
+		});
+		Engine.RegisterScene("Temple", () =>
+		{
+			Cam();
+			statue = new GameObject("Statue");
+			statue.AddComponent<AnimationEvents>();
+			Scene.Add<Node>("Node");
+		});
+		Load("Harbour");
+		Click(door);
+		Assert.True(SkippableLockout.Active && FullscreenFader.Visible);
+		Assert.Contains(GameObject.Find("AudioManager").GetComponents<AudioSource>(), s => s.clip == ladder && s.isPlaying);
+		Engine.Run(2f);
+		Assert.Equal("Temple", Application.loadedLevelName);
+		Assert.Equal("Temple", StateManager.CurrentLocationVar().Value);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(SkippableLockout.Active || FullscreenFader.Visible);
+		statue.SendMessage("WhiteOutToNode", "Harbour");
+		Engine.Run(0.2f);
+		Assert.True(SkippableLockout.Active);
+		Engine.Run(2.5f);
+		Assert.Equal("Harbour", StateManager.CurrentLocationVar().Value);
+		Assert.False(SkippableLockout.Active || FullscreenFader.Visible || statue);
+		Assert.Equal(1f, Time.timeScale);
+	}
+}
