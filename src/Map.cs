@@ -34,8 +34,8 @@ public class Map : MonoBehaviour
 		else if((loc.VisitedVar!=null) && !loc.VisitedVar.Value)
 		{
 			m_instance.PhotoCaption.renderer.material.color = m_instance.UnexploredColor;
-			m_instance.PhotoCaption.Text = LocalText.Get(loc.PrettyName.InterpretEscapeStrings());
-			m_instance.PhotoSprite.SetSpriteUV(null);
+			m_instance.PhotoCaption.Text = LocalText.Get(kUnexploredKey);
+			m_instance.PhotoSprite.SetSpriteUV(m_instance.UnexploredUV);
 		}
 		else
 		{

@@ -136,6 +136,7 @@ public class Node : MonoBehaviour
 			GameGUIManager.Visible = false;
 			GameGUIManager.Interactive = false;
 		}
+		BackButton.BackHotspot = m_backHotspot;
 		
 		if(m_firstResponder != null)
 		{

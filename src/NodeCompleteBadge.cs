@@ -46,6 +46,7 @@ public class NodeCompleteBadge : GameGUIItem
 
 	protected override void Awake()
 	{
+		base.Awake();
 		m_instance = this;
 	}
 }

@@ -38,7 +38,7 @@ public class OpenBookAction : Action
 
                 m_bWaiting = true;
 
-                while ( m_bWaiting && !m_skipping )
+                while ( m_bWaiting && !m_skipping && Book.Open )
                     yield return 1;
 
                 LockoutIndicator.RemoveSuppressor( this );

@@ -49,6 +49,7 @@ public class PuzzleHelp : Button3D
 	
 	protected override void Awake()
 	{
+		base.Awake();
 		if(s_instance == null)
 		{
 			s_instance = this;

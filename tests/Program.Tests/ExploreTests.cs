@@ -178,4 +178,93 @@ public class ExploreTests
 		Assert.False(SkippableLockout.Active || FullscreenFader.Visible || statue);
 		Assert.Equal(1f, Time.timeScale);
 	}
+	static Material Mat() { return new Material(Shader.Find("Unlit/Transparent")); }
+
+	// The game GUI prefab's back button, bottom left.
+	static void GuiPrefab()
+	{
+		GameObject back = Engine.Prefab("Back");
+		back.transform.position = new Vector3(-450, -330, -3);
+		back.AddComponent<MeshRenderer>().sharedMaterial = Mat();
+		Scene.Add<BoxCollider>(back, "size", new Vector3(100, 100, 1));
+		back.AddComponent<DontDestroyOnLoad>();
+		back.AddComponent<BackButton>();
+		Engine.RegisterResource("GameInitPrefabs/Back", back);
+	}
+
+	// A close-up of what sits at x = 3000, seen through a 400 x 300 window in the middle of the screen.
+	static Zoomup Closeup(GameObject contents, Transform origin)
+	{
+		Camera zoomCam = Scene.Add<Camera>("ZoomCamera", "orthographicSize", 150f);
+		zoomCam.transform.position = new Vector3(3000, 0, -10);
+		zoomCam.gameObject.layer = 8;
+		GameObject window = new GameObject("Window");
+		window.transform.position = new Vector3(0, 0, -2);
+		GameObject view = new GameObject("View");
+		view.transform.parent = window.transform;
+		view.transform.localPosition = Vector3.zero;
+		view.transform.localScale = new Vector3(400, 300, 1);
+		view.AddComponent<MeshRenderer>();
+		Mesh quad = new Mesh();
+		quad.vertices = new[] { new Vector3(-0.5f, -0.5f, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(-0.5f, 0.5f, 0), new Vector3(0.5f, 0.5f, 0) };
+		quad.uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) };
+		quad.triangles = new[] { 0, 2, 1, 2, 3, 1 };
+		Scene.Add<MeshCollider>(view, "sharedMesh", quad);
+		Scene.Add<InputTransferrer>(view, "m_targetCamera", zoomCam);
+		GameObject blocker = new GameObject("Blocker");
+		blocker.transform.position = new Vector3(0, 0, -1);
+		Scene.Add<BoxCollider>(blocker, "size", new Vector3(2000, 2000, 1));
+		blocker.AddComponent<ZoomupBlocker>();
+		return Scene.Add<Zoomup>("Zoomup", "m_blocker", blocker, "m_root", contents, "m_zoomupCamera", zoomCam, "m_inCamera", s_cam,
+			"m_window", window, "m_renderer", view, "m_origin", origin);
+	}
+
+	[Fact]
+	public void ACloseupOpensTakesClicksInsideAndClosesByTheBackButtonOrAClickOutsideThenBackLeavesTheNode()
+	{
+		Scene.Fresh();
+		GamePrefabs();
+		GuiPrefab();
+		GameObject drawer = null, key = null, street = null, left = null;
+		Engine.RegisterScene("Study", () =>
+		{
+			Cam();
+			GameObject contents = new GameObject("DrawerInside");
+			contents.transform.position = new Vector3(3000, 0, 0);
+			key = Spot("Key", 3050, 30, contents);
+			ActionQueue take = Queue("TakeKey");
+			Step<SetActiveAction>(take, "m_target", key, "m_active", false);
+			Launcher(key, take);
+			drawer = Spot("Drawer", -200, 100);
+			Scene.Add<MetaState>(drawer, "m_states", States());
+			Zoomup zoomup = Closeup(contents, drawer.transform);
+			Scene.Add<OpenZoomup>(drawer, "m_zoomup", zoomup, "m_info", new[] { new LinkedBool { val = true } });
+			left = new GameObject("Left");
+			left.SetActive(false);
+			street = Spot("Street", 0, -340);
+			ActionQueue leave = Queue("Leave");
+			Step<SetActiveAction>(leave, "m_target", left, "m_active", true);
+			Launcher(street, leave);
+			Scene.Add<Node>("Node", "m_backHotspot", street.collider);
+		});
+		Load("Study");
+		Assert.Same(street.collider, BackButton.BackHotspot);
+		Click(drawer);
+		Engine.Run(1f);
+		Assert.NotNull(Zoomup.Current);
+		Click(new Vector3(50, 30, 0));
+		Assert.False(key.activeSelf);
+		Click(new Vector3(-450, -330, 0));
+		Engine.Run(1f);
+		Assert.Null(Zoomup.Current);
+		Assert.False(left.activeSelf);
+		Click(drawer);
+		Engine.Run(1f);
+		Click(new Vector3(400, 300, 0));
+		Engine.Run(1f);
+		Assert.Null(Zoomup.Current);
+		Click(new Vector3(-450, -330, 0));
+		Engine.Frame();
+		Assert.True(left.activeSelf);
+	}
 }
