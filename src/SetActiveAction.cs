@@ -20,4 +20,9 @@ public class SetActiveAction : Action
         m_target.SetActive(m_active);
         yield break;
     }
+
+    public override UnityEngine.Coroutine Skip(ActionProcessor processor)
+    {
+        return StartAction(processor);
+    }
 }

@@ -267,4 +267,42 @@ public class ExploreTests
 		Engine.Frame();
 		Assert.True(left.activeSelf);
 	}
+	[Fact]
+	public void AHotspotRunsItsSequenceUnderLockoutCanBeSkippedAndSavesWithItsLockAtTheEnd()
+	{
+		Scene.Fresh();
+		GamePrefabs();
+		GameObject chest = null, lid = null, coin = null, skip = null;
+		Engine.RegisterScene("Vault", () =>
+		{
+			Cam();
+			lid = new GameObject("OpenLid");
+			lid.SetActive(false);
+			coin = new GameObject("Coin");
+			coin.SetActive(false);
+			ActionQueue open = Queue("OpenChest", "m_lockout", true, "m_skippable", true, "m_requiresProfileLock", true);
+			Step<SetActiveAction>(open, "m_target", lid, "m_active", true);
+			Step<WaitForSecondsAction>(open, "m_seconds", 30f);
+			Step<SetActiveAction>(open, "m_target", coin, "m_active", true);
+			chest = Spot("Chest", 100, 0);
+			Launcher(chest, open);
+			skip = Spot("Skip", 400, -300);
+			skip.transform.position = new Vector3(400, -300, -6);
+			skip.AddComponent<SkipButton>();
+			Scene.Add<Node>("Node");
+		});
+		Load("Vault");
+		File.Delete(Path.Combine(ProfileManager.ProfilesPath, "Test", "vars.txt"));
+		Click(chest);
+		Engine.Frame();
+		Assert.True(lid.activeSelf && SkippableLockout.Active && ProfileLock.Locked && skip.collider.enabled);
+		Click(chest);
+		Engine.Run(1f);
+		Assert.False(coin.activeSelf);
+		Click(skip);
+		Engine.Run(0.1f);
+		Assert.True(coin.activeSelf);
+		Assert.False(SkippableLockout.Active || ProfileLock.Locked || skip.collider.enabled);
+		Assert.Contains("location\tVault\n", Saved("vars"));
+	}
 }
