@@ -305,4 +305,85 @@ public class ExploreTests
 		Assert.False(SkippableLockout.Active || ProfileLock.Locked || skip.collider.enabled);
 		Assert.Contains("location\tVault\n", Saved("vars"));
 	}
+
+	static SpriteUV Uv()
+	{
+		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
+		uv.atlas = ScriptableObject.CreateInstance<Atlas>();
+		uv.size = new Vector2(100, 100);
+		return uv;
+	}
+
+	static T Painted<T>(string name, GameObject parent = null) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent.transform;
+		go.AddComponent<MeshRenderer>().sharedMaterial = Mat();
+		return go.AddComponent<T>();
+	}
+
+	// The popup display of the init prefabs, in front of everything.
+	static void PopupPrefab()
+	{
+		GameObject popup = Engine.Prefab("Popup");
+		popup.transform.position = new Vector3(0, 0, -7);
+		Scene.Add<BoxCollider>(popup, "size", new Vector3(2000, 2000, 1));
+		popup.AddComponent<DontDestroyOnLoad>();
+		Scene.Add<PopupMessageDisplay>(popup, "text", Scene.Add<OnGUITextImage>(popup, "m_rect", new Rect(262, 284, 500, 200)),
+			"m_backdropSprite", popup.AddComponent<Sprite>(), "m_continueText", Painted<TextMesh>("More", popup), "m_emitters", new ParticleEmitter[0]);
+		Engine.RegisterResource("GameInitPrefabs/Popup", popup);
+	}
+
+	[Fact]
+	public void AQueueSetsASpriteFlashesLightningEmitsShowsAPopupWaitsForASignalAndLaunchesAnotherQueue()
+	{
+		Scene.Fresh();
+		GamePrefabs();
+		PopupPrefab();
+		SpriteUV lit = Uv();
+		PopupMessage rings = ScriptableObject.CreateInstance<PopupMessage>();
+		rings.key = "The bell rings.";
+		Sprite lamp = null;
+		Lightning storm = null;
+		ParticleSystem sparks = null;
+		GameObject bell = null, altar = null, door = null;
+		Engine.RegisterScene("Shrine", () =>
+		{
+			Cam();
+			lamp = Scene.Add<Sprite>("Lamp");
+			storm = Scene.Add<Lightning>(Painted<MeshRenderer>("Storm").gameObject, "m_autoFlash", false, "m_subRenderers", new Renderer[0]);
+			sparks = Scene.Add<ParticleSystem>("Sparks", "playOnAwake", false);
+			door = new GameObject("OpenDoor");
+			door.SetActive(false);
+			ActionQueue open = Queue("Open");
+			Step<SetActiveAction>(open, "m_target", door, "m_active", true);
+			ActionQueue ring = Queue("Ring");
+			Step<SetSpriteUVAction>(ring, "m_target", lamp, "m_uv", lit);
+			Step<LightningControlAction>(ring, "m_lightning", storm, "m_flashImmediate", true);
+			Step<EmitParticlesAction>(ring, "Particles", sparks.gameObject);
+			Step<ShowPopupMessageAction>(ring, "m_popupMessage", rings, "m_wait", true);
+			Step<WaitForSignalAction>(ring);
+			Step<LaunchActionAction>(ring, "m_actionQueueToLaunch", open);
+			bell = Spot("Bell", -200, 0);
+			Launcher(bell, ring);
+			altar = Spot("Altar", 200, 0);
+			altar.AddComponent<SignalOnInput>();
+			Scene.Add<Node>("Node");
+		});
+		Load("Shrine");
+		Assert.False(storm.renderer.enabled);
+		Click(bell);
+		Engine.Run(0.5f);
+		Assert.Same(lit, lamp.GetSpriteUV());
+		Assert.True(storm.renderer.enabled && sparks.isPlaying && PopupMessageDisplay.IsOpen);
+		Assert.NotNull(Engine.FindControl("The bell rings."));
+		Engine.Click(100, 700);
+		Engine.Run(0.5f);
+		Assert.False(PopupMessageDisplay.IsOpen || storm.renderer.enabled);
+		Engine.Run(1f);
+		Assert.False(door.activeSelf);
+		Click(altar);
+		Engine.Frame();
+		Assert.True(door.activeSelf);
+	}
 }
