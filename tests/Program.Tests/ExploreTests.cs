@@ -386,4 +386,94 @@ public class ExploreTests
 		Engine.Frame();
 		Assert.True(door.activeSelf);
 	}
+
+	static GameObject Child(string name, GameObject parent, bool active = true)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		go.SetActive(active);
+		return go;
+	}
+
+	// The book (one journal page) whose map tab holds the given map, with its close button top right.
+	static Book BookWithMap(GameObject map)
+	{
+		GameObject root = new GameObject("Book");
+		Book book = root.AddComponent<Book>();
+		map.transform.parent = root.transform;
+		BookTabButton Tab(BookTab tab) { return Scene.Add<BookTabButton>(Painted<Sprite>(tab.ToString(), root).gameObject, "m_tab", tab, "m_select", root.AddComponent<Animation>()); }
+		Scene.Set(book, "m_bubbleText", Painted<PixelCorrectSpriteText>("Bubble", root), "m_mapBubble", Painted<Sprite>("MapBubble", root),
+			"m_backgroundSprite", Painted<Sprite>("Background", root), "m_journalTabButton", Tab(BookTab.JOURNAL), "m_mapTabButton", Tab(BookTab.MAP),
+			"m_questTabButton", Tab(BookTab.QUEST), "m_mapItems", map, "m_questItems", Child("Quest", root), "m_journalItems", Child("Journal", root),
+			"m_pageLeftButton", Painted<Sprite>("Prev", root).gameObject.AddComponent<BookPageButton>(),
+			"m_pageRightButton", Painted<Sprite>("Next", root).gameObject.AddComponent<BookPageButton>(),
+			"m_journalPageData", new[] { new JournalPageData { m_prefab = Engine.Prefab("Page"), m_var = Var<StateBool>("page") } });
+		Spot("Close", 450, 330, root).AddComponent<CloseBookButton>();
+		GameObject hints = new GameObject("Hints");
+		Scene.Add<HintDisplay>(hints, "m_hintElements", hints, "m_anim", hints.AddComponent<Animation>(), "m_closeAnimClip", new AnimationClip("close", 0.2f));
+		return book;
+	}
+
+	static MapLocation Place(GameObject map, string node, float x, SpriteUV photo, StateBool visited)
+	{
+		return Scene.Add<MapLocation>(Spot(node, x, 0, map), "PrettyName", node, "IncludePrefix", new string[0], "IncludeSpecific", new[] { node },
+			"ExcludeSpecific", new string[0], "Photo", photo, "VisitedVar", visited);
+	}
+
+	[Fact]
+	public void TheMapOpenedByAQueueShowsWhereYouAreWhereTheHintLeadsAndWhatIsVisitedUntilTheBookCloses()
+	{
+		Scene.Fresh();
+		StateBool atHarbour = Var<StateBool>("visited Harbour"), atTemple = Var<StateBool>("visited Temple");
+		GamePrefabs(atHarbour, atTemple, Var<StateBool>("bell rung"));
+		SpriteUV harbourPhoto = Uv(), unexplored = Uv(), icon = Uv();
+		Map map = null;
+		Sprite harbourIcon = null, templeIcon = null;
+		GameObject stone = null, read = null;
+		Engine.RegisterScene("Harbour", () =>
+		{
+			Cam();
+			GameObject items = new GameObject("Map");
+			items.SetActive(false);
+			map = Scene.Add<Map>(items, "LocationIndicator", Child("Here", items), "MapHintEffect", Child("Hint", items), "PhotoSprite", Painted<Sprite>("Photo", items),
+				"UnexploredUV", unexplored, "PhotoCaption", Painted<SpriteText>("Caption", items), "ExploredColor", Color.white, "UnexploredColor", Color.gray);
+			Place(items, "Harbour", -300, harbourPhoto, atHarbour);
+			Place(items, "Temple", 300, Uv(), atTemple);
+			harbourIcon = Scene.Add<MapSprite>(Painted<Sprite>("HarbourIcon", items).gameObject, "m_visibleVar", atHarbour, "m_visibleSprite", icon).GetComponent<Sprite>();
+			templeIcon = Scene.Add<MapSprite>(Painted<Sprite>("TempleIcon", items).gameObject, "m_visibleVar", atTemple, "m_visibleSprite", icon).GetComponent<Sprite>();
+			BookWithMap(items);
+			read = new GameObject("Read");
+			read.SetActive(false);
+			ActionQueue look = Queue("Look");
+			Step<OpenBookAction>(look, "m_bookTab", BookTab.MAP, "m_wait", true);
+			Step<SetActiveAction>(look, "m_target", read, "m_active", true);
+			stone = Spot("MapStone", 0, -200);
+			Launcher(stone, look);
+			Scene.Add<Node>("Node");
+		});
+		Load("Harbour");
+		ChallengeGraph.Initialize(new TextAsset("begin\tRing bell\nl\tTemple\nc\tbell rung\nend\n"));
+		Click(stone);
+		Engine.Frame();
+		Assert.True(Book.Open && map.gameObject.activeInHierarchy);
+		Assert.Equal(new Vector3(-300, 0, -100), map.LocationIndicator.transform.position);
+		Assert.Equal(new Vector3(300, 0, -101), map.MapHintEffect.transform.position);
+		Assert.Equal("Harbour", map.PhotoCaption.Text);
+		Assert.Same(harbourPhoto, map.PhotoSprite.GetSpriteUV());
+		Assert.True(harbourIcon.GetSpriteUV() == icon && harbourIcon.gameObject.layer == 0);
+		Assert.True(templeIcon.GetSpriteUV() == null && templeIcon.gameObject.layer == 2);
+		Vector3 temple = s_cam.WorldToScreenPoint(new Vector3(300, 0, 0));
+		Engine.MouseMove(temple.x, Screen.height - temple.y);
+		Engine.Frame();
+		Engine.Frame();
+		Assert.Equal("(Unvisited)", map.PhotoCaption.Text);
+		Assert.Same(unexplored, map.PhotoSprite.GetSpriteUV());
+		Assert.Equal(Color.gray, map.PhotoCaption.renderer.material.color);
+		Engine.Run(1f);
+		Assert.False(read.activeSelf);
+		Click(new Vector3(450, 330, 0));
+		Engine.Frame();
+		Assert.False(Book.Open || map.gameObject.activeInHierarchy);
+		Assert.True(read.activeSelf);
+	}
 }
