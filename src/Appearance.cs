@@ -130,7 +130,7 @@ public class Appearance : MonoBehaviour, IMetaStateControlled, IOptionControlled
 			m_defaultSpriteUVs[s] = s.GetSpriteUV();
 		}
 		
-		if ( !t.GetComponent<ParticleSystem>() )
+		if ( !GetComponent<ParticleSystem>() )
 		{
 			foreach ( Transform child in t )
 			{

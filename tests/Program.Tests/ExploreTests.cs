@@ -476,4 +476,31 @@ public class ExploreTests
 		Assert.False(Book.Open || map.gameObject.activeInHierarchy);
 		Assert.True(read.activeSelf);
 	}
+
+	[Fact]
+	public void TheNodeCompleteBadgeAnimatesInWhenTheNodesChecksPassAndHidesWithTheHelpButtonWhereTheSceneHasNoGUI()
+	{
+		Scene.Fresh();
+		StateBool rung = Var<StateBool>("bell rung");
+		GamePrefabs(rung);
+		foreach (string name in new[] { "Badge", "Help" })
+		{
+			GameObject item = Engine.Prefab(name);
+			item.AddComponent<DontDestroyOnLoad>();
+			item.AddComponent<MeshRenderer>().sharedMaterial = Mat();
+			item.AddComponent<Animation>().clip = new AnimationClip("in", 1f);
+			if (name == "Badge") item.AddComponent<NodeCompleteBadge>(); else item.AddComponent<PuzzleHelp>();
+			Engine.RegisterResource("GameInitPrefabs/" + name, item);
+		}
+		Engine.RegisterScene("Shrine", () => Scene.Add<NodeComplete>(Scene.Add<Node>("Node").gameObject, "m_checks", new[] { new StateVariableChecker(rung) }));
+		Engine.RegisterScene("Vision", () => Scene.Add<Node>("Node", "m_sceneHasGUI", false));
+		Load("Shrine");
+		Animation badge = ((NodeCompleteBadge)Object.FindObjectOfType(typeof(NodeCompleteBadge))).animation;
+		Renderer help = ((PuzzleHelp)Object.FindObjectOfType(typeof(PuzzleHelp))).renderer;
+		Assert.False(badge.isPlaying);
+		rung.Value = true;
+		Assert.True(badge.isPlaying && badge.renderer.enabled && help.enabled);
+		Load("Vision");
+		Assert.False(badge.renderer.enabled || help.enabled);
+	}
 }
