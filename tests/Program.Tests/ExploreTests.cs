@@ -319,7 +319,7 @@ public class ExploreTests
 		GameObject go = new GameObject(name);
 		if (parent != null) go.transform.parent = parent.transform;
 		go.AddComponent<MeshRenderer>().sharedMaterial = Mat();
-		return go.AddComponent<T>();
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
 	}
 
 	// The popup display of the init prefabs, in front of everything.
@@ -502,5 +502,78 @@ public class ExploreTests
 		Assert.True(badge.isPlaying && badge.renderer.enabled && help.enabled);
 		Load("Vision");
 		Assert.False(badge.renderer.enabled || help.enabled);
+	}
+
+	static AppearanceInfo[] Looks(params bool[] shown)
+	{
+		AppearanceInfo[] vis = new AppearanceInfo[shown.Length];
+		for (int i = 0; i < vis.Length; i++)
+			vis[i] = new AppearanceInfo { msiID = i, enabled = shown[i] };
+		return vis;
+	}
+
+	[Fact]
+	public void AHotspotsLooksEffectsAndQueuesFollowItsMetaStateAndAnOptionHidesWhatItControls()
+	{
+		Scene.Fresh();
+		StateBool open = Var<StateBool>("gate open");
+		StateInt keys = Var<StateInt>("keys");
+		GamePrefabs(open, keys);
+		OptionBool extra = Var<OptionBool>("collector's edition");
+		SpriteUV shut = Uv(), ajar = Uv();
+		GameObject gate = null, knocked = null, entered = null;
+		MeshRenderer bars = null, statue = null;
+		Sprite door = null;
+		Lightning storm = null;
+		Engine.RegisterScene("Garden", () =>
+		{
+			Cam();
+			gate = Spot("Gate", 0, 0);
+			Scene.Add<MetaState>(gate, "m_states", States(new[] { new StateVariableChecker(open) }, new[] { new StateVariableChecker(keys, 2) }));
+			bars = Painted<MeshRenderer>("Bars", gate);
+			Scene.Add<Appearance>(bars.gameObject, "m_vis", Looks(true, false, false));
+			door = Painted<Sprite>("Door", gate);
+			Scene.Set(door, "m_spriteUV", shut);
+			AppearanceInfo[] doorLooks = Looks(false, true, true);
+			doorLooks[1].newSprite = ajar;
+			Scene.Add<Appearance>(door.gameObject, "m_vis", doorLooks);
+			storm = Scene.Add<Lightning>(Painted<MeshRenderer>("Storm", gate).gameObject, "m_subRenderers", new Renderer[0],
+				"m_info", new[] { new LinkedBool { msiID = 0 }, new LinkedBool { msiID = 1 }, new LinkedBool { msiID = 2, val = true } });
+			GameObject extras = Child("Extras", gate);
+			Scene.Add<OptionControlled>(extras, "m_checkers", new[] { new OptionChecker(extra) });
+			statue = Painted<MeshRenderer>("Statue", extras);
+			Scene.Add<Appearance>(statue.gameObject, "m_vis", Looks(true, true, true));
+			knocked = Child("Knocked", gate, false);
+			entered = Child("Entered", gate, false);
+			ActionQueue knock = Queue("Knock"), enter = Queue("Enter");
+			Step<SetActiveAction>(knock, "m_target", knocked, "m_active", true);
+			Step<SetActiveAction>(enter, "m_target", entered, "m_active", true);
+			Launcher(gate, knock, null, enter);
+			Scene.Add<Node>("Node");
+		});
+		Load("Garden");
+		Assert.True(bars.enabled && door.GetSpriteUV() == null && !storm.Active && !statue.enabled);
+		open.Value = true;
+		keys.Value = 1;
+		Engine.Run(1f);
+		Assert.False(bars.enabled || storm.Active);
+		Assert.Same(ajar, door.GetSpriteUV());
+		Click(gate);
+		Assert.False(knocked.activeSelf || entered.activeSelf);
+		keys.Value = 2;
+		Engine.Run(1f);
+		Assert.Same(shut, door.GetSpriteUV());
+		Assert.True(storm.Active);
+		Click(gate);
+		Assert.True(entered.activeSelf && !knocked.activeSelf);
+		extra.Value = true;
+		Assert.True(statue.enabled);
+		extra.Value = false;
+		Assert.False(statue.enabled);
+		open.Value = false;
+		Engine.Run(1f);
+		Assert.True(bars.enabled && door.GetSpriteUV() == null && !storm.Active);
+		Click(gate);
+		Assert.True(knocked.activeSelf);
 	}
 }
