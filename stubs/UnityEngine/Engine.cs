@@ -35,6 +35,7 @@ namespace UnityEngine
 		public static float FrameTime = 1f / 30f;
 		public static IList<string> Log { get { return s_log; } }
 		public static bool QuitRequested { get; internal set; }
+		public static Texture2D CursorTexture { get { return Cursor.s_texture; } }
 		public static IList<Control> Controls { get { return GUI.s_controls; } }
 
 		public static string PersistentDataPath

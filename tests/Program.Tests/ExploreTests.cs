@@ -16,7 +16,7 @@ public class ExploreTests
 	}
 
 	// The game's init prefabs (Resources "GameInitPrefabs"): story state and input, the fader, the lockout and the skip button.
-	static void GamePrefabs(params StateVariable[] vars)
+	static GameObject GamePrefabs(params StateVariable[] vars)
 	{
 		List<StateVariable> all = new List<StateVariable> { Var<StateString>("location"), Var<StateInt>("seed") };
 		all.AddRange(vars);
@@ -36,6 +36,7 @@ public class ExploreTests
 		lockout.AddComponent<DontDestroyOnLoad>();
 		lockout.AddComponent<SkippableLockout>();
 		Engine.RegisterResource("GameInitPrefabs/Lockout", lockout);
+		return g;
 	}
 
 	// A scene's camera: orthographic, one world unit a pixel, looking down +z.
@@ -575,5 +576,93 @@ public class ExploreTests
 		Assert.True(bars.enabled && door.GetSpriteUV() == null && !storm.Active);
 		Click(gate);
 		Assert.True(knocked.activeSelf);
+	}
+
+	static CustomCursor Pointer(string name)
+	{
+		CustomCursor c = Var<CustomCursor>(name);
+		Scene.Set(c, "m_texture", new Texture2D(32, 32));
+		return c;
+	}
+
+	static void Hover(Vector3 world)
+	{
+		Vector3 p = s_cam.WorldToScreenPoint(world);
+		Engine.MouseMove(p.x, Screen.height - p.y);
+		Engine.Run(0.2f);
+	}
+
+	// The game GUI's inventory, empty: hover tips ask it for the held item.
+	static void Inventory()
+	{
+		GameObject parts = new GameObject("InventoryParts");
+		parts.SetActive(false);
+		InventoryItemList list = ScriptableObject.CreateInstance<InventoryItemList>();
+		list.m_inventoryItems = new InventoryItem[0];
+		Scene.Add<InventoryDisplay>("Inventory", "m_itemList", list, "m_itemSlots", new GameObject[0], "m_inventoryScrollLeft", parts.AddComponent<InventoryScrollButton>(),
+			"m_inventoryScrollRight", parts.AddComponent<InventoryScrollButton>(), "m_inventoryItemCursorFollower", parts.AddComponent<CursorFollower>());
+	}
+
+	static InteractIcon[] Icons() { return System.Array.ConvertAll(Object.FindObjectsOfType(typeof(InteractIcon)), o => (InteractIcon)o); }
+
+	[Fact]
+	public void HoveringAHotspotShowsItsCustomCursorOrWithCustomCursorsOffItsTipIcon()
+	{
+		Scene.Fresh();
+		CustomCursor arrow = Pointer("arrow"), walk = Pointer("walk"), hand = Pointer("hand");
+		InputSettings input = Var<InputSettings>("InputSettings");
+		Scene.Set(input, "m_allowCustomCursors", true);
+		Engine.RegisterResource("InputSettings", input);
+		Scene.Set(GamePrefabs().GetComponent<HybridInput>(), "m_defaultCursor", arrow);
+		GameObject tips = Engine.Prefab("Tips");
+		tips.AddComponent<DontDestroyOnLoad>();
+		InteractTipInfo[] icons = new InteractTipInfo[7];
+		for (int i = 0; i < icons.Length; i++)
+		{
+			GameObject icon = Engine.Prefab(((InteractionType)i).ToString());
+			Painted<InteractIcon>("Glyph", icon);
+			icons[i] = Scene.Add<InteractTipInfo>(icon, "m_cursor", i == (int)InteractionType.MoveUp ? walk : i == (int)InteractionType.PickUp ? hand : arrow);
+		}
+		Scene.Add<InteractTipManager>(tips, "m_interactIconPrefabs", icons);
+		Engine.RegisterResource("GameInitPrefabs/Tips", tips);
+		OptionBool plain = Var<OptionBool>("plain cursors");
+		Engine.RegisterScene("Hall", () =>
+		{
+			Cam();
+			Scene.Add<InteractTip>(Spot("Door", -200, 0), "m_info", new[] { new InteractTipState { type = InteractionType.MoveUp } });
+			Scene.Add<InteractTip>(Spot("Key", 200, 0), "m_info", new[] { new InteractTipState { type = InteractionType.PickUp } });
+			Inventory();
+			Scene.Add<CustomCursorSuppressor>("Suppressor", "m_checkers", new[] { new OptionChecker(plain) });
+			Scene.Add<Node>("Node");
+		});
+		Load("Hall");
+		Hover(new Vector3(-200, 0, 0));
+		Assert.Same(walk.Texture, Engine.CursorTexture);
+		Hover(new Vector3(200, 0, 0));
+		Assert.Same(hand.Texture, Engine.CursorTexture);
+		Hover(new Vector3(0, 300, 0));
+		Assert.Same(arrow.Texture, Engine.CursorTexture);
+		plain.Value = true;
+		Hover(new Vector3(-200, 0, 0));
+		Assert.Same(arrow.Texture, Engine.CursorTexture);
+		Assert.Empty(Icons());
+		plain.Value = false;
+
+		CursorManager.UseCustomCursors = false; // as the settings' custom-cursor toggle does
+		Assert.Null(Engine.CursorTexture);
+		Hover(new Vector3(-200, 0, 0));
+		InteractIcon shown = Assert.Single(Icons());
+		Assert.Equal("MoveUp(Clone)", shown.transform.parent.name);
+		Assert.Equal(new Vector3(-200, 0, -950), shown.transform.parent.position);
+		Assert.True(shown.renderer.material.color.a > 0.3f);
+		Hover(new Vector3(200, 0, 0));
+		Engine.Run(1f);
+		shown = Assert.Single(Icons());
+		Assert.Equal("PickUp(Clone)", shown.transform.parent.name);
+		Assert.Null(Engine.CursorTexture);
+		CursorManager.UseCustomCursors = true;
+		Assert.Same(hand.Texture, Engine.CursorTexture);
+		Engine.Run(1f);
+		Assert.Empty(Icons());
 	}
 }
