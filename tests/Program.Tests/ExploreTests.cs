@@ -665,4 +665,59 @@ public class ExploreTests
 		Engine.Run(1f);
 		Assert.Empty(Icons());
 	}
+
+	[Fact]
+	public void StoryStateIsSavedAsTheProfilesVarsLoadedAtTheNextStartAndListenersAreTold()
+	{
+		Scene.Fresh();
+		string data = Engine.PersistentDataPath;
+		StateBool open = null;
+		StateInt keys = null;
+		StateString boat = null;
+		StateBoolArray lamps = null;
+		StateBoolArrayFixed seals = null;
+		MeshRenderer bars = null;
+		void Launch()
+		{
+			open = Var<StateBool>("gate open");
+			keys = Var<StateInt>("keys");
+			boat = Var<StateString>("boat");
+			lamps = Var<StateBoolArray>("lamps");
+			seals = Var<StateBoolArrayFixed>("seals");
+			seals.m_length = 3;
+			GamePrefabs(open, keys, boat, lamps, seals);
+			Engine.RegisterScene("Garden", () =>
+			{
+				Cam();
+				GameObject gate = Spot("Gate", 0, 0);
+				Scene.Add<MetaState>(gate, "m_states", States(new[] { new StateVariableChecker(open) }));
+				bars = Painted<MeshRenderer>("Bars", gate);
+				Scene.Add<Appearance>(bars.gameObject, "m_vis", Looks(true, false));
+				Scene.Add<Node>("Node");
+			});
+			Engine.RegisterScene("Temple", () => Scene.Add<Node>("Node"));
+			Load("Garden");
+		}
+		Launch();
+		Assert.True(bars.enabled);
+		open.Value = true;
+		Assert.False(bars.enabled);
+		keys.Value = 3;
+		boat.Value = "Gull";
+		lamps.Value = new[] { true, false };
+		seals.Value = new[] { false, true, false };
+		Load("Temple");
+		Assert.Contains("gate open\tTrue\nkeys\t3\nboat\tGull\nlamps\tTrue False\nseals\tFalse True False\n", Saved("vars"));
+
+		Scene.Fresh();
+		Engine.PersistentDataPath = data;
+		Launch();
+		Assert.True(open.Value && keys.Value == 3 && boat.Value == "Gull");
+		Assert.Equal(new[] { true, false }, lamps.Value);
+		Assert.Equal(new[] { false, true, false }, seals.Value);
+		Assert.False(bars.enabled);
+		ProfileManager.CurrentProfile = ProfileManager.CreateProfile("Ann"); // as the profile menu chooses a new one
+		Assert.True(bars.enabled);
+		Assert.False(open.Value || keys.Value != 0 || lamps.Value.Length != 0 || seals.Value[1]);
+	}
 }
