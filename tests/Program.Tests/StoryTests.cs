@@ -1,0 +1,200 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Jobs S1-S6: the book and journal, quests, amethyst, dialogue, music and ambience, localisation and text.</summary>
+public class StoryTests
+{
+	static StateBool Bool(string name)
+	{
+		StateBool b = ScriptableObject.CreateInstance<StateBool>();
+		b.name = name;
+		return b;
+	}
+
+	// The game-init objects every level has: the state variables and a camera that takes the player's clicks.
+	static Camera World(params StateVariable[] vars)
+	{
+		StateInt seed = ScriptableObject.CreateInstance<StateInt>();
+		seed.name = "seed";
+		StateString location = ScriptableObject.CreateInstance<StateString>();
+		location.name = "location";
+		Scene.Add<StateManager>("StateManager", "m_allVars", vars.Concat(new StateVariable[] { seed, location }).ToArray(),
+			"m_profileHOSeedVar", seed, "m_profileLocationVar", location);
+		Camera cam = Scene.Add<Camera>("Camera");
+		cam.transform.position = new Vector3(0, 0, -10);
+		cam.gameObject.AddComponent<HybridInput>();
+		return cam;
+	}
+
+	static GameObject Box(string name, Transform parent, float x, float y)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.position = new Vector3(x, y, 0);
+		go.AddComponent<BoxCollider>();
+		return go;
+	}
+
+	static void Click(Camera cam, GameObject target)
+	{
+		Vector3 p = cam.WorldToScreenPoint(target.transform.position);
+		Engine.Click(p.x, Screen.height - p.y);
+	}
+
+	static MetaState States(GameObject go, params StateBool[] checks)
+	{
+		MetaState ms = go.AddComponent<MetaState>();
+		MetaStateInfo[] infos = new MetaStateInfo[checks.Length + 1];
+		for (int i = 0; i < infos.Length; i++)
+		{
+			infos[i] = new MetaStateInfo(ms);
+			infos[i].id = i;
+			infos[i].checks = i == 0 ? new StateVariableChecker[0] : new[] { new StateVariableChecker(checks[i - 1]) };
+		}
+		ms.States = infos;
+		return ms;
+	}
+
+	static SpriteUV Uv()
+	{
+		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
+		uv.atlas = ScriptableObject.CreateInstance<Atlas>();
+		uv.size = Vector2.one;
+		return uv;
+	}
+
+	static Subtitles Subtitles(params SubtitleCharacter[] speakers)
+	{
+		GameObject backing = new GameObject("Backing");
+		backing.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+		Sprite portrait = Scene.Add<Sprite>("Portrait", "m_spriteUV", Uv());
+		return Scene.Add<Subtitles>("Subtitles", "m_subtitleTransitionTime", 0.25f, "m_characters", speakers,
+			"m_subtitleBacking", backing, "m_portraitSprite", portrait, "guiskin", ScriptableObject.CreateInstance<GUISkin>(),
+			"m_subtitleTextRect", new Rect(100, 600, 800, 100));
+	}
+
+	static SubtitledAudio Voice(string speaker, string text, float length)
+	{
+		SubtitledAudio audio = ScriptableObject.CreateInstance<SubtitledAudio>();
+		audio.audioClip = new AudioClip(text, length);
+		audio.lines = new[] { new SubtitleLine { speaker = speaker, startTime = 0, endTime = length, text = text } };
+		return audio;
+	}
+
+	static GameObject Page(string key, SubtitledAudio voice = null)
+	{
+		GameObject page = Engine.Prefab("Page " + key);
+		GameObject text = new GameObject("Text");
+		text.transform.parent = page.transform;
+		Scene.Add<JournalText>(page, "m_textKey", key, "m_textDisplay", text.AddComponent<PixelCorrectSpriteText>());
+		if (voice != null)
+			Scene.Add<JournalAudio>(page, "m_audio", voice);
+		return page;
+	}
+
+	static string ShownPage(Book book)
+	{
+		JournalText[] texts = book.m_journalItems.GetComponentsInChildren<JournalText>();
+		return texts.Length == 1 ? texts[0].m_textDisplay.Text : string.Join("|", texts.Select(t => t.m_textDisplay.Text));
+	}
+
+	// The book with its journal pages, the book button and the hint display of the game GUI.
+	static Book BookScene(Camera cam, StateBool pageA, StateBool pageB, Renderer glow, SubtitledAudio voice)
+	{
+		GameObject root = new GameObject("BookRoot");
+		Book book = root.AddComponent<Book>();
+		Sprite Child(string name, float x, float y) { return Box(name, root.transform, x, y).AddComponent<Sprite>(); }
+		BookTabButton Tab(BookTab tab, float x) { return Scene.Add<BookTabButton>(Box(tab.ToString(), root.transform, x, 4), "m_tab", tab, "m_select", new GameObject("Select").AddComponent<Animation>()); }
+		BookPageButton Turn(bool prev, float x) { return Scene.Add<BookPageButton>(Child(prev ? "Prev" : "Next", x, -3).gameObject, "m_prevPage", prev, "m_suppressionStateBool", Bool("suppress")); }
+		GameObject Items(string name) { GameObject g = new GameObject(name); g.transform.parent = root.transform; return g; }
+		Scene.Set(book, "m_bubbleText", new GameObject("Bubble").AddComponent<PixelCorrectSpriteText>(), "m_mapBubble", Child("MapBubble", 5, 0),
+			"m_backgroundSprite", Child("Background", 0, -9), "m_journalTabButton", Tab(BookTab.JOURNAL, -2), "m_mapTabButton", Tab(BookTab.MAP, 0),
+			"m_questTabButton", Tab(BookTab.QUEST, 2), "m_mapItems", Items("Map"), "m_questItems", Items("Quest"), "m_journalItems", Items("Journal"),
+			"m_pageLeftButton", Turn(true, -3), "m_pageRightButton", Turn(false, 3), "m_bookOpenSound", new AudioClip("open", 1),
+			"m_journalPageData", new[] {
+				new JournalPageData { m_name = "A", m_prefab = Page("Found the key.", voice), m_var = pageA, m_tiebreakOrder = 0 },
+				new JournalPageData { m_name = "B", m_prefab = Page("Saw a ship.", null), m_var = pageB, m_tiebreakOrder = 1 } });
+		SpriteSequence seq = ScriptableObject.CreateInstance<SpriteSequence>();
+		seq.sprites = new[] { Uv(), Uv(), Uv() };
+		GameObject button = Box("BookButton", null, -5, -4);
+		button.AddComponent<Sprite>();
+		button.AddComponent<Button3D>();
+		Scene.Add<BookButton>(button, "m_spriteSequence", seq, "m_newEntryGlows", new[] { glow }, "m_attractRate", 20f);
+		GameObject hints = new GameObject("HintElements");
+		Scene.Add<HintDisplay>("HintDisplay", "m_hintElements", hints, "m_hintText", hints.AddComponent<PixelCorrectSpriteText>(),
+			"m_anim", hints.AddComponent<Animation>(), "m_closeAnimClip", new AnimationClip("close", 0.5f));
+		return book;
+	}
+
+	[Fact]
+	public void TheJournalShowsPagesInUnlockOrderAndTheProfileKeepsThatOrder()
+	{
+		Scene.Fresh();
+		StateBool pageA = null, pageB = null;
+		Renderer glow = null;
+		Book book = null;
+		Camera cam = null;
+		SubtitledAudio voice = Voice("Naia", "Found the key.", 3);
+		void Build()
+		{
+			Engine.Build(() =>
+			{
+				pageA = Bool("pageA"); pageB = Bool("pageB");
+				cam = World(pageA, pageB);
+				glow = new GameObject("Glow").AddComponent<MeshRenderer>();
+				book = BookScene(cam, pageA, pageB, glow, voice);
+				Subtitles();
+			});
+		}
+		Build();
+		UserProfile profile = ProfileManager.CreateProfile("Ann");
+		ProfileManager.CurrentProfile = profile;
+		Engine.Frame();
+		Assert.False(book.gameObject.activeSelf);
+
+		pageB.Value = true;
+		Engine.Frame();
+		Assert.True(glow.enabled);
+		GameObject bookButton = GameObject.Find("BookButton");
+		Click(cam, bookButton);
+		Assert.True(Book.Open && book.gameObject.activeSelf);
+		Assert.False(glow.enabled);
+		Assert.Equal("Saw a ship.", ShownPage(book));
+		Click(cam, bookButton);
+		Assert.False(Book.Open || book.gameObject.activeSelf);
+		pageA.Value = true;
+		Engine.Frame();
+		Assert.True(glow.enabled);
+		Click(cam, bookButton);
+		Assert.Equal("Found the key.", ShownPage(book));
+		Assert.Same(voice.audioClip, AudioManager.VoiceSource.clip);
+		Assert.True(AudioManager.VoiceSource.isPlaying);
+
+		Click(cam, book.m_pageLeftButton.gameObject);
+		Assert.Equal("Saw a ship.", ShownPage(book));
+		Assert.False(AudioManager.VoiceSource.isPlaying);
+		Click(cam, book.m_mapTabButton.gameObject);
+		Assert.True(book.m_mapItems.activeSelf);
+		Assert.False(book.m_journalItems.activeSelf);
+		Click(cam, bookButton);
+		Assert.False(Book.Open || book.gameObject.activeSelf);
+
+		profile.Save();
+		Assert.Equal("2\n1\n0\n", File.ReadAllText(profile.Folder + "journal.txt"));
+
+		// The next start: the same profile chosen again shows the newest page first, the older one to its left.
+		string data = Engine.PersistentDataPath;
+		Scene.Fresh();
+		Engine.PersistentDataPath = data;
+		Build();
+		ProfileManager.RefreshProfiles();
+		ProfileManager.CurrentProfile = ProfileManager.Profiles[0];
+		Engine.Frame();
+		Click(cam, GameObject.Find("BookButton"));
+		Assert.Equal("Found the key.", ShownPage(book));
+		Click(cam, book.m_pageLeftButton.gameObject);
+		Assert.Equal("Saw a ship.", ShownPage(book));
+	}
+}
