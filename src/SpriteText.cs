@@ -38,7 +38,7 @@ public class SpriteText : MonoBehaviour, IDynamicFontUser
 
 	protected bool m_registered;
 
-	protected bool m_reparse;
+	protected bool m_reparse = true;
 
 	protected string m_parsedText;
 

@@ -197,4 +197,100 @@ public class StoryTests
 		Click(cam, book.m_pageLeftButton.gameObject);
 		Assert.Equal("Saw a ship.", ShownPage(book));
 	}
+
+	static void Localization(LocalizationMode mode, string language)
+	{
+		LocalizationSettings settings = ScriptableObject.CreateInstance<LocalizationSettings>();
+		Scene.Set(settings, "m_mode", mode, "m_defaultLanguage", language);
+		Engine.RegisterResource("LocalizationSettings", settings);
+		LocalText.LoadText();
+	}
+
+	static TextMesh Local3d(string key)
+	{
+		TaggedText tt = ScriptableObject.CreateInstance<TaggedText>();
+		tt.text = key;
+		GameObject go = new GameObject("Label");
+		return Scene.Add<Local3dText>(go, "m_text", tt, "m_textMesh", go.AddComponent<TextMesh>()).m_textMesh;
+	}
+
+	[Fact]
+	public void TextIsShownInTheChosenLanguageWithItsFontAndImages()
+	{
+		Scene.Fresh();
+		Assert.Contains("Not you?", File.ReadAllLines(LocalText.KeysPath));
+		Localization(LocalizationMode.On, "English");
+		TextMesh resume = null;
+		Engine.Build(() => resume = Local3d("Resume Game"));
+		Engine.Frame();
+		Assert.Equal("Resume Game", resume.text);
+
+		// A language's values file, line for line with the keys file, and its images and font beside it.
+		string folder = Path.Combine(Engine.PersistentDataPath, "Streaming", "Localization");
+		Directory.CreateDirectory(folder);
+		string[] keys = File.ReadAllLines(LocalText.KeysPath);
+		File.Copy(LocalText.KeysPath, Path.Combine(folder, "English.txt"));
+		File.WriteAllLines(Path.Combine(folder, "Pirate.txt"), keys.Select(k => k == "Resume Game" ? "Back t' the briny" : k.ToUpperInvariant()));
+		File.WriteAllBytes(Path.Combine(folder, "LogoPirate.png"), new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 1, 0, 0, 0, 0, 64 });
+		Font serif = new Font("Serif"), pirateSerif = new Font("PirateSerif");
+		System.Environment.SetEnvironmentVariable("PROGRAM_STREAMING_ASSETS", Path.GetDirectoryName(folder));
+		try
+		{
+			Scene.Fresh();
+			Localization(LocalizationMode.On, "Pirate");
+			FontSubstitution sub = ScriptableObject.CreateInstance<FontSubstitution>();
+			Scene.Set(sub, "substituteFont", pirateSerif, "topPadding", 2);
+			Engine.RegisterResource("Font Substitutions/Pirate Serif", sub);
+			LocalizedImage image = null;
+			Engine.Build(() =>
+			{
+				resume = Local3d("Resume Game");
+				GameObject logo = new GameObject("Logo");
+				logo.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+				image = Scene.Add<LocalizedImage>(logo, "m_imageName", "Logo");
+			});
+			Engine.Frame();
+			Assert.Equal("Back t' the briny", resume.text);
+			Assert.Equal("NOT YOU?", LocalText.Get("Not you?"));
+			Assert.Equal("<key not found>", LocalText.Get("Arr"));
+			Assert.Equal(256, image.renderer.material.mainTexture.width);
+			Assert.Same(pirateSerif, FontManager.GetSubstituteFont(serif));
+			Assert.Equal(2, FontManager.GetTopPadding(serif));
+
+			// Development shows a missing key as written; Off shows every key as written and keeps the fonts.
+			Localization(LocalizationMode.Development, "Pirate");
+			Assert.Equal("Arr", LocalText.Get("Arr"));
+			Assert.Equal("NOT YOU?", LocalText.Get("Not you?"));
+			Localization(LocalizationMode.Off, "Pirate");
+			Assert.Equal("Not you?", LocalText.Get("Not you?"));
+			Assert.Same(serif, FontManager.GetSubstituteFont(serif));
+		}
+		finally
+		{
+			System.Environment.SetEnvironmentVariable("PROGRAM_STREAMING_ASSETS", null);
+		}
+	}
+
+	[Fact]
+	public void SpriteTextLaysOutRichTextFromTheSceneInWrappedLines()
+	{
+		Scene.Fresh();
+		Font font = new Font("Serif");
+		FontSettings metrics = ScriptableObject.CreateInstance<FontSettings>();
+		Scene.Set(metrics, "m_metrics", new[] { new FontMetrics { Font = font, Ascender = 0.8f, Descender = -0.2f, LineGap = 0.1f, DefaultFontSize = 16 } });
+		Engine.RegisterResource("FontSettings", metrics);
+		PixelCorrectSpriteText text = null;
+		Engine.Build(() => text = Scene.Add<PixelCorrectSpriteText>("Caption", "m_font", font, "m_fontSize", 16, "m_wrapWidth", 72f,
+			"m_anchor", TextAnchor.UpperLeft, "m_richText", true, "m_text", "<color=red>Sail</color> to <b>the</b> isle"));
+		Engine.Frame();
+		Mesh mesh = text.GetComponent<MeshFilter>().sharedMesh;
+		// "Sail to the isle" (8 px a glyph) wraps at 72 px into "Sail to" and "the isle"; the tags are not drawn.
+		Assert.Equal(16 * 4, mesh.vertices.Length);
+		Assert.Equal(Vector3.zero, mesh.vertices[15 * 4]);
+		Assert.Equal(new Color32(255, 0, 0, 255), mesh.colors32[0]);
+		Assert.Equal(new Color32(255, 255, 255, 255), mesh.colors32[5 * 4]);
+		float[] lineTops = Enumerable.Range(0, 15).Select(i => mesh.vertices[i * 4].y).Distinct().ToArray();
+		Assert.Equal(2, lineTops.Length);
+		Assert.Equal(0f, mesh.vertices[7 * 4].x);
+	}
 }
