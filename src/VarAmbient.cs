@@ -35,7 +35,7 @@ public class VarAmbient : MonoBehaviour, IMetaStateControlled
     {
         if(ShouldBePlaying())
         {
-            if(m_outstandingRequest == null)
+            if(m_outstandingRequest == null && m_outstandingSource == null)
             {
                 Play();
             }
@@ -93,7 +93,7 @@ public class VarAmbient : MonoBehaviour, IMetaStateControlled
 
     protected void OnZoomupBeganOpening()
     {
-        if(m_outstandingRequest == null && ShouldBePlaying())
+        if(m_outstandingRequest == null && m_outstandingSource == null && ShouldBePlaying())
         {
             Play();
         }

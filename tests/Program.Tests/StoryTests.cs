@@ -293,4 +293,50 @@ public class StoryTests
 		Assert.Equal(2, lineTops.Length);
 		Assert.Equal(0f, mesh.vertices[7 * 4].x);
 	}
+
+	static LinkedBool[] PerState(params bool[] on)
+	{
+		return on.Select((v, i) => new LinkedBool { msiID = i, val = v }).ToArray();
+	}
+
+	static AudioSource[] Playing(AudioClip clip)
+	{
+		return GameObject.Find("AudioManager").GetComponents<AudioSource>().Where(s => s.clip == clip && s.isPlaying).ToArray();
+	}
+
+	[Fact]
+	public void MusicAndAmbienceFollowTheStoryAtTheSettingsVolumes()
+	{
+		Scene.Fresh();
+		File.WriteAllText(GameSettings.SettingsFilePath, "sfxVolume=0.5\nbgmVolume=0.4\nvoiceVolume=0.3\n");
+		GameSettings.LoadSettings();
+		StateBool storm = Bool("storm"), calm = Bool("calm");
+		AudioClip harbour = new AudioClip("harbour", 60), gulls = new AudioClip("gulls", 60), battle = new AudioClip("battle", 60), waves = new AudioClip("waves", 5);
+		Engine.Build(() =>
+		{
+			World(storm, calm);
+			Scene.Add<Node>("Node", "m_BGM", harbour, "m_ambient", gulls, "m_saveOnArrival", false);
+			GameObject level = new GameObject("Level");
+			States(level, storm, calm);
+			Scene.Add<VarBGM>("Battle", "m_bgm", battle, "m_info", PerState(false, true, false)).transform.parent = level.transform;
+			Scene.Add<VarAmbient>("Waves", "m_ambient", waves, "m_playAsSFX", true, "m_info", PerState(false, true, true)).transform.parent = level.transform;
+		});
+		Engine.Frame();
+		AudioSource music = Playing(harbour).Single();
+		Assert.Equal(0.4f, music.volume);
+		Assert.Equal(0.5f, Playing(gulls).Single().volume);
+
+		storm.Value = true;
+		Engine.Frame();
+		Assert.Same(battle, music.clip);
+		Assert.Equal(0.5f, Playing(waves).Single().volume);
+		calm.Value = true;
+		Engine.Run(6);
+		Assert.Same(harbour, music.clip);
+		Assert.Single(Playing(waves));
+		storm.Value = false;
+		Engine.Frame();
+		Assert.Empty(Playing(waves));
+		Assert.True(music.isPlaying);
+	}
 }
