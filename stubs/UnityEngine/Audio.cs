@@ -77,7 +77,8 @@ namespace UnityEngine
 			m_paused = true;
 		}
 
-		public void GetOutputData(float[] samples, int channel) { Array.Clear(samples, 0, samples.Length); }
+		// No waveform here: a playing, unmuted source reports a flat signal at its volume, a silent one zeros.
+		public void GetOutputData(float[] samples, int channel) { Array.Fill(samples, isPlaying && !mute ? m_volume : 0f); }
 
 		void OnEnable() { if (playOnAwake && m_clip != null) Play(); }
 		void OnDisable() { Stop(); }

@@ -339,4 +339,44 @@ public class StoryTests
 		Assert.Empty(Playing(waves));
 		Assert.True(music.isPlaying);
 	}
+
+	[Fact]
+	public void DialogueShowsTheSpeakerAndSkippingStopsIt()
+	{
+		Scene.Fresh();
+		SpriteUV naiaFace = Uv();
+		SubtitledAudio line = Voice("Naia", "The tide is turning.", 4);
+		Camera cam = null;
+		Renderer glow = null, hud = null;
+		ActionQueue talk = null;
+		Engine.Build(() =>
+		{
+			cam = World();
+			Subtitles(new SubtitleCharacter { characterName = "Naia", subtitleColour = Color.red, portraitUV = naiaFace });
+			glow = Scene.Add<SpeakerGlow>("NaiaGlow", "m_triggerSpeaker", "Naia").gameObject.AddComponent<MeshRenderer>();
+			glow.sharedMaterial = new Material((Shader)null);
+			hud = Scene.Add<HideDuringSubtitles>("Hud").gameObject.AddComponent<MeshRenderer>();
+			Box("Skip", null, 5, -4).AddComponent<MeshRenderer>().gameObject.AddComponent<SkipButton>();
+			GameObject queue = new GameObject("Talk");
+			talk = Scene.Add<ActionQueue>(queue, "m_skippable", true, "m_actions", new ActionQueueElement[] { Scene.Add<SubtitleAction>(queue, "m_subtitle", line) });
+		});
+		Engine.Frame();
+		Color quiet = glow.sharedMaterial.color;
+		talk.StartActionQueue();
+		Engine.Run(1);
+		Assert.True(AudioManager.VoiceSource.isPlaying);
+		Assert.NotNull(Engine.FindControl("The tide is turning."));
+		Assert.Same(naiaFace, GameObject.Find("Portrait").GetComponent<Sprite>().GetSpriteUV());
+		Assert.True(glow.sharedMaterial.color.a > quiet.a);
+		Assert.False(hud.enabled);
+
+		Click(cam, GameObject.Find("Skip"));
+		Engine.Frame();
+		Assert.False(AudioManager.VoiceSource.isPlaying);
+		Assert.False(global::Subtitles.IsPlaying);
+		Assert.DoesNotContain(Engine.Controls, c => c.Text == "The tide is turning.");
+		Engine.Run(2);
+		Assert.True(hud.enabled);
+		Assert.Equal(quiet, glow.sharedMaterial.color);
+	}
 }
