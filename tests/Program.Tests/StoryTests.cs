@@ -379,4 +379,58 @@ public class StoryTests
 		Assert.True(hud.enabled);
 		Assert.Equal(quiet, glow.sharedMaterial.color);
 	}
+
+	[Fact]
+	public void FairiesFillTheAmethystAndAFullOneIsUsed()
+	{
+		Scene.Fresh();
+		StateBool fairy1 = Bool("fairy1"), fairy2 = Bool("fairy2"), has = Bool("hasAmethyst");
+		has.Value = true;
+		Camera cam = null;
+		Amethyst amethyst = null;
+		GameObject full = null, door = null;
+		Engine.Build(() =>
+		{
+			cam = World(fairy1, fairy2, has);
+			GameObject gui = new GameObject("AmethystGUI");
+			States(gui);
+			GameObject gem = Box("Amethyst", gui.transform, -5, 3);
+			Animation anim = gem.AddComponent<Animation>();
+			AnimationClip open = new AnimationClip("open", 0.5f);
+			anim.AddClip(open, "open");
+			full = new GameObject("Sparkle");
+			amethyst = Scene.Add<Amethyst>(gem, "ExistanceBool", has, "LevelObject", new GameObject("Fill").transform, "AnimObject", anim, "OpenAnim", open,
+				"CheckTime", 1f, "ChangeTime", 0.5f, "UserPendingActiveObjects", new GameObject[0], "UserActiveObjects", new GameObject[0],
+				"AmethystFullObjects", new[] { full }, "TopOfFill", gem.transform,
+				"m_CInfo", new[] { new LinkedStateVarList { m_CValue = new System.Collections.Generic.List<StateVariable> { fairy1, fairy2 } } });
+			GameObject comet = Engine.Prefab("Comet");
+			Scene.Add<AmethystComet>(comet, "m_duration", 1f, "m_killOnArrive", new GameObject[0]);
+			GameObject scene = new GameObject("Cave");
+			States(scene);
+			foreach (var f in new[] { (fairy1, -2f), (fairy2, 2f) })
+				Scene.Add<AmethystFairy>(Box(f.Item1.name, scene.transform, f.Item2, 0), "m_collectionBool", f.Item1, "m_collectionEffect", comet.GetComponent<AmethystComet>(), "m_info", PerState(true));
+			door = new GameObject("DoorOpen");
+			door.SetActive(false);
+			GameObject altar = new GameObject("Altar");
+			altar.transform.parent = scene.transform;
+			Scene.Add<AmethystUser>(altar, "OnUsedAmethyst", Scene.Add<ActionQueue>(altar, "m_actions", new ActionQueueElement[] { Scene.Add<SetActiveAction>(altar, "m_target", door, "m_active", true) }),
+				"m_CInfo", PerState(true));
+		});
+		Engine.Frame();
+		Assert.False(full.activeSelf);
+		Click(cam, GameObject.Find("fairy1"));
+		Assert.True(fairy1.Value);
+		Assert.NotNull(GameObject.Find("Comet(Clone)"));
+		Click(cam, GameObject.Find("Amethyst"));
+		Engine.Run(2);
+		Assert.Equal(0.5f, amethyst.LevelObject.localScale.y);
+		Assert.False(door.activeSelf);
+		Click(cam, GameObject.Find("fairy2"));
+		Engine.Run(2);
+		Assert.True(full.activeSelf);
+		Assert.Equal(1f, amethyst.LevelObject.localScale.y);
+		Click(cam, GameObject.Find("Amethyst"));
+		Engine.Run(1);
+		Assert.True(door.activeSelf);
+	}
 }
