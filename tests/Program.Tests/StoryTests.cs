@@ -433,4 +433,57 @@ public class StoryTests
 		Engine.Run(1);
 		Assert.True(door.activeSelf);
 	}
+
+	static TaggedText Tagged(string text)
+	{
+		TaggedText tt = ScriptableObject.CreateInstance<TaggedText>();
+		tt.text = text;
+		return tt;
+	}
+
+	[Fact]
+	public void TheQuestBarAndTaskFollowTheStory()
+	{
+		Scene.Fresh();
+		StateBool met = Bool("metBoatman"), key = Bool("keyFound");
+		QuestBar bar = null;
+		TextMesh task = null;
+		PixelCorrectSpriteText mirror = null;
+		Engine.Build(() =>
+		{
+			World(met, key);
+			GameObject slide = new GameObject("Slide");
+			Animation anim = slide.AddComponent<Animation>();
+			AnimationClip clip = new AnimationClip("slide", 1f);
+			anim.AddClip(clip, "slide");
+			anim.clip = clip;
+			GameObject go = new GameObject("QuestBar");
+			States(go, met, key);
+			bar = Scene.Add<QuestBar>(go, "m_questText", new GameObject("QuestText").AddComponent<PixelCorrectSpriteText>(),
+				"m_hideParamAnimation", slide.AddComponent<ParamAnimation>(), "m_animation", anim, "m_showHideSpeed", 0.5f,
+				"m_questAssignAnimation", clip, "m_questCompleteAnimation", clip,
+				"m_text", new[] { new LinkedTaggedText { msiID = 0 }, new LinkedTaggedText { msiID = 1, text = Tagged("Find the key.") }, new LinkedTaggedText { msiID = 2 } });
+			GameObject mirrorGo = new GameObject("BookQuest");
+			mirror = Scene.Add<QuestBarMirror>(mirrorGo, "m_questText", mirrorGo.AddComponent<PixelCorrectSpriteText>()).GetComponent<PixelCorrectSpriteText>();
+			GameObject taskGo = new GameObject("Task");
+			taskGo.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+			task = Scene.Add<TaskDisplay>(taskGo, "m_text", taskGo.AddComponent<TextMesh>(), "m_fadeTime", 0.5f).m_text;
+		});
+		ChallengeGraph.Initialize(new TextAsset("begin\tfind\nl\tcave\nt\tFind the key.\nc\tkeyFound\nend\nbegin\tsail\nl\tcave\nr\tfind\nt\tSail away.\nend\n"));
+		Engine.Run(1);
+		Assert.Null(QuestBar.CurrentText);
+		Assert.Equal("Find the key.", task.text);
+
+		met.Value = true;
+		Engine.Run(4);
+		Assert.Equal("Find the key.", GameObject.Find("QuestText").GetComponent<PixelCorrectSpriteText>().Text);
+		Assert.Equal("Find the key.", mirror.Text);
+		Assert.True(mirror.gameObject.activeSelf);
+		key.Value = true;
+		Engine.Run(5);
+		Assert.Null(QuestBar.CurrentText);
+		Assert.Equal(string.Empty, GameObject.Find("QuestText").GetComponent<PixelCorrectSpriteText>().Text);
+		Assert.False(mirror.gameObject.activeSelf);
+		Assert.Equal("Sail away.", task.text);
+	}
 }
