@@ -155,9 +155,9 @@ public class Wanderer : MonoBehaviour
 				m_bStopped = true;
 				m_fNextEventTime = Time.time + AverageStopTime + UnityEngine.Random.Range(-StopTimeRandomness, StopTimeRandomness);
 				
-				if(animation != null)
+				if(Anim != null)
 				{
-					animation.Stop();
+					Anim.Stop();
 				}
 				
 				if(m_CSpriteAnim != null)

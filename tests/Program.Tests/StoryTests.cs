@@ -486,4 +486,31 @@ public class StoryTests
 		Assert.False(mirror.gameObject.activeSelf);
 		Assert.Equal("Sail away.", task.text);
 	}
+
+	[Fact]
+	public void AWandererStopsItsAnimationWhenItPauses()
+	{
+		Scene.Fresh();
+		Animation flap = null;
+		Engine.Build(() =>
+		{
+			Mesh square = new Mesh();
+			square.vertices = new[] { new Vector3(-5, -5, 0), new Vector3(5, -5, 0), new Vector3(-5, 5, 0), new Vector3(5, 5, 0) };
+			square.triangles = new[] { 0, 2, 1, 3, 1, 2 };
+			GameObject pond = new GameObject("Pond");
+			pond.AddComponent<MeshCollider>().sharedMesh = square;
+			MeshWanderSurface surface = Scene.Add<MeshWanderSurface>(pond, "Compression", Vector2.one, "AverageWaypoints", 3);
+			GameObject fish = new GameObject("Fish");
+			flap = new GameObject("Tail").AddComponent<Animation>();
+			flap.transform.parent = fish.transform;
+			AnimationClip clip = new AnimationClip("flap", 10f);
+			flap.AddClip(clip, "flap");
+			flap.clip = clip;
+			Scene.Add<Wanderer>(fish, "Speed", 1f, "AverageStopDelay", 1f, "AverageStopTime", 1f, "LiveForever", true, "WaypointProvider", surface, "Anim", flap);
+		});
+		Engine.Run(0.5f);
+		Assert.True(flap.isPlaying);
+		Engine.Run(1);
+		Assert.False(flap.isPlaying);
+	}
 }
