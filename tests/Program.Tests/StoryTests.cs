@@ -513,4 +513,27 @@ public class StoryTests
 		Engine.Run(1);
 		Assert.False(flap.isPlaying);
 	}
+
+	[Fact]
+	public void MarkupKeepsWhatItCannotReadAndLinesBreakAtSpacesNewlinesOrBetweenIdeographs()
+	{
+		Scene.Fresh();
+		RichTextMarkup.Parser parser = new RichTextMarkup.Parser();
+		parser.Parse("a<b>b<i>c</i></b><size=x>d</b><color=#00ff0080>e</color><color=nope>");
+		Assert.Equal("abc<size=x>d</b>e<color=nope>", parser.PostParseText);
+		Assert.Equal(new[] { "1 Bold", "2 BoldAndItalic", "3 Normal", "16 Normal", "17 Normal" }, parser.AllMarkup.Select(m => m.Offset + " " + m.FontStyle));
+		Assert.Equal(new Color32(0, 255, 0, 128), parser.AllMarkup[3].Color32.Value);
+
+		Font font = new Font("Serif");
+		int at, length;
+		float width;
+		Assert.True(WordWrapper.GetWrap("ab\ncd", 0, font, 0f, out at, out length, out width));
+		Assert.Equal((2, 1, 16f), (at, length, width));
+		Assert.False(WordWrapper.GetWrap("abcdefgh", 0, font, 16f, out at, out length, out width));
+		Assert.Equal(64f, width);
+		Localization(LocalizationMode.On, "Japanese");
+		Assert.Equal("Japanese", LocalText.CurrentLanguage);
+		Assert.True(WordWrapper.GetWrap("\u65e5\u672c\u8a9e", 0, font, 16f, out at, out length, out width));
+		Assert.Equal((2, 0), (at, length));
+	}
 }
