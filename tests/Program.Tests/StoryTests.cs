@@ -536,4 +536,36 @@ public class StoryTests
 		Assert.True(WordWrapper.GetWrap("\u65e5\u672c\u8a9e", 0, font, 16f, out at, out length, out width));
 		Assert.Equal((2, 0), (at, length));
 	}
+
+	[Fact]
+	public void ACollectedJournalItemFliesToTheBookButtonAndShowsInTheBook()
+	{
+		Scene.Fresh();
+		StateBool shell = Bool("shell");
+		SpriteUV shellUv = Uv();
+		GameObject button = null;
+		Sprite inBook = null;
+		Engine.Build(() =>
+		{
+			Camera cam = World(shell);
+			BookScene(cam, Bool("a"), Bool("b"), new GameObject("Glow").AddComponent<MeshRenderer>(), null);
+			button = GameObject.Find("BookButton");
+			button.AddComponent<Animation>().clip = new AnimationClip("bounce", 1f);
+			inBook = Scene.Add<BookCollectable>("Shell", "m_visibleVar", shell, "m_visibleSprite", shellUv).gameObject.AddComponent<Sprite>();
+		});
+		Assert.Null(inBook.GetSpriteUV());
+		GameObject found = new GameObject("FoundShell");
+		found.transform.position = new Vector3(4, 2, 0);
+		shell.Value = true;
+		BookButton.CollectJournalItem(found.transform, shellUv, SpriteMaterial.AlphaBlended);
+		Engine.Frame();
+		GameObject actor = GameObject.Find("Journal Pickup Actor");
+		Assert.Same(shellUv, actor.GetComponent<Sprite>().GetSpriteUV());
+		Engine.Run(1.5f);
+		Assert.Null(GameObject.Find("Journal Pickup Actor"));
+		Assert.True(button.animation.isPlaying);
+		inBook.gameObject.SetActive(false);
+		inBook.gameObject.SetActive(true);
+		Assert.Same(shellUv, inBook.GetSpriteUV());
+	}
 }
