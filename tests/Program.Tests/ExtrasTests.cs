@@ -551,7 +551,7 @@ public class ExtrasTests
 		Assert.True(Bool("epilogue seen").Value);
 
 		Engine.ClickControl("Reload Translations");
-		Assert.Contains("No keys file found; dictionary is empty.", Engine.Log.Last());
+		Assert.DoesNotContain(Engine.Log, l => l.Contains("dictionary is empty"));
 		Engine.ClickControl("Fast Forward");
 		Assert.Equal(2.5f, Time.timeScale);
 		Assert.Equal(Color.yellow, Engine.FindControl("Return to Normal Speed").Color);
