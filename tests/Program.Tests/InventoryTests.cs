@@ -15,7 +15,7 @@ public class InventoryTests
 	GameObject m_tab, m_held;
 	List<StateVariable> m_vars = new List<StateVariable>();
 	StateBool m_gotKey, m_gotRing, m_gotShell;
-	StateInt m_coins;
+	StateInt m_coins, m_shellsUsed;
 	InventoryItem m_key, m_ring, m_coin, m_shell;
 	Atlas m_atlas = ScriptableObject.CreateInstance<Atlas>();
 	SpriteUV m_bigUV, m_arrowUV, m_hoverUV;
@@ -31,6 +31,7 @@ public class InventoryTests
 		m_coin = Item("Coin");
 		m_coin.m_intEnablers = new[] { m_coins = Var<StateInt>("coins") };
 		m_shell = Item("Shell", m_gotShell = Var<StateBool>("got shell"));
+		m_shell.m_intDisablers = new[] { m_shellsUsed = Var<StateInt>("shell used") };
 		Engine.Build(() =>
 		{
 			m_cam = Go("Camera", 0, 0, -500).AddComponent<Camera>();
@@ -414,6 +415,42 @@ public class InventoryTests
 		Drag(m_slots[1], altar);
 		Assert.True(m_done.activeSelf);
 		Assert.False(m_nope.activeSelf);
+	}
+
+	[Fact]
+	public void JigsawPieceDroppedOnThePuzzlesItemCatcherIsPlacedAndAWrongItemFliesBack()
+	{
+		JigsawPiece piece = null;
+		StateString jigsaw = Var<StateString>("jigsaw");
+		Engine.Build(() =>
+		{
+			Scene.Add<HintStatus>("Hints", "m_multipliers", new HintTimeMultiplier[0]);
+			piece = Scene.Add<JigsawPiece>(Box(Go("Piece", 0, 0, 0), 40), "m_item", m_shell, "m_itemConsumedCountVar", m_shellsUsed, "m_goalPoint", new Vector2(150, 250));
+			GameObject dragger = new GameObject("Dragger");
+			Scene.Add<Draggable>(dragger, "m_inCamera", m_cam);
+			Scene.Add<JigsawPuzzle>(Box(Go("Board", 0, 100, 0), 300), "m_pieces", new[] { piece }, "m_dragger", dragger.AddComponent<JigsawPieceDragger>(),
+				"m_serializedState", jigsaw, "m_absoluteAssembly", true);
+		});
+		m_gotRing.Value = true;
+		m_gotShell.Value = true;
+		Engine.Frame();
+		Assert.False(piece.Placed);
+		GameObject board = GameObject.Find("Board");
+		Drag(m_slots[0], board);
+		Assert.NotNull(GameObject.Find("Inventory Pickup Actor Ring"));
+		Assert.False(piece.Placed);
+		Engine.Run(2f);
+		Assert.Same(m_ring, Shown(0));
+		Assert.Same(m_shell, Shown(1));
+		Drag(m_slots[1], board);
+		Assert.True(piece.Placed);
+		Assert.Equal("(0.00, 100.00, -50.00)", piece.transform.position.ToString("F2"));
+		Assert.Null(GameObject.Find("Inventory Pickup Actor Shell"));
+		Assert.False(m_held.activeSelf);
+		Assert.Equal("p", jigsaw.Value);
+		Assert.Equal(1, m_shellsUsed.Value);
+		Assert.Null(Shown(1));
+		Assert.Empty(Engine.Log);
 	}
 
 	[Fact]
