@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public static class TitleScene
 {
-	public const string kTitle = "Title", kStart = "Start";
+	public const string kTitle = "Title", kStart = "Start", kRatingTeaser = "RatingTeaser";
 
 	/// <summary>Registers the boot, logo, title and start scenes and the init prefabs Node instantiates.</summary>
 	public static void Register()
@@ -37,6 +37,15 @@ public static class TitleScene
 			Add<StaticInit>(new GameObject("StaticInit"), "m_challengeGraph", graph);
 			Add<TitleScreenLauncher>(new GameObject("TitleScreen"), "m_delayBeforeMenuAppears", 0.5f);
 		});
+		// The rating teaser's scene: what the teaser draws over it, and its "Not Now" hotspot below the box.
+		Engine.RegisterScene(kRatingTeaser, () =>
+		{
+			Cam("Main Camera");
+			TitleNode();
+			GameObject notNow = new GameObject("RatingTeaserCancel", typeof(RatingTeaserCancel));
+			notNow.transform.position = new Vector3(0f, -200f, 0f);
+			notNow.AddComponent<BoxCollider>().size = new Vector3(200f, 60f, 0.1f);
+		});
 		// The first level is content that is not written: its scene holds only its Node.
 		Engine.RegisterScene(kStart, () => { Cam("Main Camera"); Add<Node>(new GameObject("Node")); });
 
@@ -51,6 +60,12 @@ public static class TitleScene
 		Add<PlayButton>(main.gameObject, "m_menu", On(main, 0f), "m_startScene", kStart, "m_profileLocationVar", location);
 		Add<StateChangeButton>(main.gameObject, "m_menu", On(main, 1f), "m_buttonLabel", Text("Profiles"), "m_statePushed", "profiles");
 		Add<QuitButton>(main.gameObject, "m_menu", On(main, 3f));
+		// The Big Fish buttons, between Options and Exit; "UNLOCK NOW!" draws nothing in the first commit.
+		System.Type[] bigFish = { typeof(RatingButton), typeof(SupportButton), typeof(TermsOfUseButton), typeof(TellFriendButton),
+			typeof(PrivacyPolicyButton), typeof(FreeGamesButton), typeof(PurchaseButton) };
+		for (int i = 0; i < bigFish.Length; i++)
+			Engine.Set(main.gameObject.AddComponent(bigFish[i]), "m_menu", On(main, 2.1f + i * 0.1f));
+		Engine.Set(main.gameObject.GetComponent<PurchaseButton>(), "m_fullVersionOption", ScriptableObject.CreateInstance<OptionBool>());
 		Add<ResumeButton>(ingame.gameObject, "m_menu", On(ingame, 0f));
 		Add<ToTitleButton>(ingame.gameObject, "m_menu", On(ingame, 2f));
 		Add<QuitButton>(ingame.gameObject, "m_menu", On(ingame, 3f));
@@ -77,6 +92,8 @@ public static class TitleScene
 		Add<PopupMessageDisplay>(popup, "text", Add<OnGUITextImage>(popup, "m_rect", new Rect(262f, 284f, 500f, 200f)),
 			"m_backdropSprite", popup.AddComponent<Sprite>(), "m_continueText", more.GetComponent<TextMesh>(), "m_emitters", new ParticleEmitter[0]);
 
+		Add<RatingTeaser>(Prefab("TitleInitPrefabs/RatingTeaser"), "m_teaserText", Text("Enjoying Empress of the Deep 3?\\nPlease rate it!"),
+			"m_skin", skin, "m_boxRect", new Rect(312f, 200f, 400f, 250f), "m_teaserScene", kRatingTeaser);
 		Add<SaveGameSettingsOnExit>(Prefab("PlatformTitleInitPrefabs/SaveGameSettingsOnExit"));
 		Add<StateManager>(Prefab("TitleInitPrefabs/StateManager"), "m_allVars", new StateVariable[] { location, seed },
 			"m_profileLocationVar", location, "m_profileHOSeedVar", seed);
