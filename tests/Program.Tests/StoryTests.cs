@@ -568,4 +568,40 @@ public class StoryTests
 		inBook.gameObject.SetActive(true);
 		Assert.Same(shellUv, inBook.GetSpriteUV());
 	}
+
+	[Fact]
+	public void TheAmuletTabIconAppearsWithItsAnimationOnceTheAmuletIsCollected()
+	{
+		Scene.Fresh();
+		StateBool amulet = Bool("amulet"), saw = Bool("sawAmulet");
+		Camera cam = null;
+		Renderer icon = null, sparkle = null;
+		Engine.Build(() =>
+		{
+			cam = World(amulet, saw);
+			Book book = BookScene(cam, Bool("a"), Bool("b"), new GameObject("Glow").AddComponent<MeshRenderer>(), null);
+			GameObject go = new GameObject("AmuletIcon");
+			go.transform.parent = book.m_questTabButton.transform;
+			icon = go.AddComponent<MeshRenderer>();
+			go.AddComponent<Animation>().clip = new AnimationClip("appear", 2f);
+			sparkle = new GameObject("Sparkle").AddComponent<MeshRenderer>();
+			sparkle.transform.parent = go.transform;
+			Scene.Set(Scene.Add<AmuletTabIcon>(go), "m_collectionBool", amulet, "m_sawAppearanceBool", saw);
+		});
+		GameObject bookButton = GameObject.Find("BookButton");
+		void Reopen() { if (Book.Open) Click(cam, bookButton); Click(cam, bookButton); Engine.Frame(); Engine.Frame(); Assert.True(Book.Open); }
+		Engine.Frame();
+		Reopen();
+		Assert.False(icon.enabled || sparkle.enabled);
+
+		amulet.Value = true;
+		Reopen();
+		Assert.False(icon.enabled || sparkle.enabled);
+		Engine.Run(1.1f);
+		Assert.True(icon.enabled && sparkle.enabled && icon.animation.isPlaying && saw.Value);
+
+		Reopen();
+		Assert.True(icon.enabled);
+		Assert.False(sparkle.enabled);
+	}
 }
