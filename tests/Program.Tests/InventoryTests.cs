@@ -370,7 +370,8 @@ public class InventoryTests
 			m_nope.SetActive(false);
 			spot = Hotspot(name, 0, 100, null);
 			List<object> all = new List<object>(fields) { "m_info", new[] { new LinkedBool { val = true } },
-				"m_actionQueue", Reveal("Right", m_done), "m_wrongItemActionQueue", Reveal("Wrong", m_nope) };
+				"m_actionQueue", Queue("Right", false, go => new Action[] { Show(go, m_done),
+					Scene.Add<WaitForSecondsAction>(go, "m_seconds", 0.5f), Scene.Add<ClearCurrentItemAction>(go) }), "m_wrongItemActionQueue", Reveal("Wrong", m_nope) };
 			Scene.Add<T>(spot, all.ToArray());
 		});
 		m_gotKey.Value = true;
@@ -382,12 +383,15 @@ public class InventoryTests
 	[Fact]
 	public void ItemDroppedOnAnItemClickLauncherRunsTheRightOrWrongQueueOrFliesBack()
 	{
-		GameObject door = ItemHotspot<ItemClickLauncher>("Door", "m_item", m_key);
+		GameObject door = ItemHotspot<ItemClickLauncher>("Door", "m_item", m_key, "m_keepItemSelected", true);
 		Engine.Run(0.5f);
 		Assert.Equal(1f, m_slide.Position);
 		Drag(m_slots[0], door);
 		Assert.True(m_done.activeSelf);
 		Assert.False(m_nope.activeSelf);
+		Assert.Same(m_key, InventoryDisplay.CurrentlySelectedItem);
+		Assert.True(m_held.activeSelf);
+		Engine.Run(0.6f);
 		Assert.Null(InventoryDisplay.CurrentlySelectedItem);
 		Assert.False(m_held.activeSelf);
 		Assert.Null(GameObject.Find("Inventory Pickup Actor Key"));
