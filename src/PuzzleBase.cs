@@ -70,9 +70,16 @@ public abstract class PuzzleBase : MonoBehaviour, IHintUser
 
 	protected virtual void Update()
 	{
-		Active = CanBeActive;
 		if (Active)
 			m_timePassed += Time.deltaTime / HintStatus.SkipTimeMultiplier;
+	}
+
+	/// <summary>
+	/// After the puzzle's own Update (which may act on becoming active first, as TriangleSpinPuzzle does).
+	/// </summary>
+	protected virtual void LateUpdate()
+	{
+		Active = CanBeActive;
 	}
 
 	protected virtual IEnumerator OnCompleted()
