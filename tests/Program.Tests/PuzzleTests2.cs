@@ -80,9 +80,12 @@ public class PuzzleTests2
 		return uv;
 	}
 
-	static void Begin(Rig r)
+	// The profile is loaded (which resets the variables) before the scene's first frame; `saved` is what it held.
+	static void Begin(Rig r, StateString saved = null, string value = null)
 	{
 		ProfileManager.UseTestProfile();
+		if (saved != null)
+			saved.Value = value;
 		Engine.Frame();
 	}
 
@@ -126,6 +129,159 @@ public class PuzzleTests2
 		Tap(r.cam, c[3]); Tap(r.cam, c[2]); Engine.Run(1f);
 		Assert.True(c[2].IsClear);
 		Assert.Equal("face0", c[0].GetComponent<Sprite>().GetSpriteUV().name);
+		AssertSolvedAndSaved(r, p);
+	}
+
+	// The hint button beside the puzzle: its meter, label and texts as the game GUI holds them.
+	static HintButton HintButtonAt(float x, float y)
+	{
+		GameObject meter = new GameObject("Hint meter");
+		meter.AddComponent<Animation>().clip = new AnimationClip("fill", 1f);
+		ParamAnimation fill = meter.AddComponent<ParamAnimation>();
+		SpriteText label = Scene.Add<SpriteText>("Hint label");
+		label.gameObject.AddComponent<MeshRenderer>();
+		GameObject go = new GameObject("Hint button");
+		go.transform.position = new Vector3(x, y, 0);
+		go.AddComponent<BoxCollider>();
+		return Scene.Add<HintButton>(go, "m_paramAnimation", fill, "m_label", new[] { label },
+			"m_hintText", Text("Hint"), "m_skipText", Text("Skip"), "m_skipChargingText", Text("Charging"));
+	}
+
+	static TaggedText Text(string text)
+	{
+		TaggedText t = ScriptableObject.CreateInstance<TaggedText>();
+		t.text = text;
+		return t;
+	}
+
+	[Fact]
+	public void PegsJumpIntoPlaceAndTheResetButtonSetsThemBack()
+	{
+		Scene.Fresh();
+		Rig r = null; PegJumpPuzzle p = null; PegJumpPeg[] g = new PegJumpPeg[3]; PegJumpResetButton reset = null;
+		PegState[] start = { PegState.Alpha, PegState.Off, PegState.Beta };
+		Engine.Build(() =>
+		{
+			r = Stage();
+			for (int i = 0; i < 3; i++)
+			{
+				g[i] = Piece<PegJumpPeg>(r, "peg" + i, i * 2 - 2, 0, "m_startState", start[i], "m_goalState", start[2 - i]);
+				g[i].gameObject.AddComponent<Sprite>();
+			}
+			p = Puzzle<PegJumpPuzzle>(r, "m_pegs", g);
+			reset = Piece<PegJumpResetButton>(r, "reset", 0, -3, "m_puzzle", p);
+		});
+		Begin(r);
+		Tap(r.cam, g[2]);
+		Assert.Equal(PegState.Beta, g[1].State);
+		Tap(r.cam, reset);
+		Assert.Equal(PegState.Off, g[1].State);
+		Tap(r.cam, g[0]); Tap(r.cam, g[2]); Tap(r.cam, g[1]);
+		Assert.Equal(PegState.Beta, g[0].State);
+		Engine.Frame();
+		AssertSolvedAndSaved(r, p);
+	}
+
+	// One straight pipe between the inflow (side 1) and a goal (side 3): it must be turned a quarter to join them.
+	static PipeRotationPuzzle Pipe(Rig r, StateString saved, out PipeRotationTile tile, out PipeRotationGoal goal)
+	{
+		SpriteSequence frames = ScriptableObject.CreateInstance<SpriteSequence>();
+		frames.sprites = new[] { UV("0"), UV("1"), UV("2"), UV("3") };
+		goal = Piece<PipeRotationGoal>(r, "goal", 3, 0, "Bubbles", new ParticleSystem[0]);
+		goal.Spin = goal.gameObject.AddComponent<Animation>();
+		PipeRotationTileDirection[] sides = new PipeRotationTileDirection[4];
+		for (int i = 0; i < 4; i++)
+			sides[i] = new PipeRotationTileDirection { Connected = i % 2 == 0, Bubbles = new ParticleSystem[0] };
+		tile = Piece<PipeRotationTile>(r, "pipe", 0, 0, "Directions", sides, "Frames", frames, "TurnTime", 0.2f,
+			"Neighbours", new PipeRotationPiece[] { null, null, null, goal });
+		Scene.Set(tile, "Visual", tile.gameObject.AddComponent<Sprite>(), "RotateObject", tile.transform);
+		PipeRotationPuzzle p = Puzzle<PipeRotationPuzzle>(r, "Goals", new[] { goal }, "Tiles", new[] { tile }, "First", tile, "FirstDirection", 1, "StateVar", saved);
+		tile.Puzzle = goal.Puzzle = p;
+		return p;
+	}
+
+	[Fact]
+	public void TurningThePipeToTheGoalSolvesItAndATurnedPipeIsSavedAndRestored()
+	{
+		Scene.Fresh();
+		Rig r = null; PipeRotationPuzzle p = null; PipeRotationTile tile = null; PipeRotationGoal goal = null;
+		StateString saved = Var<StateString>("pipes");
+		Engine.Build(() => { r = Stage(saved); p = Pipe(r, saved, out tile, out goal); });
+		Begin(r);
+		Assert.Equal("0", saved.Value);
+		Assert.False(goal.On);
+		Tap(r.cam, tile);
+		Engine.Run(0.5f);
+		Assert.True(goal.On);
+		Assert.Equal("1", saved.Value);
+		AssertSolvedAndSaved(r, p);
+
+		// Coming back to a pipe left turned the right way but never checked: the puzzle completes on arrival.
+		Scene.Fresh();
+		saved = Var<StateString>("pipes");
+		Engine.Build(() => { r = Stage(saved); p = Pipe(r, saved, out tile, out goal); });
+		Begin(r, saved, "1");
+		Engine.Frame();
+		Assert.Equal(1, tile.Position);
+		Assert.True(r.solved.Value);
+	}
+
+	[Fact]
+	public void SimonIsRepeatedButtonByButtonAndAWrongButtonReplaysTheSequence()
+	{
+		Scene.Fresh();
+		Rig r = null; SimonPuzzle p = null; SimonButton[] b = new SimonButton[2];
+		SpriteUV lit = UV("lit");
+		Engine.Build(() =>
+		{
+			r = Stage();
+			p = Puzzle<SimonPuzzle>(r, "ButtonOnTime", 0.1f, "ButtonOffTime", 0.1f, "ErrorDelay", 0.1f, "SequenceDelay", 0.1f,
+				"StartDelay", 0.1f, "RepeatPreviousSequences", true);
+			for (int i = 0; i < 2; i++)
+			{
+				b[i] = Piece<SimonButton>(r, "simon" + i, i * 2 - 1, 0, "Puzzle", p);
+				b[i].GetComponent<Sprite>().m_spriteUV = lit;
+			}
+			p.GoalSequences = new[] { new SimonSequence { Buttons = new[] { b[0] } }, new SimonSequence { Buttons = new[] { b[1] } } };
+		});
+		Begin(r);
+		Engine.Run(0.1f);
+		Assert.Same(lit, b[0].GetComponent<Sprite>().GetSpriteUV());
+		Engine.Run(1f);
+		Assert.Null(b[0].GetComponent<Sprite>().GetSpriteUV());
+		Tap(r.cam, b[1]);
+		Engine.Run(0.17f);
+		Assert.Same(lit, b[0].GetComponent<Sprite>().GetSpriteUV());
+		Engine.Run(1f);
+		Tap(r.cam, b[0]);
+		Engine.Run(2f);
+		Tap(r.cam, b[0]); Engine.Run(0.5f);
+		Tap(r.cam, b[1]); Engine.Run(0.5f);
+		AssertSolvedAndSaved(r, p);
+	}
+
+	[Fact]
+	public void SpheresTurnedToTheirSymbolsSolveThePuzzleFromTheirSavedTurn()
+	{
+		Scene.Fresh();
+		Rig r = null; SphereSymbolPuzzle p = null; SphereSymbolSphere sphere = null; SphereSymbolButton turn = null;
+		StateString saved = Var<StateString>("spheres");
+		Engine.Build(() =>
+		{
+			r = Stage(saved);
+			sphere = Piece<SphereSymbolSphere>(r, "sphere", 0, 0, "MoveTime", 0.2f, "GoalPositions", new[] { new Vector3(0, 0, 90) });
+			turn = Piece<SphereSymbolButton>(r, "turn", 3, 0, "Sphere", sphere, "Axis", Vector3.forward, "Amount", 90f);
+			p = Puzzle<SphereSymbolPuzzle>(r, "Spheres", new[] { sphere }, "StateVar", saved);
+			sphere.Puzzle = p;
+		});
+		Begin(r, saved, "0 0 270");
+		Assert.Equal(270f, sphere.transform.eulerAngles.z, 1);
+		Tap(r.cam, turn);
+		Engine.Run(0.5f);
+		Assert.False(r.solved.Value);
+		Tap(r.cam, turn);
+		Engine.Run(0.5f);
+		Assert.Equal(90f, float.Parse(saved.Value.Split(' ')[2]), 1);
 		AssertSolvedAndSaved(r, p);
 	}
 }
