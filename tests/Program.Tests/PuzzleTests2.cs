@@ -284,4 +284,63 @@ public class PuzzleTests2
 		Assert.Equal(90f, float.Parse(saved.Value.Split(' ')[2]), 1);
 		AssertSolvedAndSaved(r, p);
 	}
+
+	static TriangleSpinPuzzle Triangles(Rig r, StateString saved, out TriangleSpinPiece[] t)
+	{
+		t = new TriangleSpinPiece[2];
+		for (int i = 0; i < 2; i++)
+			t[i] = Piece<TriangleSpinPiece>(r, "triangle" + i, i * 3 - 1.5f, 0, "Column", i, "Right", i == 1);
+		return Puzzle<TriangleSpinPuzzle>(r, "TurnTime", 0.2f, "Scale", 1f, "Columns", 2, "Rows", 1, "CompleteVar", r.solved,
+			"StateVar", saved, "Pieces", t);
+	}
+
+	[Fact]
+	public void TrianglesSpunUprightSolveThePuzzleAndEachTurnIsSaved()
+	{
+		Scene.Fresh();
+		Rig r = null; TriangleSpinPuzzle p = null; TriangleSpinPiece[] t = null;
+		StateString saved = Var<StateString>("triangles");
+		Engine.Build(() => { r = Stage(saved); p = Triangles(r, saved, out t); });
+		Begin(r, saved, "20");
+		Assert.Equal(240f, t[0].transform.eulerAngles.z, 1);
+		Tap(r.cam, t[1]); Engine.Run(0.3f);
+		Assert.Equal("21", saved.Value);
+		Tap(r.cam, t[1]); Engine.Run(0.3f);
+		Tap(r.cam, t[1]); Engine.Run(0.3f);
+		Tap(r.cam, t[0]); Engine.Run(0.3f);
+		Assert.Equal("00", saved.Value);
+		Assert.Equal(0f, t[0].transform.eulerAngles.z, 1);
+		AssertSolvedAndSaved(r, p);
+	}
+
+	// Three wedges whose places are kept as two digits each; the default order is 1, 2, 0.
+	static WedgeSwapPuzzle Wedges(Rig r, StateString saved, out WedgeSwapWedge[] w)
+	{
+		w = new WedgeSwapWedge[3];
+		for (int i = 0; i < 3; i++)
+		{
+			w[i] = Piece<WedgeSwapWedge>(r, "wedge" + i, i * 3 - 3, 0);
+			w[i].gameObject.AddComponent<Animation>().clip = new AnimationClip("lift", 0.1f);
+		}
+		return Puzzle<WedgeSwapPuzzle>(r, "Tiles", w, "PositionsVar", saved, "CompleteVar", r.solved, "ActiveVars", new StateBool[0],
+			"DefaultPosition", "010200", "SwapTime", 0.2f);
+	}
+
+	[Fact]
+	public void WedgesSwappedIntoOrderSolveThePuzzleAndTheirOrderIsSaved()
+	{
+		Scene.Fresh();
+		Rig r = null; WedgeSwapPuzzle p = null; WedgeSwapWedge[] w = null;
+		StateString saved = Var<StateString>("wedges");
+		Engine.Build(() => { r = Stage(saved); p = Wedges(r, saved, out w); });
+		Begin(r, saved, "");
+		Assert.Equal("010200", saved.Value);
+		Tap(r.cam, w[0]); Tap(r.cam, w[1]); Engine.Run(0.5f);
+		Assert.Equal("020100", saved.Value);
+		Assert.Equal(240f, w[0].transform.eulerAngles.z, 1);
+		Assert.False(r.solved.Value);
+		Tap(r.cam, w[0]); Tap(r.cam, w[2]); Engine.Run(0.5f);
+		Assert.Equal("000102", saved.Value);
+		AssertSolvedAndSaved(r, p);
+	}
 }
