@@ -343,4 +343,89 @@ public class PuzzleTests2
 		Assert.Equal("000102", saved.Value);
 		AssertSolvedAndSaved(r, p);
 	}
+
+	[Fact]
+	public void TheConsoleRunsTheCodeWhoseSwitchesAreExactlyOn()
+	{
+		Scene.Fresh();
+		Rig r = null; ToggleButton[] b = new ToggleButton[3]; GameObject later = null;
+		StateInt stage = Var<StateInt>("console stage");
+		Engine.Build(() =>
+		{
+			r = Stage(stage);
+			for (int i = 0; i < 3; i++)
+			{
+				b[i] = Piece<ToggleButton>(r, "switch" + i, i * 2 - 2, 0, "OnParticles", new GameObject("sparks").AddComponent<ParticleSystem>());
+				b[i].GetComponent<Sprite>().m_spriteUV = UV("on");
+			}
+			later = new GameObject("Later view");
+			later.SetActive(false);
+			ToggleCode next = new ToggleCode { ActiveVar = stage, ActiveValue = 1, Buttons = new[] { b[0] }, OnEntered = Queue("Later", later) };
+			ToggleCode code = new ToggleCode { Buttons = new[] { b[0], b[2] }, OnEntered = r.queue, CompleteVar = r.solved };
+			Scene.Add<ToggleConsole>(r.root, "Buttons", b, "Codes", new[] { next, code });
+		});
+		Begin(r);
+		Tap(r.cam, b[0]);
+		Assert.Equal("on", b[0].GetComponent<Sprite>().GetSpriteUV().name);
+		Assert.False(later.activeSelf);
+		Tap(r.cam, b[1]); Tap(r.cam, b[2]);
+		Assert.False(r.shown.activeSelf);
+		Tap(r.cam, b[1]);
+		Assert.Null(b[1].GetComponent<Sprite>().GetSpriteUV());
+		Engine.Frame();
+		Assert.True(r.shown.activeSelf);
+		Assert.True(File.Exists(ProfileManager.CurrentProfile.Folder + "vars.txt"));
+	}
+
+	// A telescope aperture: its slider is dragged across `range` pixels to open it.
+	static TelescopeAperture Aperture(Rig r, float x, out DragslideAnimation slider)
+	{
+		slider = Piece<DragslideAnimation>(r, "slider", x, -2, "m_rangeInPixels", 100f);
+		slider.gameObject.AddComponent<Animation>().clip = new AnimationClip("slide", 1f);
+		Scene.Set(slider, "m_paramAnimation", slider.gameObject.AddComponent<ParamAnimation>());
+		GameObject go = new GameObject("aperture");
+		go.AddComponent<Animation>().clip = new AnimationClip("open", 1f);
+		return Scene.Add<TelescopeAperture>(go, "m_slider", slider);
+	}
+
+	[Fact]
+	public void DraggingBothAperturesOpenRunsTheTelescopeQueueAndASolvedTelescopeOpensThem()
+	{
+		Scene.Fresh();
+		Rig r = null; DragslideAnimation[] s = new DragslideAnimation[2]; TelescopeAperture[] a = new TelescopeAperture[2];
+		Engine.Build(() =>
+		{
+			r = Stage();
+			for (int i = 0; i < 2; i++) a[i] = Aperture(r, i * 3 - 3, out s[i]);
+			Scene.Add<Telescope>(r.root, "m_apertures", a, "m_threshold", 0.9f, "m_actionQueue", r.queue, "m_completeVar", r.solved);
+		});
+		Begin(r);
+		foreach (DragslideAnimation slider in s)
+		{
+			Vector3 p = r.cam.WorldToScreenPoint(slider.transform.position);
+			Engine.MouseDown(p.x, Screen.height - p.y); Engine.Frame();
+			Engine.MouseMove(p.x + 50, Screen.height - p.y); Engine.Frame();
+			Engine.MouseMove(p.x + 120, Screen.height - p.y); Engine.Frame();
+			Engine.MouseUp(p.x + 120, Screen.height - p.y); Engine.Frame();
+			Assert.Equal(1f, slider.Position);
+			Assert.Equal(slider == s[1], r.shown.activeSelf);
+		}
+		Assert.Equal(1f, a[1].Position);
+		Assert.True(r.shown.activeSelf);
+		Assert.True(File.Exists(ProfileManager.CurrentProfile.Folder + "vars.txt"));
+
+		// Back at a telescope solved before: its apertures stand open.
+		Scene.Fresh();
+		Engine.Build(() =>
+		{
+			r = Stage();
+			for (int i = 0; i < 2; i++) a[i] = Aperture(r, i * 3 - 3, out s[i]);
+			Scene.Add<Telescope>(r.root, "m_apertures", a, "m_threshold", 0.9f, "m_actionQueue", r.queue, "m_completeVar", r.solved);
+		});
+		ProfileManager.UseTestProfile();
+		r.solved.Value = true;
+		Engine.Run(0.2f);
+		Assert.Equal(1f, s[0].Position);
+		Assert.False(r.shown.activeSelf);
+	}
 }
