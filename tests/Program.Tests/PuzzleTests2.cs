@@ -139,7 +139,7 @@ public class PuzzleTests2
 		meter.AddComponent<Animation>().clip = new AnimationClip("fill", 1f);
 		ParamAnimation fill = meter.AddComponent<ParamAnimation>();
 		SpriteText label = Scene.Add<SpriteText>("Hint label");
-		label.gameObject.AddComponent<MeshRenderer>();
+		label.renderer.sharedMaterial = new Material(Shader.Find("Text"));
 		GameObject go = new GameObject("Hint button");
 		go.transform.position = new Vector3(x, y, 0);
 		go.AddComponent<BoxCollider>();
@@ -427,5 +427,95 @@ public class PuzzleTests2
 		Engine.Run(0.2f);
 		Assert.Equal(1f, s[0].Position);
 		Assert.False(r.shown.activeSelf);
+	}
+
+	[Fact]
+	public void LensesDraggedOrHeldOntoTheirGoalFocusAndCompleteAfterAWhile()
+	{
+		Scene.Fresh();
+		Rig r = null; DragMover drag = null; HoldMover hold = null; GameObject focus = null, held = null;
+		Engine.Build(() =>
+		{
+			r = Stage();
+			focus = new GameObject("In focus");
+			focus.SetActive(false);
+			held = new GameObject("Held lens done");
+			held.SetActive(false);
+			drag = Piece<DragMover>(r, "drag lens", 0, 0, "StartOffset", 0.5f, "GoalOffset", 0.25f, "GoalRadius", 0.05f, "GoalActivateTime", 0.5f,
+				"OnGoalEntered", Queue("Focus", focus), "OnComplete", r.queue, "Scrollers", new ScrollerData[0], "Movers", new Transform[0],
+				"ProximityAnimations", new Animation[0]);
+			hold = Piece<HoldMover>(r, "hold lens", 0, -3, "StartOffset", 0.5f, "GoalOffset", 0.75f, "GoalRadius", 0.05f, "GoalActivateTime", 0.5f,
+				"SpeedFactor", 0.25f, "OnComplete", Queue("Held", held), "Scrollers", new ScrollerData[0], "Movers", new Transform[0],
+				"ProximityAnimations", new Animation[0]);
+			drag.transform.localScale = hold.transform.localScale = new Vector3(4, 1, 1);
+		});
+		Begin(r);
+		Vector3 p = r.cam.WorldToScreenPoint(new Vector3(-1, 0, 0));
+		float px = r.cam.WorldToScreenPoint(Vector3.right).x - r.cam.WorldToScreenPoint(Vector3.zero).x;
+		Engine.MouseDown(p.x, Screen.height - p.y); Engine.Frame();
+		Engine.MouseMove(p.x - px, Screen.height - p.y); Engine.Frame();
+		Assert.Equal(0.625f, drag.Offset, 3);
+		Engine.MouseMove(p.x + 2 * px, Screen.height - p.y); Engine.Frame();
+		Engine.MouseUp(p.x + 2 * px, Screen.height - p.y); Engine.Frame();
+		Assert.Equal(0.25f, drag.Offset, 3);
+		Assert.True(focus.activeSelf);
+		Assert.False(r.shown.activeSelf);
+		Engine.Run(0.6f);
+		Assert.True(r.shown.activeSelf);
+		Assert.True(File.Exists(ProfileManager.CurrentProfile.Folder + "vars.txt"));
+
+		p = r.cam.WorldToScreenPoint(new Vector3(1, -3, 0));
+		Engine.MouseDown(p.x, Screen.height - p.y);
+		Engine.Run(1f);
+		Engine.MouseUp(p.x, Screen.height - p.y); Engine.Frame();
+		Assert.InRange(hold.Offset, 0.7f, 0.8f);
+		Engine.Run(0.6f);
+		Assert.True(held.activeSelf);
+	}
+
+	[Fact]
+	public void TheHelpButtonShowsTheActivePuzzlesHelpAndTheHintButtonSkipsItOnceItsTimeHasPassed()
+	{
+		Scene.Fresh();
+		Rig r = null; MemoryPuzzle p = null; PuzzleHelp help = null; HintButton hint = null; PopupMessageDisplay popup = null;
+		PopupMessage how = ScriptableObject.CreateInstance<PopupMessage>();
+		how.key = "Match the pairs.";
+		Engine.Build(() =>
+		{
+			r = Stage();
+			GameObject box = new GameObject("Popup");
+			box.transform.position = new Vector3(0, 0, -5);
+			box.AddComponent<BoxCollider>().size = new Vector3(4, 4, 1);
+			TextMesh cont = new GameObject("Continue").AddComponent<TextMesh>();
+			cont.gameObject.AddComponent<MeshRenderer>();
+			popup = Scene.Add<PopupMessageDisplay>(box, "text", box.AddComponent<OnGUITextImage>(), "m_backdropSprite", box.AddComponent<Sprite>(),
+				"m_continueText", cont, "m_emitters", new ParticleEmitter[0]);
+			MemoryCard card = Piece<MemoryCard>(r, "card", 0, 0, "id", "sun");
+			card.gameObject.AddComponent<Sprite>();
+			p = Puzzle<MemoryPuzzle>(r, "m_cards", new[] { card }, "m_helpPopup", how, "m_skipTime", 2f);
+			help = Piece<PuzzleHelp>(r, "Help", 5, 3);
+			hint = HintButtonAt(5, -3);
+		});
+		Begin(r);
+		Assert.Same(p, PuzzleHelp.RegisteredPuzzle);
+		Assert.Equal(5f, help.transform.position.x);
+		Tap(r.cam, help);
+		Engine.Run(0.5f);
+		Assert.NotNull(Engine.FindControl("Match the pairs."));
+		Tap(r.cam, popup);
+		Engine.Run(0.5f);
+		Assert.Null(Engine.FindControl("Match the pairs."));
+
+		Tap(r.cam, hint);
+		Engine.Frame();
+		Assert.False(r.solved.Value);
+		Assert.Equal(HintMode.CANTSKIP, HintStatus.DetectCurrentMode());
+		Engine.Run(2f);
+		Assert.Equal("Skip", hint.GetComponent<HintButton>() ? ((SpriteText[])typeof(HintButton).GetField("m_label", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(hint))[0].Text : null);
+		Tap(r.cam, hint);
+		Engine.Frame();
+		AssertSolvedAndSaved(r, p);
+		Assert.Null(PuzzleHelp.RegisteredPuzzle);
+		Assert.Equal(1505f, help.transform.position.x);
 	}
 }
