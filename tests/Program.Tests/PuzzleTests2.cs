@@ -477,12 +477,13 @@ public class PuzzleTests2
 	public void TheHelpButtonShowsTheActivePuzzlesHelpAndTheHintButtonSkipsItOnceItsTimeHasPassed()
 	{
 		Scene.Fresh();
-		Rig r = null; MemoryPuzzle p = null; PuzzleHelp help = null; HintButton hint = null; PopupMessageDisplay popup = null;
+		Rig r = null; WedgeSwapPuzzle p = null; WedgeSwapWedge[] w = null; PuzzleHelp help = null; HintButton hint = null; PopupMessageDisplay popup = null;
 		PopupMessage how = ScriptableObject.CreateInstance<PopupMessage>();
-		how.key = "Match the pairs.";
+		how.key = "Put the wedges in order.";
+		StateString saved = Var<StateString>("wedges");
 		Engine.Build(() =>
 		{
-			r = Stage();
+			r = Stage(saved);
 			GameObject box = new GameObject("Popup");
 			box.transform.position = new Vector3(0, 0, -5);
 			box.AddComponent<BoxCollider>().size = new Vector3(4, 4, 1);
@@ -490,30 +491,31 @@ public class PuzzleTests2
 			cont.gameObject.AddComponent<MeshRenderer>();
 			popup = Scene.Add<PopupMessageDisplay>(box, "text", box.AddComponent<OnGUITextImage>(), "m_backdropSprite", box.AddComponent<Sprite>(),
 				"m_continueText", cont, "m_emitters", new ParticleEmitter[0]);
-			MemoryCard card = Piece<MemoryCard>(r, "card", 0, 0, "id", "sun");
-			card.gameObject.AddComponent<Sprite>();
-			p = Puzzle<MemoryPuzzle>(r, "m_cards", new[] { card }, "m_helpPopup", how, "m_skipTime", 2f);
+			p = Wedges(r, saved, out w);
+			Scene.Set(p, "m_helpPopup", how, "m_skipTime", 2f);
 			help = Piece<PuzzleHelp>(r, "Help", 5, 3);
 			hint = HintButtonAt(5, -3);
 		});
-		Begin(r);
+		Begin(r, saved, "");
 		Assert.Same(p, PuzzleHelp.RegisteredPuzzle);
 		Assert.Equal(5f, help.transform.position.x);
 		Tap(r.cam, help);
 		Engine.Run(0.5f);
-		Assert.NotNull(Engine.FindControl("Match the pairs."));
+		Assert.NotNull(Engine.FindControl("Put the wedges in order."));
 		Tap(r.cam, popup);
 		Engine.Run(0.5f);
-		Assert.Null(Engine.FindControl("Match the pairs."));
+		Assert.Null(Engine.FindControl("Put the wedges in order."));
 
+		SpriteText label = GameObject.Find("Hint label").GetComponent<SpriteText>();
+		Assert.Equal("Charging", label.Text);
 		Tap(r.cam, hint);
 		Engine.Frame();
 		Assert.False(r.solved.Value);
-		Assert.Equal(HintMode.CANTSKIP, HintStatus.DetectCurrentMode());
 		Engine.Run(2f);
-		Assert.Equal("Skip", hint.GetComponent<HintButton>() ? ((SpriteText[])typeof(HintButton).GetField("m_label", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(hint))[0].Text : null);
+		Assert.Equal("Skip", label.Text);
 		Tap(r.cam, hint);
-		Engine.Frame();
+		Engine.Run(1f);
+		Assert.Equal(240f, w[2].transform.eulerAngles.z, 1);
 		AssertSolvedAndSaved(r, p);
 		Assert.Null(PuzzleHelp.RegisteredPuzzle);
 		Assert.Equal(1505f, help.transform.position.x);
