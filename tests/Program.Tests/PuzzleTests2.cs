@@ -99,6 +99,7 @@ public class PuzzleTests2
 		Assert.True(r.shown.activeSelf);
 		Assert.False(p.Active);
 		Assert.Contains("solved\tTrue", File.ReadAllText(ProfileManager.CurrentProfile.Folder + "vars.txt"));
+		Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
 	}
 
 	[Fact]
@@ -375,6 +376,7 @@ public class PuzzleTests2
 		Engine.Frame();
 		Assert.True(r.shown.activeSelf);
 		Assert.True(File.Exists(ProfileManager.CurrentProfile.Folder + "vars.txt"));
+		Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
 	}
 
 	// A telescope aperture: its slider is dragged across `range` pixels to open it.
@@ -427,6 +429,7 @@ public class PuzzleTests2
 		Engine.Run(0.2f);
 		Assert.Equal(1f, s[0].Position);
 		Assert.False(r.shown.activeSelf);
+		Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
 	}
 
 	[Fact]
@@ -471,6 +474,7 @@ public class PuzzleTests2
 		Assert.InRange(hold.Offset, 0.7f, 0.8f);
 		Engine.Run(0.6f);
 		Assert.True(held.activeSelf);
+		Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
 	}
 
 	[Fact]
@@ -519,5 +523,57 @@ public class PuzzleTests2
 		AssertSolvedAndSaved(r, p);
 		Assert.Null(PuzzleHelp.RegisteredPuzzle);
 		Assert.Equal(1505f, help.transform.position.x);
+	}
+
+	[Fact]
+	public void AnItemUsedOnAWedgeSwapsItWithTheWedgeThatItemBelongsTo()
+	{
+		Scene.Fresh();
+		Rig r = null; WedgeSwapPuzzle p = null; WedgeSwapWedge[] w = null;
+		StateString saved = Var<StateString>("wedges");
+		InventoryItem[] items = new InventoryItem[3];
+		GameObject[] sockets = new GameObject[3], fitted = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			items[i] = Var<InventoryItem>("wedge key " + i);
+			items[i].m_icon = UV("icon");
+		}
+		Engine.Build(() =>
+		{
+			r = Stage(saved);
+			p = Wedges(r, saved, out w);
+			for (int i = 0; i < 3; i++)
+			{
+				// Each wedge's socket takes the items; its own item runs its queue, the others are handed to the puzzle.
+				sockets[i] = new GameObject("socket" + i);
+				sockets[i].transform.parent = w[i].transform;
+				sockets[i].transform.position = w[i].transform.position - Vector3.forward;
+				sockets[i].AddComponent<BoxCollider>();
+				fitted[i] = new GameObject("fitted" + i);
+				fitted[i].SetActive(false);
+				Scene.Add<ItemClickMultiplexer>(sockets[i], "m_info", new[] { new LinkedBool { val = true }, new LinkedBool { msiID = 1 } },
+					"m_specialItem", items[i], "m_acceptedItems", new System.Collections.Generic.List<InventoryItem>(items), "m_actionQueue", Queue("Fit " + i, fitted[i]));
+				Scene.Set(sockets[i].GetComponent<ClickLauncher>(), "m_queues", new[] { new LaunchInfo(), new LaunchInfo { msiID = 1 } });
+			}
+			GameObject hint = new GameObject("Hint");
+			Scene.Add<HintDisplay>(hint, "m_hintElements", new GameObject("Hint text"), "m_anim", hint.AddComponent<Animation>(), "m_closeAnimClip", new AnimationClip("close", 0.2f));
+			InventoryScrollButton left = Scene.Add<InventoryScrollButton>("Left", "m_sprite", new GameObject("l").AddComponent<Sprite>());
+			InventoryScrollButton right = Scene.Add<InventoryScrollButton>("Right", "m_sprite", new GameObject("r").AddComponent<Sprite>());
+			Scene.Add<InventoryDisplay>("Inventory", "m_itemSlots", new GameObject[0], "m_inventoryItemCursorFollower", Scene.Add<CursorFollower>("Held", "m_inCamera", r.cam),
+				"m_inventoryScrollLeft", left, "m_inventoryScrollRight", right);
+		});
+		Begin(r, saved, "");
+		foreach (int i in new[] { 0, 1 })
+		{
+			InventoryDisplay.CurrentlySelectedItem = items[i];   // as a press on its inventory slot does
+			Engine.Frame();
+			Tap(r.cam, sockets[2].transform);
+			Assert.True(fitted[i].activeSelf);
+		}
+		Assert.Equal("000102", saved.Value);
+		Assert.Equal(240f, w[2].transform.eulerAngles.z, 1);
+		Assert.Null(InventoryDisplay.CurrentlySelectedItem);
+		Engine.Frame();
+		AssertSolvedAndSaved(r, p);
 	}
 }
