@@ -6,7 +6,7 @@ using Xunit;
 public class PuzzleTests2
 {
 	// The scene around a puzzle: camera, HybridInput, HintStatus, the state variables in a StateManager, a "Test"
-	// profile, the puzzle's root under a MetaState (unsolved, then solved once `solved` is set) and its completion queue.
+	// profile, the puzzle's root under a MetaState (closed, open and unsolved, then solved once `solved` is set) and its completion queue.
 	class Rig
 	{
 		public Camera cam;
@@ -30,10 +30,11 @@ public class PuzzleTests2
 		Scene.Add<StateManager>("State", "m_allVars", all, "m_profileHOSeedVar", all[1], "m_profileLocationVar", all[2]);
 		r.root = new GameObject("Puzzle");
 		MetaState meta = r.root.AddComponent<MetaState>();
-		MetaStateInfo unsolved = new MetaStateInfo(meta), done = new MetaStateInfo(meta);
-		done.id = 1;
+		MetaStateInfo closed = new MetaStateInfo(meta), unsolved = new MetaStateInfo(meta), done = new MetaStateInfo(meta);
+		unsolved.id = 1;
+		done.id = 2;
 		done.checks = new[] { new StateVariableChecker(r.solved) };
-		meta.States = new[] { unsolved, done };
+		meta.States = new[] { closed, unsolved, done };
 		r.shown = new GameObject("Solved view");
 		r.shown.SetActive(false);
 		r.queue = Queue("On solved", r.shown);
@@ -551,9 +552,9 @@ public class PuzzleTests2
 				sockets[i].AddComponent<BoxCollider>();
 				fitted[i] = new GameObject("fitted" + i);
 				fitted[i].SetActive(false);
-				Scene.Add<ItemClickMultiplexer>(sockets[i], "m_info", new[] { new LinkedBool { val = true }, new LinkedBool { msiID = 1 } },
+				Scene.Add<ItemClickMultiplexer>(sockets[i], "m_info", new[] { new LinkedBool { val = true }, new LinkedBool { msiID = 1, val = true }, new LinkedBool { msiID = 2 } },
 					"m_specialItem", items[i], "m_acceptedItems", new System.Collections.Generic.List<InventoryItem>(items), "m_actionQueue", Queue("Fit " + i, fitted[i]));
-				Scene.Set(sockets[i].GetComponent<ClickLauncher>(), "m_queues", new[] { new LaunchInfo(), new LaunchInfo { msiID = 1 } });
+				Scene.Set(sockets[i].GetComponent<ClickLauncher>(), "m_queues", new[] { new LaunchInfo(), new LaunchInfo { msiID = 1 }, new LaunchInfo { msiID = 2 } });
 			}
 			GameObject hint = new GameObject("Hint");
 			Scene.Add<HintDisplay>(hint, "m_hintElements", new GameObject("Hint text"), "m_anim", hint.AddComponent<Animation>(), "m_closeAnimClip", new AnimationClip("close", 0.2f));
