@@ -47,6 +47,7 @@ public class Gem : MonoBehaviour
 			
 			m_flaming = value;
 			if (m_flaming && !m_fireParticles.isPlaying) {
+				m_fireParticles.Play();
 			}
 			if (!m_flaming && m_fireParticles.isPlaying) {
 				m_fireParticles.Stop();

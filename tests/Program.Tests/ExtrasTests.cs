@@ -163,7 +163,9 @@ public class ExtrasTests
 		GameObject ice = Child(b, "Ice");
 		Sprite iceSprite = ice.AddComponent<Sprite>();
 		iceSprite.renderer.enabled = false;
-		SpriteUV[] cracks = { ScriptableObject.CreateInstance<SpriteUV>(), ScriptableObject.CreateInstance<SpriteUV>() };
+		SpriteUV[] cracks = { UV(150, 150), UV(150, 150) };
+		cracks[0].name = "Cracked";
+		cracks[1].name = "Whole";
 		return Scene.Add<Bucket>(b, "m_gemParent", Child(b, "Gems").transform, "m_fireParticles", new[] { Child(b, "Fire").AddComponent<ParticleSystem>() },
 			"m_frozenSprite", iceSprite, "m_frozenSpriteUVs", cracks);
 	}
@@ -174,7 +176,7 @@ public class ExtrasTests
 	// The Valrilia scene as its file holds it: a node, the table with a central bucket and two outer ones, the gem prefabs,
 	// indicator, mojo meter, clock, toasts, trophy presenter, tutorial pages, the adversary's claws and bomb,
 	// and the menu button. The adversary wakes at m_adversaryWakeScore and each hazard from its own score.
-	static void ValriliaScene(params object[] fields)
+	static void ValriliaScene(System.Action<ValriliaManager> more = null)
 	{
 		Engine.RegisterScene("Valrilia", () =>
 		{
@@ -190,10 +192,9 @@ public class ExtrasTests
 			TutorialButton(page1, "Next", "m_nextPage");
 			TutorialButton(page2, "Play", "m_endTutorial");
 			tutorial.SetActive(false);
-			GameObject cont = Box("Continue", 0, 0, 1000);
-			cont.transform.position = new Vector3(0, 0, -50);
-			Sprite trophy = new GameObject("Trophy").AddComponent<Sprite>();
-			GameObject claw1 = new GameObject("Freezer"), claw2 = new GameObject("Flamer");
+			ActionQueue adversary = Scene.Add<ActionQueue>("Adversary", "m_actions", new ActionQueueElement[0]);
+			Scene.Add<Subtitles>("Subtitles", "m_subtitleBacking", Rend(new GameObject("Backing")).gameObject, "m_portraitSprite", SpriteAt("Portrait", 0, -900, 0, UV(50, 50)),
+				"m_characters", new SubtitleCharacter[0], "guiskin", new GUISkin(), "m_subtitleTransitionTime", 0.1f);
 			GameObject menuButton = Box("Menu button", 450, 330, 60);
 			Rend(menuButton);
 			menuButton.AddComponent<MenuButton>();
@@ -215,18 +216,93 @@ public class ExtrasTests
 				"m_timeAddedText", new GameObject("Time added").AddComponent<SpriteText>(), "m_levelClearToast", Toast("Clear toast"),
 				"m_levelClearText", new GameObject("Level clear").AddComponent<LevelClearText>(), "m_roundEndCollectTime", 0.1f,
 				"m_pureMatchPrefab", Fx("Pure match"), "m_superMatchPrefab", Fx("Super match"),
-				"m_trophyPresenter", Scene.Add<ValriliaTrophyPresenter>("Trophies", "m_continueCollider", cont, "m_trophySprite", trophy),
+				"m_trophyPresenter", Presenter(),
 				"m_tutorial", s_tutorial, "m_showedTutorialVar", Bool("showedTutorial"), "m_showedMojoTutorialVar", Bool("showedMojo"),
 				"m_mojoTutorial", Scene.Add<ActionQueue>("Mojo tutorial", "m_actions", new ActionQueueElement[0]),
 				"m_adversaryWakeScore", 1000000, "m_canFreezeScore", 1000000, "m_canIgniteScore", 1000000, "m_canBombScore", 1000000,
-				"m_freezer", Scene.Add<RobotClaw>(claw1, "m_joints", new RobotClawJoint[0]), "m_flamer", Scene.Add<RobotClaw>(claw2, "m_joints", new RobotClawJoint[0]),
-				"m_bomb", new GameObject("Bomb").AddComponent<Bomb>(), "m_table", new GameObject("Table"), "m_gears", new GameObject[0],
+				"m_adversaryWakeUp", adversary, "m_freezeDeploy", adversary, "m_igniteDeploy", adversary, "m_bombDeploy", adversary,
+				"m_showedFreezeTutorialVar", Bool("showedFreeze"), "m_showedIgniteTutorialVar", Bool("showedIgnite"), "m_showedBombTutorialVar", Bool("showedBomb"),
+				"m_aggroPerSecond", 1f, "m_aggroFreezeCost", 1f, "m_aggroIgniteCost", 3f, "m_aggroBombCost", 1f, "m_aggroInterval", 1f, "m_freezeTime", 10f, "m_aggroRampUpRounds", 5f, "m_aggroRampUpMax", 2f,
+				"m_freezer", Claw("Freezer"), "m_flamer", Claw("Flamer"), "m_bomb", Bomb(), "m_gears", new GameObject[0],
+				"m_table", Scene.Add<MojoGraphics>(SpriteAt("Table", 0, 0, 10, UV(600, 600)).gameObject, "m_altSpriteUV", UV(600, 600)).gameObject,
 				"m_tableAccelerationCurve", new AnimationCurve(), "m_tableRotateSpeedMaxRounds", 1, "m_exitNode", "Harbour");
-			Scene.Set(s_valrilia, fields);
 			Number3D total = Digits("Score");
+			ValriliaToast unlock = Toast("Unlock toast");
+			unlock.gameObject.AddComponent<Animation>().clip = new AnimationClip("show", 2f);
 			Scene.Set(s_valrilia.GetComponent<ScoreDisplay>(), "totalDisplay", total, "prizePrefab", Chunk("Prize"), "penaltyPrefab", Chunk("Penalty"),
-				"countSpeed", 10f, "m_trophyScores", new int[0], "m_gotTrophyVars", new StateBool[0]);
+				"countSpeed", 10f, "m_trophyScores", new int[0], "m_gotTrophyVars", new StateBool[0], "m_trophyPresenter", Object.FindObjectOfType(typeof(ValriliaTrophyPresenter)),
+				"m_trophyUnlockToast", unlock, "m_trophyUnlockSprite", new GameObject("Unlock trophy").AddComponent<Sprite>());
+			if (more != null)
+				more(s_valrilia);
 		});
+	}
+
+	static Sprite Animated(GameObject g, float clip)
+	{
+		g.AddComponent<Animation>().clip = new AnimationClip(g.name, clip);
+		return Scene.Add<Sprite>(g, "m_spriteUV", UV(50, 50));
+	}
+
+	static SpriteAnimation Sequence(GameObject g)
+	{
+		SpriteSequence seq = ScriptableObject.CreateInstance<SpriteSequence>();
+		seq.sprites = new[] { UV(50, 50), UV(50, 50) };
+		return Scene.Add<SpriteAnimation>(Animated(g, 0.2f).gameObject, "m_sequence", seq, "m_secondsPerFrame", 0.2f);
+	}
+
+	static ParticleSystem Spray(GameObject g)
+	{
+		ParticleSystem p = g.AddComponent<ParticleSystem>();
+		p.duration = 1f;
+		return p;
+	}
+
+	// The adversary's claw: a warning light, a cover, and the spray at its tip (no joints: it stays where it is).
+	static RobotClaw Claw(string name)
+	{
+		GameObject g = new GameObject(name);
+		return Scene.Add<RobotClaw>(g, "m_joints", new RobotClawJoint[0], "m_tip", Child(g, name + " tip"), "m_deployTimeStage1", 0.3f, "m_deployTimeStage2", 0.3f,
+			"m_particles", Spray(Child(g, name + " spray")), "m_covering", Sequence(Child(g, name + " cover")), "m_warningSprite", Animated(Child(g, name + " warning"), 0.5f));
+	}
+
+	static Bomb Bomb()
+	{
+		GameObject g = Box("Bomb", 0, 300, 10);
+		Sprite warn = Animated(Child(g, "Bomb warning"), 0.3f);
+		return Scene.Add<Bomb>(g, "m_detTime", 3f, "m_minTriples", 1, "m_rollout", Sequence(Child(g, "Rollout")), "m_cover", Sequence(Child(g, "Bomb cover")),
+			"m_warnAnimation", warn.animation, "m_extendAnimation", g.AddComponent<Animation>(), "m_extendClip", new AnimationClip("out", 0.3f), "m_retractClip", new AnimationClip("in", 0.3f),
+			"m_fuseSystem", Spray(Child(g, "Fuse")), "m_detEffectPrefab", Fx("Blast"), "m_detEffectSpawnPoint", g, "m_countdownDisplay", Digits("Countdown"), "m_sfxChime", new AudioClip("chime", 1f));
+	}
+
+	// The trophy presenter in its close-up (a zoomup shown through a window quad that passes clicks on), with one trophy
+	// for its case on the shelf; the score display awards it above 500.
+	static ValriliaTrophyPresenter Presenter()
+	{
+		GameObject root = new GameObject("Trophy room"), window = new GameObject("Trophy window"), quad = Child(window, "Trophy view", 0, 0);
+		root.transform.position = new Vector3(0, 3000, 0);
+		window.transform.position = new Vector3(0, 0, -300);
+		quad.transform.localScale = new Vector3(512, 384, 1);
+		quad.AddComponent<BoxCollider>();
+		Rend(quad);
+		Camera cam = Scene.Add<Camera>(Child(root, "Trophy camera", 0, 0), "orthographicSize", 192f);
+		cam.transform.position = new Vector3(0, 3000, -500);
+		quad.AddComponent<InputTransferrer>().m_targetCamera = cam;
+		Scene.Add<Zoomup>("Trophy zoomup", "m_blocker", Blocker(new GameObject("Trophy blocker")).gameObject, "m_root", root, "m_zoomupCamera", cam, "m_inCamera", s_cam,
+			"m_window", window, "m_renderer", quad, "m_origin", window.transform);
+		GameObject cont = Box("Continue", 0, 3000, 1000, root);
+		SubtitledAudio well = ScriptableObject.CreateInstance<SubtitledAudio>();
+		well.lines = new[] { new SubtitleLine { speaker = "Zem", endTime = 2f, text = "Well played!" } };
+		TaggedText[] award = { Var<TaggedText>("") }, progress = { Var<TaggedText>("") }, unlocked = { Var<TaggedText>("") };
+		award[0].text = "The Gold Gem";
+		progress[0].text = "Top trophy won";
+		unlocked[0].text = "Concept art unlocked";
+		Sprite onShelf = SpriteAt("Trophy case", 400, 300, 0, UV(40, 40));
+		ValriliaTrophyPresenter presenter = Scene.Add<ValriliaTrophyPresenter>("Trophies", "m_zoomup", GameObject.Find("Trophy zoomup").GetComponent<Zoomup>(),
+			"m_toast", Toast("Trophy toast"), "m_textDisplay", new GameObject("Trophy text").AddComponent<SpriteText>(), "m_awardText", award, "m_progressText", progress,
+			"m_conceptUnlockedText", unlocked[0], "m_trophySprite", Child(root, "Trophy").AddComponent<Sprite>(), "m_trophyCaseSprites", new[] { onShelf }, "m_trophyUVs", new[] { UV(200, 200) },
+			"m_particleGroups", new[] { Scene.Add<ParticleSystemGroup>("Trophy sparkle", "m_systems", new ParticleSystem[0]) }, "m_continueCollider", cont, "m_rewardSubtitle", well);
+		Scene.Add<ValriliaTrophyPresenterContinuer>(cont, "m_presenter", presenter);
+		return presenter;
 	}
 
 	static ScoreChunk Chunk(string name)
@@ -312,6 +388,81 @@ public class ExtrasTests
 	static Bucket[] Outer()
 	{
 		return Object.FindObjectsOfType(typeof(Bucket)).Cast<Bucket>().Where(b => b != s_valrilia.CentralBucket).ToArray();
+	}
+
+	static void RunUntil(System.Func<bool> done)
+	{
+		for (int i = 0; i < 1800 && !done(); i++)
+			Engine.Frame();
+		Assert.True(done());
+	}
+
+	// Starts a game (tutorials seen) and plays as a player would until a match is made: a lone gem is sent on to where
+	// two of its kind lie; else the smallest heap is poured out, each gem going where two of its kind lie if it can.
+	static void PlayToMatch(params object[] fields)
+	{
+		World("showedTutorial", "showedMojo", "showedFreeze", "showedIgnite", "showedBomb", "trophy");
+		foreach (string v in new[] { "showedTutorial", "showedMojo", "showedFreeze", "showedIgnite", "showedBomb" })
+			Bool(v).Value = true;
+		ProfileManager.CurrentProfile.Save();
+		ValriliaScene(v => Scene.Set(v, fields));
+		Node.LoadNode("Valrilia");
+		Engine.Run(1f);
+		Engine.ClickControl("Play");
+		Engine.Run(3.5f);
+		Bucket centre = s_valrilia.CentralBucket;
+		int before = s_valrilia.TotalGemCount;
+		for (int i = 0; i < 12 && s_valrilia.TotalGemCount >= before; i++)
+		{
+			System.Console.WriteLine("DBG " + s_valrilia.GameState + " " + string.Join(",", Outer().Select(b => b.name + ":" + string.Join("", b.Gems.Select(g => g.type)))) + " c:" + centre.Gems.Count + " " + s_tutorial.gameObject.activeSelf + Bool("showedTutorial").Value + string.Join("|", Engine.Log.Where(l => l.Contains("Exception")).Select(l => l.Substring(0, System.Math.Min(l.Length, 300)))));
+			if (s_valrilia.GameState == ValriliaGameState.SelectGem)
+			{
+				Bucket to = ((Indicator)Object.FindObjectOfType(typeof(Indicator))).CurrentBucket;
+				ClickAt((centre.Gems.FirstOrDefault(g => to.GemsOfType(g.type).Count == 2) ?? centre.Gems[0]).transform.position);
+			}
+			else
+				ClickAt((Outer().FirstOrDefault(b => b.Gems.Count == 1 && b.nextBucket.GemsOfType(b.Gems[0].type).Count == 2)
+					?? Outer().Where(b => b.Gems.Count > 1).OrderBy(b => b.Gems.Count).First()).transform.position);
+			Engine.Run(1f);
+		}
+		Assert.True(s_valrilia.TotalGemCount < before);
+	}
+
+	static bool Playing(string name)
+	{
+		return GameObject.Find(name).GetComponent<ParticleSystem>().isPlaying;
+	}
+
+	[Fact]
+	public void TheAdversarysClawsFreezeAndIgniteBucketsTheIceIsSmashedByClicksAndFlamingGemsBurn()
+	{
+		// Past 500 the adversary wakes when the round ends; it can freeze from the start and ignite from 500 on.
+		PlayToMatch("m_adversaryWakeScore", 500, "m_canIgniteScore", 500);
+		RunUntil(() => Outer().Any(b => b.Frozen));
+		Bucket frozen = Outer().First(b => b.Frozen);
+		Sprite ice = frozen.transform.Find("Ice").GetComponent<Sprite>();
+		Assert.True(ice.renderer.enabled);
+		Assert.Equal("Whole", ice.m_spriteUV.name);
+		Assert.True(Playing("Freezer spray"));
+		for (int i = 0; i < 6; i++)
+			ClickAt(frozen.transform.position);
+		Assert.Equal("Cracked", ice.m_spriteUV.name);
+		for (int i = 0; i < 10 && frozen.Frozen; i++)
+			ClickAt(frozen.transform.position);
+		Assert.False(frozen.Frozen || ice.renderer.enabled);
+
+		// The flamer sets a bucket alight: the bucket and each gem in it burn, and when their time is out the gems are burnt
+		// and can no longer be matched, which ends the round.
+		RunUntil(() => Outer().Any(b => b.Flaming));
+		Bucket alight = Outer().First(b => b.Flaming);
+		Gem gem = alight.Gems[0];
+		Assert.True(alight.transform.Find("Fire").GetComponent<ParticleSystem>().isPlaying);
+		Assert.True(gem.transform.Find("Fire").GetComponent<ParticleSystem>().isPlaying);
+		RunUntil(() => gem.Burnt);
+		Assert.True(gem.transform.Find("Burnt").gameObject.activeSelf);
+		Assert.False(gem.transform.Find("Normal").gameObject.activeSelf);
+		Engine.Frame();
+		Assert.Equal(ValriliaGameState.NoClick, s_valrilia.GameState);
 	}
 
 	// ---- V2: high scores ----
