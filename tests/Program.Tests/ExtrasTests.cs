@@ -228,7 +228,7 @@ public class ExtrasTests
 				"m_tableAccelerationCurve", new AnimationCurve(), "m_tableRotateSpeedMaxRounds", 1, "m_exitNode", "Harbour");
 			Number3D total = Digits("Score");
 			ValriliaToast unlock = Toast("Unlock toast");
-			unlock.gameObject.AddComponent<Animation>().clip = new AnimationClip("show", 2f);
+			unlock.gameObject.AddComponent<Animation>().clip = new AnimationClip("show", 3f);
 			Scene.Set(s_valrilia.GetComponent<ScoreDisplay>(), "totalDisplay", total, "prizePrefab", Chunk("Prize"), "penaltyPrefab", Chunk("Penalty"),
 				"countSpeed", 10f, "m_trophyScores", new int[0], "m_gotTrophyVars", new StateBool[0], "m_trophyPresenter", Object.FindObjectOfType(typeof(ValriliaTrophyPresenter)),
 				"m_trophyUnlockToast", unlock, "m_trophyUnlockSprite", new GameObject("Unlock trophy").AddComponent<Sprite>());
@@ -323,11 +323,7 @@ public class ExtrasTests
 	{
 		World("showedTutorial", "showedMojo");
 		ValriliaScene();
-		Engine.RegisterScene("Harbour", () =>
-		{
-			Scene.Add<Node>("Harbour");
-			Scene.Add<FinalScoreToast>("Final score", "m_toast", Toast("Final toast"), "m_scoreText", new GameObject("Final").AddComponent<SpriteText>());
-		});
+		Harbour();
 		Node.LoadNode("Valrilia");
 		Engine.Run(1f);
 		Assert.True(Drawn("Play"));
@@ -385,6 +381,15 @@ public class ExtrasTests
 		Assert.False(GameObject.Find("Final toast").GetComponent<ValriliaToast>().Show);
 	}
 
+	static void Harbour()
+	{
+		Engine.RegisterScene("Harbour", () =>
+		{
+			Scene.Add<Node>("Harbour");
+			Scene.Add<FinalScoreToast>("Final score", "m_toast", Toast("Final toast"), "m_scoreText", new GameObject("Final").AddComponent<SpriteText>());
+		});
+	}
+
 	static Bucket[] Outer()
 	{
 		return Object.FindObjectsOfType(typeof(Bucket)).Cast<Bucket>().Where(b => b != s_valrilia.CentralBucket).ToArray();
@@ -399,13 +404,13 @@ public class ExtrasTests
 
 	// Starts a game (tutorials seen) and plays as a player would until a match is made: a lone gem is sent on to where
 	// two of its kind lie; else the smallest heap is poured out, each gem going where two of its kind lie if it can.
-	static void PlayToMatch(params object[] fields)
+	static void PlayToMatch(System.Action<ValriliaManager> scene)
 	{
 		World("showedTutorial", "showedMojo", "showedFreeze", "showedIgnite", "showedBomb", "trophy");
 		foreach (string v in new[] { "showedTutorial", "showedMojo", "showedFreeze", "showedIgnite", "showedBomb" })
 			Bool(v).Value = true;
 		ProfileManager.CurrentProfile.Save();
-		ValriliaScene(v => Scene.Set(v, fields));
+		ValriliaScene(scene);
 		Node.LoadNode("Valrilia");
 		Engine.Run(1f);
 		Engine.ClickControl("Play");
@@ -414,7 +419,6 @@ public class ExtrasTests
 		int before = s_valrilia.TotalGemCount;
 		for (int i = 0; i < 12 && s_valrilia.TotalGemCount >= before; i++)
 		{
-			System.Console.WriteLine("DBG " + s_valrilia.GameState + " " + string.Join(",", Outer().Select(b => b.name + ":" + string.Join("", b.Gems.Select(g => g.type)))) + " c:" + centre.Gems.Count + " " + s_tutorial.gameObject.activeSelf + Bool("showedTutorial").Value + string.Join("|", Engine.Log.Where(l => l.Contains("Exception")).Select(l => l.Substring(0, System.Math.Min(l.Length, 300)))));
 			if (s_valrilia.GameState == ValriliaGameState.SelectGem)
 			{
 				Bucket to = ((Indicator)Object.FindObjectOfType(typeof(Indicator))).CurrentBucket;
@@ -437,7 +441,7 @@ public class ExtrasTests
 	public void TheAdversarysClawsFreezeAndIgniteBucketsTheIceIsSmashedByClicksAndFlamingGemsBurn()
 	{
 		// Past 500 the adversary wakes when the round ends; it can freeze from the start and ignite from 500 on.
-		PlayToMatch("m_adversaryWakeScore", 500, "m_canIgniteScore", 500);
+		PlayToMatch(v => Scene.Set(v, "m_adversaryWakeScore", 500, "m_canIgniteScore", 500));
 		RunUntil(() => Outer().Any(b => b.Frozen));
 		Bucket frozen = Outer().First(b => b.Frozen);
 		Sprite ice = frozen.transform.Find("Ice").GetComponent<Sprite>();
@@ -463,6 +467,76 @@ public class ExtrasTests
 		Assert.False(gem.transform.Find("Normal").gameObject.activeSelf);
 		Engine.Frame();
 		Assert.Equal(ValriliaGameState.NoClick, s_valrilia.GameState);
+	}
+
+	[Fact]
+	public void MojoModeTakesAnyThreeAlikeAndTheAdversarysBombDropsMoreGems()
+	{
+		// Three gems at 0.4 fill the mojo meter while gems are left: the table shows its mojo face and any three alike may be picked.
+		PlayToMatch(v => Scene.Set(v, "m_initialGems", 6, "m_normalMojoBonus", 0.4f, "m_adversaryWakeScore", 1, "m_canBombScore", 1));
+		Sprite table = GameObject.Find("Table").GetComponent<Sprite>();
+		SpriteUV plain = table.m_spriteUV;
+		RunUntil(() => s_valrilia.GameState == ValriliaGameState.MojoMode);
+		Engine.Run(0.5f);
+		Assert.NotSame(plain, table.m_spriteUV);
+		Gem[] three = Object.FindObjectsOfType(typeof(Gem)).Cast<Gem>().Where(g => !g.inFinale && g.type != Gem.superType).ToArray();
+		Assert.Equal(3, three.Length);
+		ClickAt(three[0].transform.position);
+		ClickAt(three[1].transform.position);
+		Assert.NotNull(three[1].transform.Find("Selector(Clone)"));
+		ClickAt(three[2].transform.position);
+		Engine.Run(1.5f);
+		Assert.True(three.All(g => !g));
+		Assert.Same(plain, table.m_spriteUV);
+
+		// The round is over; the adversary wakes, and after its first freeze it drops the bomb: a countdown, then a blast of new gems.
+		Number3D countdown = GameObject.Find("Countdown").GetComponent<Number3D>();
+		RunUntil(() => countdown.display == "2");
+		int gems = s_valrilia.TotalGemCount;
+		RunUntil(() => countdown.display == "");
+		Assert.NotNull(GameObject.Find("Blast(Clone)"));
+		Assert.True(s_valrilia.TotalGemCount > gems);
+	}
+
+	[Fact]
+	public void ATrophyWonIsPresentedAfterTheRoundAndWhenTimeRunsOutTheScoreIsSavedAndShown()
+	{
+		PlayToMatch(v =>
+		{
+			Scene.Set(v, "m_timeLimit", 15f, "m_timeGainedPerLevel", 15f);
+			Scene.Set(v.GetComponent<ScoreDisplay>(), "m_trophyScores", new[] { 500 }, "m_gotTrophyVars", new[] { Bool("trophy") });
+		});
+		Harbour();
+		Engine.Run(1f);
+		Assert.True(Bool("trophy").Value);
+		Assert.True(GameObject.Find("Unlock toast").GetComponent<ValriliaToast>().Show);
+
+		// At the round's end the trophy is shown close up with its award and a spoken line until the player clicks on;
+		// it then goes to its case on the shelf, and the unlocked art and the progress are told.
+		ValriliaTrophyPresenter presenter = (ValriliaTrophyPresenter)Object.FindObjectOfType(typeof(ValriliaTrophyPresenter));
+		SpriteText text = GameObject.Find("Trophy text").GetComponent<SpriteText>();
+		GameObject shelf = GameObject.Find("Trophy case");
+		RunUntil(() => presenter.Wait);
+		Assert.Equal("The Gold Gem", text.Text);
+		Assert.True(GameObject.Find("Trophy toast").GetComponent<ValriliaToast>().Show && Drawn("Well played!"));
+		Assert.False(shelf.activeSelf);
+		ClickAt(new Vector3(0, 0, -300));
+		Assert.False(presenter.Wait);
+		RunUntil(() => text.Text == "Concept art unlocked");
+		Assert.True(shelf.activeSelf);
+		RunUntil(() => text.Text == "Top trophy won");
+		RunUntil(() => s_valrilia.GameState == ValriliaGameState.SelectBucket);
+
+		// Nothing more is played: the clock runs out, the score is saved and shown where the player leaves for.
+		Number3D clock = GameObject.Find("Clock").GetComponent<Number3D>();
+		RunUntil(() => clock.display == "0:00");
+		RunUntil(() => Application.loadedLevelName == "Harbour");
+		Engine.Run(1f);
+		Assert.Equal(new[] { "Ann\t600" }, File.ReadAllLines(Paths.GameAppDataPath + "zemscore.txt"));
+		Assert.Equal("600", GameObject.Find("Final").GetComponent<SpriteText>().Text);
+		Bool("trophy").Value = false;
+		ProfileManager.CurrentProfile.Load();
+		Assert.True(Bool("trophy").Value);
 	}
 
 	// ---- V2: high scores ----
