@@ -275,7 +275,7 @@ public class ExtrasTests
 	}
 
 	// The trophy presenter in its close-up (a zoomup shown through a window quad that passes clicks on), with one trophy
-	// for its case on the shelf; the score display awards it above 500.
+	// and its case on the shelf.
 	static ValriliaTrophyPresenter Presenter()
 	{
 		GameObject root = new GameObject("Trophy room"), window = new GameObject("Trophy window"), quad = Child(window, "Trophy view", 0, 0);
@@ -432,11 +432,6 @@ public class ExtrasTests
 		Assert.True(s_valrilia.TotalGemCount < before);
 	}
 
-	static bool Playing(string name)
-	{
-		return GameObject.Find(name).GetComponent<ParticleSystem>().isPlaying;
-	}
-
 	[Fact]
 	public void TheAdversarysClawsFreezeAndIgniteBucketsTheIceIsSmashedByClicksAndFlamingGemsBurn()
 	{
@@ -447,7 +442,7 @@ public class ExtrasTests
 		Sprite ice = frozen.transform.Find("Ice").GetComponent<Sprite>();
 		Assert.True(ice.renderer.enabled);
 		Assert.Equal("Whole", ice.m_spriteUV.name);
-		Assert.True(Playing("Freezer spray"));
+		Assert.True(GameObject.Find("Freezer spray").GetComponent<ParticleSystem>().isPlaying);
 		for (int i = 0; i < 6; i++)
 			ClickAt(frozen.transform.position);
 		Assert.Equal("Cracked", ice.m_spriteUV.name);
