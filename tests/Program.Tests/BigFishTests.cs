@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,11 +11,7 @@ public class BigFishTests
 	static void Start(string vars = null, System.Action before = null)
 	{
 		Scene.Fresh();
-		string dir = ProfileManager.ProfilesPath + "Ann";
-		Directory.CreateDirectory(dir);
-		if (vars != null)
-			File.WriteAllText(dir + "/vars.txt", vars);
-		File.WriteAllText(Paths.GameAppDataPath + "lastprofile.txt", "Ann");
+		Scene.SavedProfile("Ann", vars);
 		TitleScene.Register();
 		if (before != null)
 			before();
@@ -24,17 +19,10 @@ public class BigFishTests
 		Engine.Run(1f);
 	}
 
-	static void Press(string text)
-	{
-		Engine.ClickControl(text);
-		Engine.Run(0.5f);
-	}
-
 	// A click on a world object through the scene's camera, as HybridInput picks it.
 	static void ClickOn(string name)
 	{
-		Vector3 p = GameObject.Find("Main Camera").camera.WorldToScreenPoint(GameObject.Find(name).transform.position);
-		Engine.Click(p.x, Screen.height - p.y);
+		Scene.Click(GameObject.Find("Main Camera").camera, GameObject.Find(name));
 		Engine.Run(1.5f);
 	}
 
@@ -64,7 +52,7 @@ public class BigFishTests
 
 		Engine.Log.Clear();
 		foreach (string page in new[] { "Support", "Terms of Use", "Tell a Friend", "Privacy Policy", "More Games" })
-			Press(page);
+			Scene.Press(page);
 		Assert.Equal(new[] { "No internet connection found, did not open webpage", "No internet connection found, did not open webpage",
 			"BFGLib: LogTellAFriendTapped", "BFGLib: SendFriendTell not shown: no connection",
 			"BFGLib: ShowPrivacyPolicy not shown: no connection", "BFGLib: ShowMoreGames not shown: no connection" },
@@ -83,11 +71,11 @@ public class BigFishTests
 		});
 		Assert.NotNull(Engine.FindControl("Support"));
 		Assert.Null(Engine.FindControl(kRate));
-		Press("Options");
+		Scene.Press("Options");
 		Assert.False(Logged("BFGLib: Log"));
 
 		Start();
-		Press(kRate);
+		Scene.Press(kRate);
 		Engine.Run(1.5f);
 		ClickOn("RatingTeaserCancel");
 		Assert.True(Logged("BFGLib: LogRateMainMenuCanceled"));
@@ -110,7 +98,7 @@ public class BigFishTests
 			gate.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
 			Scene.Add<MoveToNodeThroughPaywall>(gate, "m_nodeName", "Temple", "m_fullVersionOption", full);
 		}));
-		Press("Play");
+		Scene.Press("Play");
 		Engine.Run(1f);
 		Assert.Equal("Shore", Application.loadedLevelName);
 		ClickOn("Temple Gate");

@@ -8,21 +8,12 @@ public class ExploreTests
 {
 	static Camera s_cam;
 
-	static T Var<T>(string name) where T : ScriptableObject
-	{
-		T v = ScriptableObject.CreateInstance<T>();
-		v.name = name;
-		return v;
-	}
-
 	// The game's init prefabs (Resources "GameInitPrefabs"): story state and input, the fader, the lockout and the skip button.
 	static GameObject GamePrefabs(params StateVariable[] vars)
 	{
-		List<StateVariable> all = new List<StateVariable> { Var<StateString>("location"), Var<StateInt>("seed") };
-		all.AddRange(vars);
 		GameObject g = Engine.Prefab("Game");
 		g.AddComponent<DontDestroyOnLoad>();
-		Scene.Add<StateManager>(g, "m_allVars", all.ToArray(), "m_profileLocationVar", all[0], "m_profileHOSeedVar", all[1]);
+		Scene.States(g, vars);
 		g.AddComponent<HybridInput>();
 		Engine.RegisterResource("GameInitPrefabs/Game", g);
 		GameObject fader = Engine.Prefab("Fader");
@@ -42,26 +33,12 @@ public class ExploreTests
 	// A scene's camera: orthographic, one world unit a pixel, looking down +z.
 	static Camera Cam()
 	{
-		s_cam = Scene.Add<Camera>("Camera", "orthographicSize", 384f);
-		s_cam.transform.position = new Vector3(0, 0, -10);
-		return s_cam;
+		return s_cam = Scene.CameraAt(new Vector3(0, 0, -10), "orthographicSize", 384f);
 	}
 
 	static GameObject Spot(string name, float x, float y, GameObject parent = null)
 	{
-		GameObject go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
-		go.transform.position = new Vector3(x, y, 0);
-		Scene.Add<BoxCollider>(go, "size", new Vector3(100, 100, 1));
-		return go;
-	}
-
-	static void Click(GameObject go) { Click(go.transform.position); }
-
-	static void Click(Vector3 world)
-	{
-		Vector3 p = s_cam.WorldToScreenPoint(world);
-		Engine.Click(p.x, Screen.height - p.y);
+		return Scene.Box(name, x, y, 100, parent);
 	}
 
 	static MetaStateInfo[] States(params StateVariableChecker[][] checks)
@@ -114,7 +91,7 @@ public class ExploreTests
 	public void ArrivingAtANodeSetsTheLocationSavesPlaysItsSoundPromptsAndMarksItVisited()
 	{
 		Scene.Fresh();
-		StateBool visited = Var<StateBool>("visited Harbour");
+		StateBool visited = Scene.Var<StateBool>("visited Harbour");
 		GamePrefabs(visited);
 		AudioClip music = new AudioClip("harbour", 60f), waves = new AudioClip("waves", 60f);
 		GameObject gull = null;
@@ -123,8 +100,7 @@ public class ExploreTests
 			Cam();
 			gull = new GameObject("Gull");
 			gull.SetActive(false);
-			ActionQueue greet = Queue("Greeting");
-			Step<SetActiveAction>(greet, "m_target", gull, "m_active", true);
+			ActionQueue greet = Scene.ShowQueue("Greeting", gull);
 			PromptableLauncher first = Scene.Add<PromptableLauncher>("Greeter", "m_queues", new[] { new LaunchInfo { actionQueue = greet } });
 			Scene.Add<MetaState>(first.gameObject, "m_states", States());
 			Scene.Add<Node>("Node", "m_BGM", music, "m_ambient", waves, "m_firstResponder", first);
@@ -163,7 +139,7 @@ public class ExploreTests
 			Scene.Add<Node>("Node");
 		});
 		Load("Harbour");
-		Click(door);
+		Scene.Click(s_cam, door);
 		Assert.True(SkippableLockout.Active && FullscreenFader.Visible);
 		Assert.Contains(GameObject.Find("AudioManager").GetComponents<AudioSource>(), s => s.clip == ladder && s.isPlaying);
 		Engine.Run(2f);
@@ -243,28 +219,27 @@ public class ExploreTests
 			left = new GameObject("Left");
 			left.SetActive(false);
 			street = Spot("Street", 0, -340);
-			ActionQueue leave = Queue("Leave");
-			Step<SetActiveAction>(leave, "m_target", left, "m_active", true);
+			ActionQueue leave = Scene.ShowQueue("Leave", left);
 			Launcher(street, leave);
 			Scene.Add<Node>("Node", "m_backHotspot", street.collider);
 		});
 		Load("Study");
 		Assert.Same(street.collider, BackButton.BackHotspot);
-		Click(drawer);
+		Scene.Click(s_cam, drawer);
 		Engine.Run(1f);
 		Assert.NotNull(Zoomup.Current);
-		Click(new Vector3(50, 30, 0));
+		Scene.Click(s_cam, new Vector3(50, 30, 0));
 		Assert.False(key.activeSelf);
-		Click(new Vector3(-450, -330, 0));
+		Scene.Click(s_cam, new Vector3(-450, -330, 0));
 		Engine.Run(1f);
 		Assert.Null(Zoomup.Current);
 		Assert.False(left.activeSelf);
-		Click(drawer);
+		Scene.Click(s_cam, drawer);
 		Engine.Run(1f);
-		Click(new Vector3(400, 300, 0));
+		Scene.Click(s_cam, new Vector3(400, 300, 0));
 		Engine.Run(1f);
 		Assert.Null(Zoomup.Current);
-		Click(new Vector3(-450, -330, 0));
+		Scene.Click(s_cam, new Vector3(-450, -330, 0));
 		Engine.Frame();
 		Assert.True(left.activeSelf);
 	}
@@ -294,13 +269,13 @@ public class ExploreTests
 		});
 		Load("Vault");
 		File.Delete(Path.Combine(ProfileManager.ProfilesPath, "Test", "vars.txt"));
-		Click(chest);
+		Scene.Click(s_cam, chest);
 		Engine.Frame();
 		Assert.True(lid.activeSelf && SkippableLockout.Active && ProfileLock.Locked && skip.collider.enabled);
-		Click(chest);
+		Scene.Click(s_cam, chest);
 		Engine.Run(1f);
 		Assert.False(coin.activeSelf);
-		Click(skip);
+		Scene.Click(s_cam, skip);
 		Engine.Run(0.1f);
 		Assert.True(coin.activeSelf);
 		Assert.False(SkippableLockout.Active || ProfileLock.Locked || skip.collider.enabled);
@@ -356,8 +331,7 @@ public class ExploreTests
 			sparks = Scene.Add<ParticleSystem>("Sparks", "playOnAwake", false);
 			door = new GameObject("OpenDoor");
 			door.SetActive(false);
-			ActionQueue open = Queue("Open");
-			Step<SetActiveAction>(open, "m_target", door, "m_active", true);
+			ActionQueue open = Scene.ShowQueue("Open", door);
 			ActionQueue ring = Queue("Ring");
 			Step<SetSpriteUVAction>(ring, "m_target", lamp, "m_uv", lit);
 			Step<LightningControlAction>(ring, "m_lightning", storm, "m_flashImmediate", true);
@@ -373,7 +347,7 @@ public class ExploreTests
 		});
 		Load("Shrine");
 		Assert.False(storm.renderer.enabled);
-		Click(bell);
+		Scene.Click(s_cam, bell);
 		Engine.Run(0.5f);
 		Assert.Same(lit, lamp.GetSpriteUV());
 		Assert.True(storm.renderer.enabled && sparks.isPlaying && PopupMessageDisplay.IsOpen);
@@ -383,7 +357,7 @@ public class ExploreTests
 		Assert.False(PopupMessageDisplay.IsOpen || storm.renderer.enabled);
 		Engine.Run(1f);
 		Assert.False(door.activeSelf);
-		Click(altar);
+		Scene.Click(s_cam, altar);
 		Engine.Frame();
 		Assert.True(door.activeSelf);
 	}
@@ -408,7 +382,7 @@ public class ExploreTests
 			"m_questTabButton", Tab(BookTab.QUEST), "m_mapItems", map, "m_questItems", Child("Quest", root), "m_journalItems", Child("Journal", root),
 			"m_pageLeftButton", Painted<Sprite>("Prev", root).gameObject.AddComponent<BookPageButton>(),
 			"m_pageRightButton", Painted<Sprite>("Next", root).gameObject.AddComponent<BookPageButton>(),
-			"m_journalPageData", new[] { new JournalPageData { m_prefab = Engine.Prefab("Page"), m_var = Var<StateBool>("page") } });
+			"m_journalPageData", new[] { new JournalPageData { m_prefab = Engine.Prefab("Page"), m_var = Scene.Var<StateBool>("page") } });
 		Spot("Close", 450, 330, root).AddComponent<CloseBookButton>();
 		GameObject hints = new GameObject("Hints");
 		Scene.Add<HintDisplay>(hints, "m_hintElements", hints, "m_anim", hints.AddComponent<Animation>(), "m_closeAnimClip", new AnimationClip("close", 0.2f));
@@ -425,8 +399,8 @@ public class ExploreTests
 	public void TheMapOpenedByAQueueShowsWhereYouAreWhereTheHintLeadsAndWhatIsVisitedUntilTheBookCloses()
 	{
 		Scene.Fresh();
-		StateBool atHarbour = Var<StateBool>("visited Harbour"), atTemple = Var<StateBool>("visited Temple");
-		GamePrefabs(atHarbour, atTemple, Var<StateBool>("bell rung"));
+		StateBool atHarbour = Scene.Var<StateBool>("visited Harbour"), atTemple = Scene.Var<StateBool>("visited Temple");
+		GamePrefabs(atHarbour, atTemple, Scene.Var<StateBool>("bell rung"));
 		SpriteUV harbourPhoto = Uv(), unexplored = Uv(), icon = Uv();
 		Map map = null;
 		Sprite harbourIcon = null, templeIcon = null;
@@ -454,7 +428,7 @@ public class ExploreTests
 		});
 		Load("Harbour");
 		ChallengeGraph.Initialize(new TextAsset("begin\tRing bell\nl\tTemple\nc\tbell rung\nend\n"));
-		Click(stone);
+		Scene.Click(s_cam, stone);
 		Engine.Frame();
 		Assert.True(Book.Open && map.gameObject.activeInHierarchy);
 		Assert.Equal(new Vector3(-300, 0, -100), map.LocationIndicator.transform.position);
@@ -463,8 +437,8 @@ public class ExploreTests
 		Assert.Same(harbourPhoto, map.PhotoSprite.GetSpriteUV());
 		Assert.True(harbourIcon.GetSpriteUV() == icon && harbourIcon.gameObject.layer == 0);
 		Assert.True(templeIcon.GetSpriteUV() == null && templeIcon.gameObject.layer == 2);
-		Vector3 temple = s_cam.WorldToScreenPoint(new Vector3(300, 0, 0));
-		Engine.MouseMove(temple.x, Screen.height - temple.y);
+		Vector2 temple = Scene.MousePosition(s_cam, new Vector3(300, 0, 0));
+		Engine.MouseMove(temple.x, temple.y);
 		Engine.Frame();
 		Engine.Frame();
 		Assert.Equal("(Unvisited)", map.PhotoCaption.Text);
@@ -472,7 +446,7 @@ public class ExploreTests
 		Assert.Equal(Color.gray, map.PhotoCaption.renderer.material.color);
 		Engine.Run(1f);
 		Assert.False(read.activeSelf);
-		Click(new Vector3(450, 330, 0));
+		Scene.Click(s_cam, new Vector3(450, 330, 0));
 		Engine.Frame();
 		Assert.False(Book.Open || map.gameObject.activeInHierarchy);
 		Assert.True(read.activeSelf);
@@ -482,7 +456,7 @@ public class ExploreTests
 	public void TheNodeCompleteBadgeAnimatesInWhenTheNodesChecksPassAndHidesWithTheHelpButtonWhereTheSceneHasNoGUI()
 	{
 		Scene.Fresh();
-		StateBool rung = Var<StateBool>("bell rung");
+		StateBool rung = Scene.Var<StateBool>("bell rung");
 		GamePrefabs(rung);
 		foreach (string name in new[] { "Badge", "Help" })
 		{
@@ -517,10 +491,10 @@ public class ExploreTests
 	public void AHotspotsLooksEffectsAndQueuesFollowItsMetaStateAndAnOptionHidesWhatItControls()
 	{
 		Scene.Fresh();
-		StateBool open = Var<StateBool>("gate open");
-		StateInt keys = Var<StateInt>("keys");
+		StateBool open = Scene.Var<StateBool>("gate open");
+		StateInt keys = Scene.Var<StateInt>("keys");
 		GamePrefabs(open, keys);
-		OptionBool extra = Var<OptionBool>("collector's edition");
+		OptionBool extra = Scene.Var<OptionBool>("collector's edition");
 		SpriteUV shut = Uv(), ajar = Uv();
 		GameObject gate = null, knocked = null, entered = null;
 		MeshRenderer bars = null, statue = null;
@@ -546,9 +520,7 @@ public class ExploreTests
 			Scene.Add<Appearance>(statue.gameObject, "m_vis", Looks(true, true, true));
 			knocked = Child("Knocked", gate, false);
 			entered = Child("Entered", gate, false);
-			ActionQueue knock = Queue("Knock"), enter = Queue("Enter");
-			Step<SetActiveAction>(knock, "m_target", knocked, "m_active", true);
-			Step<SetActiveAction>(enter, "m_target", entered, "m_active", true);
+			ActionQueue knock = Scene.ShowQueue("Knock", knocked), enter = Scene.ShowQueue("Enter", entered);
 			Launcher(gate, knock, null, enter);
 			Scene.Add<Node>("Node");
 		});
@@ -559,13 +531,13 @@ public class ExploreTests
 		Engine.Run(1f);
 		Assert.False(bars.enabled || storm.Active);
 		Assert.Same(ajar, door.GetSpriteUV());
-		Click(gate);
+		Scene.Click(s_cam, gate);
 		Assert.False(knocked.activeSelf || entered.activeSelf);
 		keys.Value = 2;
 		Engine.Run(1f);
 		Assert.Same(shut, door.GetSpriteUV());
 		Assert.True(storm.Active);
-		Click(gate);
+		Scene.Click(s_cam, gate);
 		Assert.True(entered.activeSelf && !knocked.activeSelf);
 		extra.Value = true;
 		Assert.True(statue.enabled);
@@ -574,21 +546,21 @@ public class ExploreTests
 		open.Value = false;
 		Engine.Run(1f);
 		Assert.True(bars.enabled && door.GetSpriteUV() == null && !storm.Active);
-		Click(gate);
+		Scene.Click(s_cam, gate);
 		Assert.True(knocked.activeSelf);
 	}
 
 	static CustomCursor Pointer(string name)
 	{
-		CustomCursor c = Var<CustomCursor>(name);
+		CustomCursor c = Scene.Var<CustomCursor>(name);
 		Scene.Set(c, "m_texture", new Texture2D(32, 32));
 		return c;
 	}
 
 	static void Hover(Vector3 world)
 	{
-		Vector3 p = s_cam.WorldToScreenPoint(world);
-		Engine.MouseMove(p.x, Screen.height - p.y);
+		Vector2 p = Scene.MousePosition(s_cam, world);
+		Engine.MouseMove(p.x, p.y);
 		Engine.Run(0.2f);
 	}
 
@@ -610,7 +582,7 @@ public class ExploreTests
 	{
 		Scene.Fresh();
 		CustomCursor arrow = Pointer("arrow"), walk = Pointer("walk"), hand = Pointer("hand");
-		InputSettings input = Var<InputSettings>("InputSettings");
+		InputSettings input = Scene.Var<InputSettings>("InputSettings");
 		Scene.Set(input, "m_allowCustomCursors", true);
 		Engine.RegisterResource("InputSettings", input);
 		Scene.Set(GamePrefabs().GetComponent<HybridInput>(), "m_defaultCursor", arrow);
@@ -625,7 +597,7 @@ public class ExploreTests
 		}
 		Scene.Add<InteractTipManager>(tips, "m_interactIconPrefabs", icons);
 		Engine.RegisterResource("GameInitPrefabs/Tips", tips);
-		OptionBool plain = Var<OptionBool>("plain cursors");
+		OptionBool plain = Scene.Var<OptionBool>("plain cursors");
 		Engine.RegisterScene("Hall", () =>
 		{
 			Cam();
@@ -679,11 +651,11 @@ public class ExploreTests
 		MeshRenderer bars = null;
 		void Launch()
 		{
-			open = Var<StateBool>("gate open");
-			keys = Var<StateInt>("keys");
-			boat = Var<StateString>("boat");
-			lamps = Var<StateBoolArray>("lamps");
-			seals = Var<StateBoolArrayFixed>("seals");
+			open = Scene.Var<StateBool>("gate open");
+			keys = Scene.Var<StateInt>("keys");
+			boat = Scene.Var<StateString>("boat");
+			lamps = Scene.Var<StateBoolArray>("lamps");
+			seals = Scene.Var<StateBoolArrayFixed>("seals");
 			seals.m_length = 3;
 			GamePrefabs(open, keys, boat, lamps, seals);
 			Engine.RegisterScene("Garden", () =>

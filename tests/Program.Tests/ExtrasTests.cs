@@ -16,11 +16,10 @@ public class ExtrasTests
 		Scene.Fresh();
 		Engine.Build(() =>
 		{
-			s_cam = Scene.Add<Camera>(Kept("Camera"), "orthographicSize", 384f);
-			s_cam.transform.position = new Vector3(0, 0, -500);
+			s_cam = Scene.CameraAt(new Vector3(0, 0, -500), "orthographicSize", 384f);
+			s_cam.gameObject.AddComponent<DontDestroyOnLoad>();
 			s_cam.gameObject.AddComponent<HybridInput>();
-			StateVariable[] all = bools.Select(Var<StateBool>).Concat(new StateVariable[] { Var<StateInt>("seed"), Var<StateString>("location") }).ToArray();
-			Scene.Add<StateManager>(Kept("State"), "m_allVars", all, "m_profileHOSeedVar", all[all.Length - 2], "m_profileLocationVar", all[all.Length - 1]);
+			Scene.States(Kept("State"), bools.Select(Scene.Var<StateBool>).ToArray());
 			GameObject lockout = Kept("Lockout");
 			lockout.AddComponent<SkippableLockout>();
 			Blocker(lockout);
@@ -76,9 +75,7 @@ public class ExtrasTests
 
 	static void Button(SystemGUIMenu menu, string label, string push)
 	{
-		TaggedText text = ScriptableObject.CreateInstance<TaggedText>();
-		text.text = label;
-		Scene.Add<StateChangeButton>(Child(menu.gameObject, label), "m_buttonLabel", text, "m_statePushed", push,
+		Scene.Add<StateChangeButton>(Child(menu.gameObject, label), "m_buttonLabel", Scene.TaggedText(label), "m_statePushed", push,
 			"m_menu", new SystemGUIMenuSignup { menu = menu });
 	}
 
@@ -87,33 +84,12 @@ public class ExtrasTests
 		return (StateBool)StateManager.FindVariable(name);
 	}
 
-	static T Var<T>(string name) where T : ScriptableObject
-	{
-		T v = ScriptableObject.CreateInstance<T>();
-		v.name = name;
-		return v;
-	}
-
 	static GameObject Child(GameObject parent, string name, float x = 0, float y = 0)
 	{
 		GameObject g = new GameObject(name);
 		g.transform.parent = parent.transform;
 		g.transform.localPosition = new Vector3(x, y, 0);
 		return g;
-	}
-
-	static GameObject Box(string name, float x, float y, float size, GameObject parent = null)
-	{
-		GameObject g = parent != null ? Child(parent, name, x, y) : new GameObject(name);
-		g.transform.position = new Vector3(x, y, 0);
-		g.AddComponent<BoxCollider>().size = new Vector3(size, size, 1);
-		return g;
-	}
-
-	static void ClickAt(Vector3 world)
-	{
-		Vector3 p = s_cam.WorldToScreenPoint(world);
-		Engine.Click(p.x, Screen.height - p.y);
 	}
 
 	static bool Drawn(string text)
@@ -159,7 +135,7 @@ public class ExtrasTests
 
 	static Bucket MakeBucket(string name, float x)
 	{
-		GameObject b = Box(name, x, 0, 150);
+		GameObject b = Scene.Box(name, x, 0, 150);
 		GameObject ice = Child(b, "Ice");
 		Sprite iceSprite = ice.AddComponent<Sprite>();
 		iceSprite.renderer.enabled = false;
@@ -195,7 +171,7 @@ public class ExtrasTests
 			ActionQueue adversary = Scene.Add<ActionQueue>("Adversary", "m_actions", new ActionQueueElement[0]);
 			Scene.Add<Subtitles>("Subtitles", "m_subtitleBacking", Rend(new GameObject("Backing")).gameObject, "m_portraitSprite", SpriteAt("Portrait", 0, -900, 0, UV(50, 50)),
 				"m_characters", new SubtitleCharacter[0], "guiskin", new GUISkin(), "m_subtitleTransitionTime", 0.1f);
-			GameObject menuButton = Box("Menu button", 450, 330, 60);
+			GameObject menuButton = Scene.Box("Menu button", 450, 330, 60);
 			Rend(menuButton);
 			menuButton.AddComponent<MenuButton>();
 			menuButton.AddComponent<FadingButton3DValriliaOverride>();
@@ -267,7 +243,7 @@ public class ExtrasTests
 
 	static Bomb Bomb()
 	{
-		GameObject g = Box("Bomb", 0, 300, 10);
+		GameObject g = Scene.Box("Bomb", 0, 300, 10);
 		Sprite warn = Animated(Child(g, "Bomb warning"), 0.3f);
 		return Scene.Add<Bomb>(g, "m_detTime", 3f, "m_minTriples", 1, "m_rollout", Sequence(Child(g, "Rollout")), "m_cover", Sequence(Child(g, "Bomb cover")),
 			"m_warnAnimation", warn.animation, "m_extendAnimation", g.AddComponent<Animation>(), "m_extendClip", new AnimationClip("out", 0.3f), "m_retractClip", new AnimationClip("in", 0.3f),
@@ -289,10 +265,10 @@ public class ExtrasTests
 		quad.AddComponent<InputTransferrer>().m_targetCamera = cam;
 		Scene.Add<Zoomup>("Trophy zoomup", "m_blocker", Blocker(new GameObject("Trophy blocker")).gameObject, "m_root", root, "m_zoomupCamera", cam, "m_inCamera", s_cam,
 			"m_window", window, "m_renderer", quad, "m_origin", window.transform);
-		GameObject cont = Box("Continue", 0, 3000, 1000, root);
+		GameObject cont = Scene.Box("Continue", 0, 3000, 1000, root);
 		SubtitledAudio well = ScriptableObject.CreateInstance<SubtitledAudio>();
 		well.lines = new[] { new SubtitleLine { speaker = "Zem", endTime = 2f, text = "Well played!" } };
-		TaggedText[] award = { Var<TaggedText>("") }, progress = { Var<TaggedText>("") }, unlocked = { Var<TaggedText>("") };
+		TaggedText[] award = { Scene.Var<TaggedText>("") }, progress = { Scene.Var<TaggedText>("") }, unlocked = { Scene.Var<TaggedText>("") };
 		award[0].text = "The Gold Gem";
 		progress[0].text = "Top trophy won";
 		unlocked[0].text = "Concept art unlocked";
@@ -313,7 +289,7 @@ public class ExtrasTests
 
 	static void TutorialButton(GameObject page, string name, string kind)
 	{
-		GameObject b = Box(name, 0, -200, 100, page);
+		GameObject b = Scene.Box(name, 0, -200, 100, page);
 		b.transform.position = new Vector3(0, -200, -60);
 		Scene.Add<ValriliaTutorialButton>(b, kind, true, "m_tutorial", page.transform.parent.GetComponent<ValriliaTutorial>(), "m_sprite", b.AddComponent<Sprite>());
 	}
@@ -330,8 +306,8 @@ public class ExtrasTests
 		Engine.ClickControl("Play");
 		Engine.Run(1f);
 		Assert.True(s_tutorial.gameObject.activeSelf);
-		ClickAt(new Vector3(0, -200, -60));
-		ClickAt(new Vector3(0, -200, -60));
+		Scene.Click(s_cam, new Vector3(0, -200, -60));
+		Scene.Click(s_cam, new Vector3(0, -200, -60));
 		Assert.False(s_tutorial.gameObject.activeSelf);
 		Assert.True(Bool("showedTutorial").Value);
 		Engine.Run(3f);
@@ -340,20 +316,20 @@ public class ExtrasTests
 		// Three gems of one kind lie two in one bucket, one in the other. Clicking the pair pours it into the centre;
 		// each gem clicked there goes to the bucket the indicator points at, round the table.
 		Bucket centre = s_valrilia.CentralBucket, pair = Outer().First(b => b.Gems.Count == 2), single = pair.nextBucket;
-		ClickAt(pair.transform.position);
+		Scene.Click(s_cam, pair);
 		Engine.Run(1f);
 		Assert.Equal(2, centre.Gems.Count);
 		Assert.Equal(ValriliaGameState.SelectGem, s_valrilia.GameState);
 		Assert.Same(single, ((Indicator)Object.FindObjectOfType(typeof(Indicator))).CurrentBucket);
-		ClickAt(centre.Gems[0].transform.position);
+		Scene.Click(s_cam, centre.Gems[0]);
 		Engine.Run(1f);
 		Assert.Equal(2, single.Gems.Count);
-		ClickAt(centre.Gems[0].transform.position);
+		Scene.Click(s_cam, centre.Gems[0]);
 		Engine.Run(1f);
 		Assert.Equal(ValriliaGameState.SelectBucket, s_valrilia.GameState);
 		Assert.Single(pair.Gems);
 		// A lone gem clicked moves on to the next bucket: three alike there make a pure match, scored and replaced by a super gem.
-		ClickAt(pair.transform.position);
+		Scene.Click(s_cam, pair);
 		Engine.Run(2.5f);
 		Assert.Equal("600", s_valrilia.GetComponent<ScoreDisplay>().totalDisplay.display);
 		Assert.NotNull(GameObject.Find("Pure match(Clone)"));
@@ -362,7 +338,7 @@ public class ExtrasTests
 		Engine.Run(12f);
 		Assert.Equal(3, s_valrilia.TotalGemCount);
 		Assert.Equal(ValriliaGameState.SelectBucket, s_valrilia.GameState);
-		ClickAt(new Vector3(450, 330, 0));
+		Scene.Click(s_cam, new Vector3(450, 330, 0));
 		Engine.Run(1f);
 		Number3D clock = GameObject.Find("Clock").GetComponent<Number3D>();
 		string shown = clock.display;
@@ -422,10 +398,10 @@ public class ExtrasTests
 			if (s_valrilia.GameState == ValriliaGameState.SelectGem)
 			{
 				Bucket to = ((Indicator)Object.FindObjectOfType(typeof(Indicator))).CurrentBucket;
-				ClickAt((centre.Gems.FirstOrDefault(g => to.GemsOfType(g.type).Count == 2) ?? centre.Gems[0]).transform.position);
+				Scene.Click(s_cam, (centre.Gems.FirstOrDefault(g => to.GemsOfType(g.type).Count == 2) ?? centre.Gems[0]).transform.position);
 			}
 			else
-				ClickAt((Outer().FirstOrDefault(b => b.Gems.Count == 1 && b.nextBucket.GemsOfType(b.Gems[0].type).Count == 2)
+				Scene.Click(s_cam, (Outer().FirstOrDefault(b => b.Gems.Count == 1 && b.nextBucket.GemsOfType(b.Gems[0].type).Count == 2)
 					?? Outer().Where(b => b.Gems.Count > 1).OrderBy(b => b.Gems.Count).First()).transform.position);
 			Engine.Run(1f);
 		}
@@ -444,10 +420,10 @@ public class ExtrasTests
 		Assert.Equal("Whole", ice.m_spriteUV.name);
 		Assert.True(GameObject.Find("Freezer spray").GetComponent<ParticleSystem>().isPlaying);
 		for (int i = 0; i < 6; i++)
-			ClickAt(frozen.transform.position);
+			Scene.Click(s_cam, frozen);
 		Assert.Equal("Cracked", ice.m_spriteUV.name);
 		for (int i = 0; i < 10 && frozen.Frozen; i++)
-			ClickAt(frozen.transform.position);
+			Scene.Click(s_cam, frozen);
 		Assert.False(frozen.Frozen || ice.renderer.enabled);
 
 		// The flamer sets a bucket alight: the bucket and each gem in it burn, and when their time is out the gems are burnt
@@ -476,10 +452,10 @@ public class ExtrasTests
 		Assert.NotSame(plain, table.m_spriteUV);
 		Gem[] three = Object.FindObjectsOfType(typeof(Gem)).Cast<Gem>().Where(g => !g.inFinale && g.type != Gem.superType).ToArray();
 		Assert.Equal(3, three.Length);
-		ClickAt(three[0].transform.position);
-		ClickAt(three[1].transform.position);
+		Scene.Click(s_cam, three[0]);
+		Scene.Click(s_cam, three[1]);
 		Assert.NotNull(three[1].transform.Find("Selector(Clone)"));
-		ClickAt(three[2].transform.position);
+		Scene.Click(s_cam, three[2]);
 		Engine.Run(1.5f);
 		Assert.True(three.All(g => !g));
 		Assert.Same(plain, table.m_spriteUV);
@@ -515,7 +491,7 @@ public class ExtrasTests
 		Assert.Equal("The Gold Gem", text.Text);
 		Assert.True(GameObject.Find("Trophy toast").GetComponent<ValriliaToast>().Show && Drawn("Well played!"));
 		Assert.False(shelf.activeSelf);
-		ClickAt(new Vector3(0, 0, -300));
+		Scene.Click(s_cam, new Vector3(0, 0, -300));
 		Assert.False(presenter.Wait);
 		RunUntil(() => text.Text == "Concept art unlocked");
 		Assert.True(shelf.activeSelf);
@@ -570,7 +546,7 @@ public class ExtrasTests
 	public void CreditsRollWithTheCollectorsLineByOptionThenLeaveThroughWhite()
 	{
 		World("spoilers");
-		OptionBool ce = Var<OptionBool>("ce");
+		OptionBool ce = Scene.Var<OptionBool>("ce");
 		Engine.RegisterScene("Credits", () => Scene.Add<Credits>("Credits", "m_exitToLevel", "Title", "m_skin", new GUISkin(), "m_fadeTime", 0.2f,
 			"m_baseDelay", 0.5f, "m_perNameDelay", 0.1f, "m_betweenEntryDelay", 0.1f, "m_initialWait", 0.5f, "m_showSpoilerCreditsVar", Bool("spoilers"), "m_showCESubtitleVar", ce));
 		Engine.RegisterScene("Title", () => Scene.Add<Node>("Title node", "m_titleInitOnly", true));
@@ -609,7 +585,7 @@ public class ExtrasTests
 
 	static Sprite SpriteAt(string name, float x, float y, float z = 0, SpriteUV uv = null)
 	{
-		GameObject g = Box(name, x, y, 80);
+		GameObject g = Scene.Box(name, x, y, 80);
 		g.transform.position = new Vector3(x, y, z);
 		return Scene.Add<Sprite>(g, "m_spriteUV", uv);
 	}
@@ -636,7 +612,7 @@ public class ExtrasTests
 		{
 			thumbs = new[] { -150f, 150f }.Select((x, i) =>
 			{
-				GameObject t = Box("Thumb " + i, x, 0, 100);
+				GameObject t = Scene.Box("Thumb " + i, x, 0, 100);
 				t.AddComponent<MeshFilter>();
 				return Scene.Add<ArtGalleryThumbnail>(t, "m_graphic", Rend(t), "m_index", i, "m_meshMaker", t.AddComponent<RoundRectMeshMaker>(), "m_auxRenderers", new Renderer[0]);
 			}).ToArray();
@@ -644,8 +620,7 @@ public class ExtrasTests
 			GameObject mesh = Child(large, "Large mesh");
 			Rend(mesh);
 			large.SetActive(false);
-			TaggedText hint = ScriptableObject.CreateInstance<TaggedText>();
-			hint.text = "Score 5000 in Valrilia to unlock";
+			TaggedText hint = Scene.TaggedText("Score 5000 in Valrilia to unlock");
 			ArtGallery gallery = Scene.Add<ArtGallery>("Gallery", "m_largeTrophySprite", SpriteAt("Large trophy", 0, 200, 0), "m_largeTrophyUVs", new[] { UV(200, 200), UV(200, 200) },
 				"m_smallTrophies", new[] { SpriteAt("Small 1", -300, -300, 0, UV(50, 50)), SpriteAt("Small 2", 300, -300, 0, UV(50, 50)) },
 				"m_trophyVars", new[] { Bool("trophy 1"), Bool("trophy 2") }, "m_black", Rend(new GameObject("Black")).gameObject,
@@ -666,26 +641,26 @@ public class ExtrasTests
 		Assert.Equal("concept 1", thumbs[0].GetComponent<Renderer>().material.mainTexture.name);
 		Assert.Equal("concept 2", thumbs[1].Texture.name);
 
-		ClickAt(new Vector3(-150, 0, 0));
+		Scene.Click(s_cam, new Vector3(-150, 0, 0));
 		Engine.Frame();
 		Renderer view = large.transform.GetChild(0).renderer;
 		Assert.True(large.activeSelf);
 		Assert.Equal("concept 1", view.material.mainTexture.name);
 		Assert.Equal(new Vector3(800, 600, 1), view.transform.localScale);
-		ClickAt(new Vector3(400, 250, 0));
+		Scene.Click(s_cam, new Vector3(400, 250, 0));
 		Assert.Equal("concept 2", view.material.mainTexture.name);
-		ClickAt(new Vector3(-400, 250, 0));
+		Scene.Click(s_cam, new Vector3(-400, 250, 0));
 		Assert.Equal("concept 1", view.material.mainTexture.name);
-		ClickAt(new Vector3(0, 320, 0));
+		Scene.Click(s_cam, new Vector3(0, 320, 0));
 		Assert.False(large.activeSelf);
 
 		// The next trophy is locked: the gallery puts the art away and shows how to unlock it.
-		ClickAt(new Vector3(400, -100, 0));
+		Scene.Click(s_cam, new Vector3(400, -100, 0));
 		Engine.Run(2.5f);
 		Assert.True(toast.Show);
 		Assert.Equal("Score 5000 in Valrilia to unlock", GameObject.Find("Unlock text").GetComponent<SpriteText>().Text);
 		Assert.True(thumbs.All(t => !t.GetComponent<Renderer>().enabled));
-		ClickAt(new Vector3(0, -250, 0));
+		Scene.Click(s_cam, new Vector3(0, -250, 0));
 		Engine.Run(1.5f);
 		Assert.False(toast.Show);
 		Assert.False(GameObject.Find("Black").renderer.enabled);

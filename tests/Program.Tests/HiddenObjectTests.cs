@@ -14,14 +14,9 @@ public class HiddenObjectTests
 	{
 		Engine.Build(() =>
 		{
-			s_cam = Scene.Add<Camera>("Camera", "orthographicSize", 384f, "farClipPlane", 5000f);
-			s_cam.transform.position = new Vector3(0, 0, -2500);
+			s_cam = Scene.CameraAt(new Vector3(0, 0, -2500), "orthographicSize", 384f, "farClipPlane", 5000f);
 			s_cam.gameObject.AddComponent<HybridInput>();
-			StateVariable[] all = new StateVariable[vars.Length + 2];
-			vars.CopyTo(all, 0);
-			all[vars.Length] = Var<StateInt>("seed");
-			all[vars.Length + 1] = Var<StateString>("location");
-			Scene.Add<StateManager>("State", "m_allVars", all, "m_profileHOSeedVar", all[vars.Length], "m_profileLocationVar", all[vars.Length + 1]);
+			Scene.States(vars);
 			GameObject lockout = new GameObject("Lockout");
 			lockout.layer = 2;
 			lockout.AddComponent<SkippableLockout>();
@@ -38,38 +33,10 @@ public class HiddenObjectTests
 		return g;
 	}
 
-	static T Var<T>(string name) where T : StateVariable
-	{
-		T v = ScriptableObject.CreateInstance<T>();
-		v.name = name;
-		return v;
-	}
-
 	// A variable as the profile saved it.
 	static string Saved(string var)
 	{
-		return File.ReadAllLines(ProfileManager.CurrentProfile.Folder + "vars.txt").First(l => l.StartsWith(var + "\t")).Split('\t')[1];
-	}
-
-	static GameObject Box(string name, float x, float y, float size)
-	{
-		GameObject g = new GameObject(name);
-		g.transform.position = new Vector3(x, y, 0);
-		g.AddComponent<BoxCollider>().size = new Vector3(size, size, 1);
-		return g;
-	}
-
-	static void ClickAt(float x, float y)
-	{
-		Vector2 p = Screen2(x, y);
-		Engine.Click(p.x, p.y);
-	}
-
-	static ActionQueue Queue(string name, GameObject show)
-	{
-		GameObject g = new GameObject(name);
-		Scene.Add<SetActiveAction>(g, "m_target", show, "m_active", true);
-		return Scene.Add<ActionQueue>(g, "m_actions", new ActionQueueElement[] { g.GetComponent<SetActiveAction>() });
+		return Scene.SavedVars().Split('\n').First(l => l.StartsWith(var + "\t")).Split('\t')[1];
 	}
 
 	// The hidden-object hint: a diamond of particles drawn around where to look.
@@ -81,13 +48,6 @@ public class HiddenObjectTests
 		return ring;
 	}
 
-	static TaggedText Text(string text)
-	{
-		TaggedText t = ScriptableObject.CreateInstance<TaggedText>();
-		t.text = text;
-		return t;
-	}
-
 	// The game GUI's hint meter: the status that fills it, and the button that shows it and gives the hint.
 	static HintButton HintMeter(float secondsToFill)
 	{
@@ -95,10 +55,10 @@ public class HiddenObjectTests
 		GameObject meter = new GameObject("Meter");
 		meter.AddComponent<Animation>().clip = new AnimationClip("fill", 1f);
 		SpriteText label = Scene.Add<SpriteText>(Painted(new GameObject("Hint label")), "m_text", "");
-		GameObject button = Painted(Box("Hint button", 400, -300, 60));
+		GameObject button = Painted(Scene.Box("Hint button", 400, -300, 60));
 		button.transform.position = new Vector3(400, -300, -100);
 		return Scene.Add<HintButton>(button, "m_paramAnimation", meter.AddComponent<ParamAnimation>(), "m_label", new[] { label },
-			"m_hintText", Text("Hint"), "m_skipText", Text("Skip"), "m_skipChargingText", Text("Charging"));
+			"m_hintText", Scene.TaggedText("Hint"), "m_skipText", Scene.TaggedText("Skip"), "m_skipChargingText", Scene.TaggedText("Charging"));
 	}
 
 	static GameObject Hidden(string name)
@@ -110,7 +70,7 @@ public class HiddenObjectTests
 
 	static HiddenObject HO(string name, float x, float y)
 	{
-		HiddenObject ho = Scene.Add<HiddenObject>(Box(name, x, y, 40), "m_name", name);
+		HiddenObject ho = Scene.Add<HiddenObject>(Scene.Box(name, x, y, 40), "m_name", name);
 		ho.animation.clip = new AnimationClip("found", 0.5f);
 		return ho;
 	}
@@ -124,14 +84,14 @@ public class HiddenObjectTests
 		go.AddComponent<PinchZoom>().m_targetCamera = s_cam;
 		return Scene.Add<HiddenObjectScene>(go, "m_normalLabelList", list, "m_requiredObjects", new[] { HO("vase", -100, 0), HO("key", 100, 50) },
 			"m_optionalObjects", new HiddenObject[0], "m_objectsFoundVar", found, "m_hoFindingSounds", new AudioClip[0],
-			"m_fanfareActionQueue", Queue("Fanfare", fanfare), "m_actionQueue", Queue("Follow-up", followUp), "m_hintPrefab", RingPrefab(), "m_clickyPants", clickyPants);
+			"m_fanfareActionQueue", Scene.ShowQueue("Fanfare", fanfare), "m_actionQueue", Scene.ShowQueue("Follow-up", followUp), "m_hintPrefab", RingPrefab(), "m_clickyPants", clickyPants);
 	}
 
 	[Fact]
 	public void FindingEveryListedObjectSavesTheFlagsThenRunsTheFanfareParadeAndFollowUp()
 	{
 		Scene.Fresh();
-		StateBoolArray found = Var<StateBoolArray>("hoFound");
+		StateBoolArray found = Scene.Var<StateBoolArray>("hoFound");
 		World(found);
 		GameObject fanfare = null, followUp = null, parade = null;
 		HiddenObjectScene ho = null;
@@ -150,14 +110,14 @@ public class HiddenObjectTests
 		HiddenObjectLabel vaseLabel = System.Array.Find(ho.m_normalLabelList.Labels, l => l.Name == "vase");
 		Assert.Equal("vase", vaseLabel.GetComponent<SpriteText>().Text);
 
-		ClickAt(-100, 0);
+		Scene.Click(s_cam, new Vector3(-100, 0));
 		Engine.Run(3f);
 		Assert.Equal(new[] { "False", "True" }, Saved("hoFound").Split(' ').OrderBy(x => x));
 		Assert.Equal(1, vaseLabel.transform.childCount);
 		Assert.False(GameObject.Find("vase").renderer.enabled);
 		Assert.False(fanfare.activeSelf);
 
-		ClickAt(100, 50);
+		Scene.Click(s_cam, new Vector3(100, 50));
 		Engine.Run(3f);
 		Assert.Equal("True True", Saved("hoFound"));
 		Assert.True(fanfare.activeSelf);
@@ -173,14 +133,14 @@ public class HiddenObjectTests
 	public void TooManyMissesBlockFindingForAWhileUnlessTheOptionTurnsThePenaltyOff(bool noPenalty)
 	{
 		Scene.Fresh();
-		StateBoolArray found = Var<StateBoolArray>("hoFound");
+		StateBoolArray found = Scene.Var<StateBoolArray>("hoFound");
 		World(found);
 		OptionBool option = ScriptableObject.CreateInstance<OptionBool>();
 		option.Value = noPenalty;
 		HiddenObjectClickAbsorber absorber = null;
 		Engine.Build(() =>
 		{
-			GameObject back = Box("Click absorber", 0, 0, 2000);
+			GameObject back = Scene.Box("Click absorber", 0, 0, 2000);
 			back.transform.position = new Vector3(0, 0, 10);
 			GameObject sparks = new GameObject("Sparks");
 			sparks.AddComponent<ParticleSystem>();
@@ -190,14 +150,14 @@ public class HiddenObjectTests
 		});
 		Engine.Frame();
 		for (int i = 0; i < 3; i++)
-			ClickAt(300, -200);
-		ClickAt(-100, 0);
+			Scene.Click(s_cam, new Vector3(300, -200));
+		Scene.Click(s_cam, new Vector3(-100, 0));
 		Engine.Run(1f);
 		Assert.Equal(!noPenalty, absorber.clickypantsCursor.renderer.enabled);
 		Assert.Equal(noPenalty, found.Value.Contains(true));
 		Engine.Run(4f);
 		Assert.False(absorber.clickypantsCursor.renderer.enabled);
-		ClickAt(-100, 0);
+		Scene.Click(s_cam, new Vector3(-100, 0));
 		Engine.Run(1f);
 		Assert.Contains(true, found.Value);
 	}
@@ -211,7 +171,7 @@ public class HiddenObjectTests
 
 	static MorphingObject Morpher(string name, float x, float y, SpriteUV first, SpriteUV second)
 	{
-		return Scene.Add<MorphingObject>(Box(name, x, y, 40), "FirstSprite", first, "SecondSprite", second, "AverageChangeTime", 1f, "ClickedSounds", new AudioClip[0]);
+		return Scene.Add<MorphingObject>(Scene.Box(name, x, y, 40), "FirstSprite", first, "SecondSprite", second, "AverageChangeTime", 1f, "ClickedSounds", new AudioClip[0]);
 	}
 
 	// A morphing-objects scene: two objects that keep changing between two looks.
@@ -219,7 +179,7 @@ public class HiddenObjectTests
 	{
 		GameObject go = new GameObject("MO Scene");
 		return Scene.Add<MorphingObjectScene>(go, "m_morphingObjects", new[] { Morpher("clock", -100, 0, first, second), Morpher("mask", 150, 100, first, second) },
-			"m_foundObjects", found, "m_stateVar", solved, "m_fanfareActionQueue", Queue("Fanfare", fanfare), "m_completionActionQueue", Queue("Done", done),
+			"m_foundObjects", found, "m_stateVar", solved, "m_fanfareActionQueue", Scene.ShowQueue("Fanfare", fanfare), "m_completionActionQueue", Scene.ShowQueue("Done", done),
 			"m_pinchZoom", Scene.Add<PinchZoom>(go, "m_targetCamera", s_cam), "m_hintEffect", Engine.Prefab("Hint"), "m_quantitySpriteUVs", new SpriteUV[0]);
 	}
 
@@ -227,9 +187,9 @@ public class HiddenObjectTests
 	public void ClickingEachChangingObjectFindsItAndTheLastRunsTheFanfareAndCompletionQueue()
 	{
 		Scene.Fresh();
-		StateBoolArrayFixed found = Var<StateBoolArrayFixed>("moFound");
+		StateBoolArrayFixed found = Scene.Var<StateBoolArrayFixed>("moFound");
 		found.m_length = 2;
-		StateBool solved = Var<StateBool>("moSolved");
+		StateBool solved = Scene.Var<StateBool>("moSolved");
 		World(found, solved);
 		SpriteUV first = Look(), second = Look();
 		GameObject fanfare = null, done = null;
@@ -245,28 +205,21 @@ public class HiddenObjectTests
 		}
 		Assert.Equal(new[] { first, second, first }, looks.Take(3));
 
-		ClickAt(-100, 0);
+		Scene.Click(s_cam, new Vector3(-100, 0));
 		Assert.Equal(new[] { true, false }, found.Value);
 		Assert.Null(clock.GetSpriteUV());
 		Assert.False(fanfare.activeSelf);
-		ClickAt(150, 100);
+		Scene.Click(s_cam, new Vector3(150, 100));
 		Engine.Run(1f);
 		Assert.True(fanfare.activeSelf);
 		Assert.True(solved.Value);
 		Assert.True(done.activeSelf);
 	}
 
-	// The GUI point (origin top-left) where the camera shows a world point.
-	static Vector2 Screen2(float x, float y)
-	{
-		Vector3 p = s_cam.WorldToScreenPoint(new Vector3(x, y, 0));
-		return new Vector2(p.x, Screen.height - p.y);
-	}
-
 	// Presses at one world point, drags to another and lets go there.
 	static void Drag(Vector3 from, float x, float y)
 	{
-		Vector2 a = Screen2(from.x, from.y), b = Screen2(x, y);
+		Vector2 a = Scene.MousePosition(s_cam, new Vector3(from.x, from.y)), b = Scene.MousePosition(s_cam, new Vector3(x, y));
 		Engine.MouseDown(a.x, a.y);
 		Engine.Frame();
 		Engine.MouseMove((a.x + b.x) / 2, (a.y + b.y) / 2);
@@ -279,7 +232,7 @@ public class HiddenObjectTests
 
 	static Detail MakeDetail(Transform picture, string name, float goalX, float goalY)
 	{
-		GameObject g = Box(name, goalX, goalY, 40);
+		GameObject g = Scene.Box(name, goalX, goalY, 40);
 		g.transform.parent = picture;
 		g.AddComponent<Draggable>().m_clampTo = new Rect(-512, -384, 1024, 768);
 		return Scene.Add<Detail>(g, "m_goalPoint", new Vector2(goalX, goalY));
@@ -297,7 +250,7 @@ public class HiddenObjectTests
 			trays[i] = Scene.Add<DetailTray>("Tray", "m_inCamera", s_cam, "m_slots", new[] { slot });
 		}
 		return Scene.Add<DetailPlacementScene>(picture, "m_details", new[] { MakeDetail(picture.transform, "urn", -200, 100), MakeDetail(picture.transform, "bird", 200, -50) },
-			"m_detailsPlacedVar", placed, "m_stateVar", done, "m_ejectionNode", "Harbour", "m_fanfareActionQueue", Queue("Fanfare", fanfare),
+			"m_detailsPlacedVar", placed, "m_stateVar", done, "m_ejectionNode", "Harbour", "m_fanfareActionQueue", Scene.ShowQueue("Fanfare", fanfare),
 			"m_placementSFX", new[] { new AudioClip("click", 0.2f) }, "m_largeScreenTray", trays[0], "m_smallScreenTray", trays[1],
 			"m_pinchZoom", Scene.Add<PinchZoom>("Zoom", "m_targetCamera", s_cam), "m_hintEffect", Engine.Prefab("Hint"));
 	}
@@ -306,8 +259,8 @@ public class HiddenObjectTests
 	public void DraggingEachDetailFromTheTrayToItsPlaceSavesProgressAndTheLastLoadsTheNextNode()
 	{
 		Scene.Fresh();
-		StateBoolArray placed = Var<StateBoolArray>("dpsPlaced");
-		StateBool done = Var<StateBool>("dpsDone");
+		StateBoolArray placed = Scene.Var<StateBoolArray>("dpsPlaced");
+		StateBool done = Scene.Var<StateBool>("dpsDone");
 		World(placed, done);
 		GameObject fanfare = null;
 		DetailPlacementScene dps = null;
@@ -339,7 +292,7 @@ public class HiddenObjectTests
 	public void TheHintMeterFillsOverTimeAndAFullMeterRingsAnObjectStillToFind()
 	{
 		Scene.Fresh();
-		StateBoolArray found = Var<StateBoolArray>("hoFound");
+		StateBoolArray found = Scene.Var<StateBoolArray>("hoFound");
 		World(found);
 		HintButton button = null;
 		Engine.Build(() =>
@@ -350,9 +303,9 @@ public class HiddenObjectTests
 		ParamAnimation meter = GameObject.Find("Meter").GetComponent<ParamAnimation>();
 		SpriteText label = GameObject.Find("Hint label").GetComponent<SpriteText>();
 		Engine.Frame();
-		ClickAt(-100, 0);
+		Scene.Click(s_cam, new Vector3(-100, 0));
 		Engine.Run(3f);
-		ClickAt(400, -300);
+		Scene.Click(s_cam, new Vector3(400, -300));
 		Assert.Null(GameObject.Find("HO Hint(Clone)"));
 		Assert.InRange(meter.Position, 0.25f, 0.4f);
 		Assert.True(string.IsNullOrEmpty(label.Text));
@@ -360,7 +313,7 @@ public class HiddenObjectTests
 		Engine.Run(7.5f);
 		Assert.Equal(1f, meter.Position);
 		Assert.Equal("Hint", label.Text);
-		ClickAt(400, -300);
+		Scene.Click(s_cam, new Vector3(400, -300));
 		GameObject ring = GameObject.Find("HO Hint(Clone)");
 		Assert.Equal(new Vector3(100, 50, -900), ring.transform.position);
 		Engine.Run(1f);
@@ -390,11 +343,11 @@ public class HiddenObjectTests
 	public void AFullMeterPointsTheActivitysHintAtWhatIsStillToDo(string activity)
 	{
 		Scene.Fresh();
-		StateBoolArray hoFound = Var<StateBoolArray>("hoFound"), placed = Var<StateBoolArray>("dpsPlaced");
-		StateBoolArrayFixed moFound = Var<StateBoolArrayFixed>("moFound");
+		StateBoolArray hoFound = Scene.Var<StateBoolArray>("hoFound"), placed = Scene.Var<StateBoolArray>("dpsPlaced");
+		StateBoolArrayFixed moFound = Scene.Var<StateBoolArrayFixed>("moFound");
 		moFound.m_length = 2;
-		World(hoFound, placed, moFound, Var<StateBool>("done"));
-		GameObject hotspot = Box("Cabinet", 300, 200, 80);
+		World(hoFound, placed, moFound, Scene.Var<StateBool>("done"));
+		GameObject hotspot = Scene.Box("Cabinet", 300, 200, 80);
 		Engine.Build(() =>
 		{
 			HintMeter(1f);
@@ -419,9 +372,9 @@ public class HiddenObjectTests
 		if (activity == "detail")
 			Drag(GameObject.Find("urn").transform.position, -200, 100);
 		else
-			ClickAt(-100, 0);
+			Scene.Click(s_cam, new Vector3(-100, 0));
 		Engine.Run(1.5f);
-		ClickAt(400, -300);
+		Scene.Click(s_cam, new Vector3(400, -300));
 		GameObject hint = GameObject.Find(activity == "close-up" ? "HO Hint(Clone)" : "Hint(Clone)");
 		Vector2 expected = activity == "detail" ? new Vector2(200, -50) : activity == "morphing" ? new Vector2(150, 100) : new Vector2(300, 200);
 		Assert.Equal(expected, (Vector2)hint.transform.position);
@@ -453,10 +406,10 @@ public class HiddenObjectTests
 			text = StoryHints();
 		});
 		Engine.Run(0.5f);
-		ClickAt(400, -300);
+		Scene.Click(s_cam, new Vector3(400, -300));
 		Assert.False(text.gameObject.activeSelf);
 		Engine.Run(1f);
-		ClickAt(400, -300);
+		Scene.Click(s_cam, new Vector3(400, -300));
 		Assert.True(text.gameObject.activeSelf);
 		Assert.Equal("Look under the boat.", text.Text);
 		Assert.Equal(0f, HintStatus.Fullness, 1);
@@ -466,7 +419,7 @@ public class HiddenObjectTests
 	public void AQueuesGiveDagHintShowsTheStoryHintWithoutEmptyingTheMeter()
 	{
 		Scene.Fresh();
-		StateBoolArray found = Var<StateBoolArray>("hoFound");
+		StateBoolArray found = Scene.Var<StateBoolArray>("hoFound");
 		World(found);
 		SpriteText text = null;
 		Engine.Build(() =>
@@ -477,8 +430,8 @@ public class HiddenObjectTests
 			Scene.Set(HOScene(found, Hidden("Fanfare"), null), "m_actionQueue", Scene.Add<ActionQueue>(followUp, "m_actions", new[] { followUp.AddComponent<GiveDagHintAction>() }));
 		});
 		Engine.Frame();
-		ClickAt(-100, 0);
-		ClickAt(100, 50);
+		Scene.Click(s_cam, new Vector3(-100, 0));
+		Scene.Click(s_cam, new Vector3(100, 50));
 		Engine.Run(3f);
 		Assert.True(text.gameObject.activeSelf);
 		Assert.Equal("Look under the boat.", text.Text);
@@ -491,7 +444,7 @@ public class HiddenObjectTests
 	public void ReenteringAHalfDoneActivityRestoresWhatWasDoneAndTheRestFinishesIt(string activity)
 	{
 		Scene.Fresh();
-		StateBoolArray found = Var<StateBoolArray>("hoFound"), placed = Var<StateBoolArray>("dpsPlaced");
+		StateBoolArray found = Scene.Var<StateBoolArray>("hoFound"), placed = Scene.Var<StateBoolArray>("dpsPlaced");
 		World(found, placed);
 		File.WriteAllText(ProfileManager.CurrentProfile.Folder + "vars.txt", "2\nhoFound\tFalse True\ndpsPlaced\tTrue False\n");
 		ProfileManager.CurrentProfile = ProfileManager.CurrentProfile;
@@ -513,7 +466,7 @@ public class HiddenObjectTests
 		{
 			HiddenObject[] left = System.Array.FindAll(new[] { "vase", "key" }.Select(n => GameObject.Find(n).GetComponent<HiddenObject>()).ToArray(), h => h.renderer.enabled);
 			Assert.Single(left);
-			ClickAt(left[0].transform.position.x, left[0].transform.position.y);
+			Scene.Click(s_cam, new Vector3(left[0].transform.position.x, left[0].transform.position.y));
 			Engine.Run(3f);
 		}
 		Assert.True(fanfare.activeSelf);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -34,11 +33,9 @@ public class InventoryTests
 		m_shell.m_intDisablers = new[] { m_shellsUsed = Var<StateInt>("shell used") };
 		Engine.Build(() =>
 		{
-			m_cam = Go("Camera", 0, 0, -500).AddComponent<Camera>();
-			m_cam.orthographicSize = 384;
+			m_cam = Scene.CameraAt(new Vector3(0, 0, -500), "orthographicSize", 384f);
 			new GameObject("Input").AddComponent<HybridInput>();
-			Scene.Add<StateManager>("State", "m_allVars", m_vars.ToArray(), "m_profileHOSeedVar", ScriptableObject.CreateInstance<StateInt>(),
-				"m_profileLocationVar", ScriptableObject.CreateInstance<StateString>());
+			Scene.States(m_vars.ToArray());
 			GameObject hint = new GameObject("Hint");
 			Scene.Add<HintDisplay>(hint, "m_hintElements", Go("Hint text", 0, 0, 0, hint), "m_anim", hint.AddComponent<Animation>(),
 				"m_closeAnimClip", new AnimationClip("close", 0.2f));
@@ -85,8 +82,7 @@ public class InventoryTests
 
 	T Var<T>(string name) where T : StateVariable
 	{
-		T v = ScriptableObject.CreateInstance<T>();
-		v.name = name;
+		T v = Scene.Var<T>(name);
 		m_vars.Add(v);
 		return v;
 	}
@@ -138,24 +134,11 @@ public class InventoryTests
 
 	static T With<T>(T c, params object[] fields) { Scene.Set(c, fields); return c; }
 
-	static SetActiveAction Show(GameObject host, GameObject target)
-	{
-		return Scene.Add<SetActiveAction>(host, "m_target", target, "m_active", true);
-	}
-
 	// ---- the player ----
-
-	Vector2 At(GameObject go)
-	{
-		Vector3 p = m_cam.WorldToScreenPoint(go.transform.position);
-		return new Vector2(p.x, Screen.height - p.y);
-	}
-
-	void Click(GameObject go) { Vector2 p = At(go); Engine.Click(p.x, p.y); }
 
 	void Drag(GameObject from, GameObject to)
 	{
-		Vector2 a = At(from), b = At(to);
+		Vector2 a = Scene.MousePosition(m_cam, from.transform.position), b = Scene.MousePosition(m_cam, to.transform.position);
 		Engine.MouseDown(a.x, a.y); Engine.Frame();
 		Engine.MouseMove(b.x, b.y); Engine.Frame();
 		Engine.MouseUp(b.x, b.y); Engine.Frame();
@@ -168,11 +151,6 @@ public class InventoryTests
 			if (d.m_icon.GetSpriteUV() == d.Item.m_icon && d.transform.position == m_slots[slot].transform.position)
 				return d.Item;
 		return null;
-	}
-
-	string SavedVars()
-	{
-		return File.ReadAllText(ProfileManager.CurrentProfile.Folder + "vars.txt");
 	}
 
 	// ---- I1 receiving items ----
@@ -203,7 +181,7 @@ public class InventoryTests
 			Scene.Set(take.GetComponent<GetItemAction>(), "m_sprite", spot.GetComponent<Sprite>());
 		});
 		Engine.Frame();
-		Click(GameObject.Find("Key on table"));
+		Scene.Click(m_cam, GameObject.Find("Key on table"));
 		Assert.True(m_gotKey.Value);
 		Assert.NotNull(GameObject.Find("Inventory Pickup Actor Key"));
 		Assert.Null(Shown(0));
@@ -215,7 +193,7 @@ public class InventoryTests
 		Assert.Equal(1f, m_slide.Position);
 		Engine.Run(1.5f);
 		Assert.Equal(0f, m_slide.Position);
-		Assert.Contains("got key\tTrue", SavedVars());
+		Assert.Contains("got key\tTrue", Scene.SavedVars());
 	}
 
 	[Fact]
@@ -233,18 +211,18 @@ public class InventoryTests
 				Scene.Add<ItemPresentationAction>(go, "m_item", m_ring, "m_getVar", m_gotRing, "m_heroUV", m_bigUV) }));
 		});
 		Engine.Frame();
-		Click(GameObject.Find("Ring in shell"));
+		Scene.Click(m_cam, GameObject.Find("Ring in shell"));
 		Engine.Run(3f);
 		Assert.True(ItemPresenter.Showing);
 		Assert.True(presenter.m_presentationObject.activeSelf);
 		Assert.Equal("Ring", presenter.m_itemNameText.Text);
 		Assert.Null(Shown(0));
-		Click(presenter.gameObject);
+		Scene.Click(m_cam, presenter.gameObject);
 		Engine.Run(2.5f);
 		Assert.False(ItemPresenter.Showing);
 		Assert.False(presenter.m_presentationObject.activeSelf);
 		Assert.Same(m_ring, Shown(0));
-		Assert.Contains("got ring\tTrue", SavedVars());
+		Assert.Contains("got ring\tTrue", Scene.SavedVars());
 	}
 
 	[Fact]
@@ -296,17 +274,17 @@ public class InventoryTests
 			Scene.Set(GameObject.Find("Take key").GetComponent<GetItemAction>(), "m_sprite", spot.GetComponent<Sprite>());
 		});
 		Engine.Frame();
-		Click(GameObject.Find("Unlocked"));
+		Scene.Click(m_cam, GameObject.Find("Unlocked"));
 		Engine.Run(2f);
 		Assert.False(m_gotRing.Value);
 		Assert.Contains(Engine.Log, l => l.Contains("without a profile lock"));
-		Click(GameObject.Find("Iconless"));
+		Scene.Click(m_cam, GameObject.Find("Iconless"));
 		Engine.Run(3f);
 		Assert.True(m_gotKey.Value);
 		Assert.Contains(Engine.Log, l => l.Contains("has no icon"));
 		Assert.Null(GameObject.Find("Inventory Pickup Actor Key"));
 		Assert.Equal(0f, m_slide.Position);
-		Assert.Contains("got key\tTrue", SavedVars());
+		Assert.Contains("got key\tTrue", Scene.SavedVars());
 	}
 
 	// ---- I2 browsing ----
@@ -322,12 +300,12 @@ public class InventoryTests
 		Assert.Same(m_key, Shown(0));
 		Assert.Null(m_leftArrow.GetSpriteUV());
 		Assert.Same(m_arrowUV, m_rightArrow.GetSpriteUV());
-		Click(m_rightArrow.transform.parent.gameObject);
+		Scene.Click(m_cam, m_rightArrow.transform.parent.gameObject);
 		Assert.Same(m_ring, Shown(0));
 		Assert.Same(m_coin, Shown(2));
 		Assert.Null(m_rightArrow.GetSpriteUV());
 		Assert.Same(m_arrowUV, m_leftArrow.GetSpriteUV());
-		Vector2 p = At(m_slots[1]);
+		Vector2 p = Scene.MousePosition(m_cam, m_slots[1].transform.position);
 		Engine.MouseMove(p.x, p.y);
 		Engine.Run(0.1f);
 		Assert.Equal("Shell", m_tooltip.Text);
@@ -335,10 +313,10 @@ public class InventoryTests
 		Engine.MouseMove(0, 0);
 		Engine.Run(0.5f);
 		Assert.Equal("", m_tooltip.Text);
-		Click(m_tab);
+		Scene.Click(m_cam, m_tab);
 		Engine.Run(0.5f);
 		Assert.Equal(1f, m_slide.Position);
-		Click(m_tab);
+		Scene.Click(m_cam, m_tab);
 		Engine.Run(0.5f);
 		Assert.Equal(0f, m_slide.Position);
 	}
@@ -346,11 +324,6 @@ public class InventoryTests
 	// ---- I3 using items ----
 
 	GameObject m_done, m_nope;
-
-	ActionQueue Reveal(string name, GameObject target)
-	{
-		return Queue(name, false, go => new Action[] { Show(go, target) });
-	}
 
 	void PutBack()
 	{
@@ -370,8 +343,8 @@ public class InventoryTests
 			m_nope.SetActive(false);
 			spot = Hotspot(name, 0, 100, null);
 			List<object> all = new List<object>(fields) { "m_info", new[] { new LinkedBool { val = true } },
-				"m_actionQueue", Queue("Right", false, go => new Action[] { Show(go, m_done),
-					Scene.Add<WaitForSecondsAction>(go, "m_seconds", 0.5f), Scene.Add<ClearCurrentItemAction>(go) }), "m_wrongItemActionQueue", Reveal("Wrong", m_nope) };
+				"m_actionQueue", Queue("Right", false, go => new Action[] { Scene.Add<SetActiveAction>(go, "m_target", m_done, "m_active", true),
+					Scene.Add<WaitForSecondsAction>(go, "m_seconds", 0.5f), Scene.Add<ClearCurrentItemAction>(go) }), "m_wrongItemActionQueue", Scene.ShowQueue("Wrong", m_nope) };
 			Scene.Add<T>(spot, all.ToArray());
 		});
 		m_gotKey.Value = true;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -20,8 +19,7 @@ public class PuzzleTests1
 
 	T Var<T>(string name) where T : StateVariable
 	{
-		T v = ScriptableObject.CreateInstance<T>();
-		v.name = name;
+		T v = Scene.Var<T>(name);
 		m_vars.Add(v);
 		return v;
 	}
@@ -31,21 +29,19 @@ public class PuzzleTests1
 	{
 		Engine.Build(() =>
 		{
-			m_cam = Scene.Add<Camera>("Camera", "orthographicSize", 384f, "farClipPlane", 2000f);
-			m_cam.transform.position = new Vector3(512, 384, -1000);
+			m_cam = Scene.CameraAt(new Vector3(512, 384, -1000), "orthographicSize", 384f, "farClipPlane", 2000f);
 			Scene.Add<HybridInput>("Input");
 			Scene.Add<HintStatus>("Hints", "m_multipliers", new HintTimeMultiplier[0]);
 			Scene.Add<SkippableLockout>("Lockout");
-			m_vars.Add(Var<StateInt>("seed"));
-			Scene.Add<StateManager>("State", "m_allVars", m_vars.ToArray(), "m_profileHOSeedVar", m_vars[m_vars.Count - 1]);
+			Scene.States(m_vars.ToArray());
 		});
 		ProfileManager.UseTestProfile();
 		Engine.Build(() =>
 		{
 			m_banner = new GameObject("Solved banner");
 			m_banner.SetActive(false);
-			m_queue = Scene.Add<ActionQueue>("On completed", "m_requiresProfileLock", true);
-			m_queue.m_actions = new ActionQueueElement[] { Scene.Add<SetActiveAction>(m_queue.gameObject, "m_target", m_banner, "m_active", true) };
+			m_queue = Scene.ShowQueue("On completed", m_banner);
+			m_queue.m_requiresProfileLock = true;
 			scene();
 		});
 		Engine.Frame();
@@ -62,12 +58,7 @@ public class PuzzleTests1
 
 	static GameObject Piece(string name, float x, float y, Component parent = null)
 	{
-		GameObject go = new GameObject(name);
-		Scene.Add<BoxCollider>(go, "size", new Vector3(40, 40, 1));
-		go.transform.position = new Vector3(x, y, 0);
-		if (parent)
-			go.transform.parent = parent.transform;
-		return go;
+		return Scene.Box(name, x, y, 40, parent ? parent.gameObject : null);
 	}
 
 	static MetaState Meta(GameObject go, params StateBool[] steps)
@@ -79,22 +70,15 @@ public class PuzzleTests1
 		return Scene.Add<MetaState>(go, "m_states", states);
 	}
 
-	Vector2 Screen(Vector3 world)
-	{
-		Vector3 p = m_cam.WorldToScreenPoint(world);
-		return new Vector2(p.x, UnityEngine.Screen.height - p.y);
-	}
-
 	void Click(Component c, float wait = 0.1f)
 	{
-		Vector2 p = Screen(c.transform.position);
-		Engine.Click(p.x, p.y);
+		Scene.Click(m_cam, c);
 		Engine.Run(wait);
 	}
 
 	void Drag(Component from, Vector3 to)
 	{
-		Vector2 a = Screen(from.transform.position), b = Screen(to);
+		Vector2 a = Scene.MousePosition(m_cam, from.transform.position), b = Scene.MousePosition(m_cam, to);
 		Engine.MouseDown(a.x, a.y);
 		Engine.Frame();
 		Engine.MouseMove(b.x, b.y);
@@ -117,7 +101,7 @@ public class PuzzleTests1
 		Engine.Run(1f);
 		Assert.Equal(!(p is JigsawPuzzle), m_solved.Value);
 		Assert.True(m_banner.activeSelf);
-		string vars = File.ReadAllText(ProfileManager.CurrentProfile.Folder + "vars.txt");
+		string vars = Scene.SavedVars();
 		Assert.Contains("solved\t" + m_solved.Value, vars);
 		foreach (string s in saved)
 			Assert.Contains(s, vars);

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -18,16 +19,12 @@ public class PuzzleTests2
 	static Rig Stage(params StateVariable[] vars)
 	{
 		Rig r = new Rig();
-		r.cam = Scene.Add<Camera>("Camera");
-		r.cam.transform.position = new Vector3(0, 0, -10);
+		r.cam = Scene.CameraAt(new Vector3(0, 0, -10));
 		Scene.Add<HybridInput>("Input");
 		Scene.Add<SkippableLockout>("Lockout");
 		Scene.Add<HintStatus>("Hints", "m_multipliers", new HintTimeMultiplier[0]);
-		r.solved = Var<StateBool>("solved");
-		StateVariable[] all = new StateVariable[vars.Length + 3];
-		vars.CopyTo(all, 3);
-		all[0] = r.solved; all[1] = Var<StateInt>("seed"); all[2] = Var<StateString>("location");
-		Scene.Add<StateManager>("State", "m_allVars", all, "m_profileHOSeedVar", all[1], "m_profileLocationVar", all[2]);
+		r.solved = Scene.Var<StateBool>("solved");
+		Scene.States(vars.Prepend(r.solved).ToArray());
 		r.root = new GameObject("Puzzle");
 		MetaState meta = r.root.AddComponent<MetaState>();
 		MetaStateInfo closed = new MetaStateInfo(meta), unsolved = new MetaStateInfo(meta), done = new MetaStateInfo(meta);
@@ -37,23 +34,9 @@ public class PuzzleTests2
 		meta.States = new[] { closed, unsolved, done };
 		r.shown = new GameObject("Solved view");
 		r.shown.SetActive(false);
-		r.queue = Queue("On solved", r.shown);
+		r.queue = Scene.ShowQueue("On solved", r.shown);
 		r.queue.m_requiresProfileLock = true;
 		return r;
-	}
-
-	static T Var<T>(string name) where T : ScriptableObject
-	{
-		T v = ScriptableObject.CreateInstance<T>();
-		v.name = name;
-		return v;
-	}
-
-	static ActionQueue Queue(string name, GameObject show)
-	{
-		GameObject go = new GameObject(name);
-		SetActiveAction a = Scene.Add<SetActiveAction>(go, "m_target", show, "m_active", true);
-		return Scene.Add<ActionQueue>(go, "m_actions", new ActionQueueElement[] { a });
 	}
 
 	static T Puzzle<T>(Rig r, params object[] fields) where T : PuzzleBase
@@ -67,16 +50,12 @@ public class PuzzleTests2
 	// A clickable piece under the puzzle at x, y.
 	static T Piece<T>(Rig r, string name, float x, float y, params object[] fields) where T : Component
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = r.root.transform;
-		go.transform.position = new Vector3(x, y, 0);
-		go.AddComponent<BoxCollider>();
-		return Scene.Add<T>(go, fields);
+		return Scene.Add<T>(Scene.Box(name, x, y, 1, r.root), fields);
 	}
 
 	static SpriteUV UV(string name)
 	{
-		SpriteUV uv = Var<SpriteUV>(name);
+		SpriteUV uv = Scene.Var<SpriteUV>(name);
 		uv.atlas = ScriptableObject.CreateInstance<Atlas>();
 		return uv;
 	}
@@ -90,16 +69,12 @@ public class PuzzleTests2
 		Engine.Frame();
 	}
 
-	static void Press(Camera cam, Component c) { Vector3 p = cam.WorldToScreenPoint(c.transform.position); Engine.MouseDown(p.x, Screen.height - p.y); Engine.Frame(); }
-	static void Release(Camera cam, Component c) { Vector3 p = cam.WorldToScreenPoint(c.transform.position); Engine.MouseUp(p.x, Screen.height - p.y); Engine.Frame(); }
-	static void Tap(Camera cam, Component c) { Press(cam, c); Release(cam, c); }
-
 	static void AssertSolvedAndSaved(Rig r, PuzzleBase p)
 	{
 		Assert.True(r.solved.Value);
 		Assert.True(r.shown.activeSelf);
 		Assert.False(p.Active);
-		Assert.Contains("solved\tTrue", File.ReadAllText(ProfileManager.CurrentProfile.Folder + "vars.txt"));
+		Assert.Contains("solved\tTrue", Scene.SavedVars());
 		Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
 	}
 
@@ -121,14 +96,14 @@ public class PuzzleTests2
 		});
 		Begin(r);
 		Assert.True(p.Active);
-		Tap(r.cam, c[0]);
-		Tap(r.cam, c[2]);
+		Scene.Click(r.cam, c[0]);
+		Scene.Click(r.cam, c[2]);
 		Assert.Equal("face2", c[2].GetComponent<Sprite>().GetSpriteUV().name);
 		Engine.Run(1f);
 		Assert.Same(back, c[0].GetComponent<Sprite>().GetSpriteUV());
 		Assert.False(c[0].IsClear);
-		Tap(r.cam, c[0]); Tap(r.cam, c[1]); Engine.Run(1f);
-		Tap(r.cam, c[3]); Tap(r.cam, c[2]); Engine.Run(1f);
+		Scene.Click(r.cam, c[0]); Scene.Click(r.cam, c[1]); Engine.Run(1f);
+		Scene.Click(r.cam, c[3]); Scene.Click(r.cam, c[2]); Engine.Run(1f);
 		Assert.True(c[2].IsClear);
 		Assert.Equal("face0", c[0].GetComponent<Sprite>().GetSpriteUV().name);
 		AssertSolvedAndSaved(r, p);
@@ -146,14 +121,7 @@ public class PuzzleTests2
 		go.transform.position = new Vector3(x, y, 0);
 		go.AddComponent<BoxCollider>();
 		return Scene.Add<HintButton>(go, "m_paramAnimation", fill, "m_label", new[] { label },
-			"m_hintText", Text("Hint"), "m_skipText", Text("Skip"), "m_skipChargingText", Text("Charging"));
-	}
-
-	static TaggedText Text(string text)
-	{
-		TaggedText t = ScriptableObject.CreateInstance<TaggedText>();
-		t.text = text;
-		return t;
+			"m_hintText", Scene.TaggedText("Hint"), "m_skipText", Scene.TaggedText("Skip"), "m_skipChargingText", Scene.TaggedText("Charging"));
 	}
 
 	[Fact]
@@ -174,11 +142,11 @@ public class PuzzleTests2
 			reset = Piece<PegJumpResetButton>(r, "reset", 0, -3, "m_puzzle", p);
 		});
 		Begin(r);
-		Tap(r.cam, g[2]);
+		Scene.Click(r.cam, g[2]);
 		Assert.Equal(PegState.Beta, g[1].State);
-		Tap(r.cam, reset);
+		Scene.Click(r.cam, reset);
 		Assert.Equal(PegState.Off, g[1].State);
-		Tap(r.cam, g[0]); Tap(r.cam, g[2]); Tap(r.cam, g[1]);
+		Scene.Click(r.cam, g[0]); Scene.Click(r.cam, g[2]); Scene.Click(r.cam, g[1]);
 		Assert.Equal(PegState.Beta, g[0].State);
 		Engine.Frame();
 		AssertSolvedAndSaved(r, p);
@@ -207,12 +175,12 @@ public class PuzzleTests2
 	{
 		Scene.Fresh();
 		Rig r = null; PipeRotationPuzzle p = null; PipeRotationTile tile = null; PipeRotationGoal goal = null;
-		StateString saved = Var<StateString>("pipes");
+		StateString saved = Scene.Var<StateString>("pipes");
 		Engine.Build(() => { r = Stage(saved); p = Pipe(r, saved, out tile, out goal); });
 		Begin(r);
 		Assert.Equal("0", saved.Value);
 		Assert.False(goal.On);
-		Tap(r.cam, tile);
+		Scene.Click(r.cam, tile);
 		Engine.Run(0.5f);
 		Assert.True(goal.On);
 		Assert.Equal("1", saved.Value);
@@ -220,7 +188,7 @@ public class PuzzleTests2
 
 		// Coming back to a pipe left turned the right way but never checked: the puzzle completes on arrival.
 		Scene.Fresh();
-		saved = Var<StateString>("pipes");
+		saved = Scene.Var<StateString>("pipes");
 		Engine.Build(() => { r = Stage(saved); p = Pipe(r, saved, out tile, out goal); });
 		Begin(r, saved, "1");
 		Engine.Frame();
@@ -251,14 +219,14 @@ public class PuzzleTests2
 		Assert.Same(lit, b[0].GetComponent<Sprite>().GetSpriteUV());
 		Engine.Run(1f);
 		Assert.Null(b[0].GetComponent<Sprite>().GetSpriteUV());
-		Tap(r.cam, b[1]);
+		Scene.Click(r.cam, b[1]);
 		Engine.Run(0.17f);
 		Assert.Same(lit, b[0].GetComponent<Sprite>().GetSpriteUV());
 		Engine.Run(1f);
-		Tap(r.cam, b[0]);
+		Scene.Click(r.cam, b[0]);
 		Engine.Run(2f);
-		Tap(r.cam, b[0]); Engine.Run(0.5f);
-		Tap(r.cam, b[1]); Engine.Run(0.5f);
+		Scene.Click(r.cam, b[0]); Engine.Run(0.5f);
+		Scene.Click(r.cam, b[1]); Engine.Run(0.5f);
 		AssertSolvedAndSaved(r, p);
 	}
 
@@ -267,7 +235,7 @@ public class PuzzleTests2
 	{
 		Scene.Fresh();
 		Rig r = null; SphereSymbolPuzzle p = null; SphereSymbolSphere sphere = null; SphereSymbolButton turn = null;
-		StateString saved = Var<StateString>("spheres");
+		StateString saved = Scene.Var<StateString>("spheres");
 		Engine.Build(() =>
 		{
 			r = Stage(saved);
@@ -278,10 +246,10 @@ public class PuzzleTests2
 		});
 		Begin(r, saved, "0 0 270");
 		Assert.Equal(270f, sphere.transform.eulerAngles.z, 1);
-		Tap(r.cam, turn);
+		Scene.Click(r.cam, turn);
 		Engine.Run(0.5f);
 		Assert.False(r.solved.Value);
-		Tap(r.cam, turn);
+		Scene.Click(r.cam, turn);
 		Engine.Run(0.5f);
 		Assert.Equal(90f, float.Parse(saved.Value.Split(' ')[2]), 1);
 		AssertSolvedAndSaved(r, p);
@@ -301,15 +269,15 @@ public class PuzzleTests2
 	{
 		Scene.Fresh();
 		Rig r = null; TriangleSpinPuzzle p = null; TriangleSpinPiece[] t = null;
-		StateString saved = Var<StateString>("triangles");
+		StateString saved = Scene.Var<StateString>("triangles");
 		Engine.Build(() => { r = Stage(saved); p = Triangles(r, saved, out t); });
 		Begin(r, saved, "20");
 		Assert.Equal(240f, t[0].transform.eulerAngles.z, 1);
-		Tap(r.cam, t[1]); Engine.Run(0.3f);
+		Scene.Click(r.cam, t[1]); Engine.Run(0.3f);
 		Assert.Equal("21", saved.Value);
-		Tap(r.cam, t[1]); Engine.Run(0.3f);
-		Tap(r.cam, t[1]); Engine.Run(0.3f);
-		Tap(r.cam, t[0]); Engine.Run(0.3f);
+		Scene.Click(r.cam, t[1]); Engine.Run(0.3f);
+		Scene.Click(r.cam, t[1]); Engine.Run(0.3f);
+		Scene.Click(r.cam, t[0]); Engine.Run(0.3f);
 		Assert.Equal("00", saved.Value);
 		Assert.Equal(0f, t[0].transform.eulerAngles.z, 1);
 		AssertSolvedAndSaved(r, p);
@@ -333,15 +301,15 @@ public class PuzzleTests2
 	{
 		Scene.Fresh();
 		Rig r = null; WedgeSwapPuzzle p = null; WedgeSwapWedge[] w = null;
-		StateString saved = Var<StateString>("wedges");
+		StateString saved = Scene.Var<StateString>("wedges");
 		Engine.Build(() => { r = Stage(saved); p = Wedges(r, saved, out w); });
 		Begin(r, saved, "");
 		Assert.Equal("010200", saved.Value);
-		Tap(r.cam, w[0]); Tap(r.cam, w[1]); Engine.Run(0.5f);
+		Scene.Click(r.cam, w[0]); Scene.Click(r.cam, w[1]); Engine.Run(0.5f);
 		Assert.Equal("020100", saved.Value);
 		Assert.Equal(240f, w[0].transform.eulerAngles.z, 1);
 		Assert.False(r.solved.Value);
-		Tap(r.cam, w[0]); Tap(r.cam, w[2]); Engine.Run(0.5f);
+		Scene.Click(r.cam, w[0]); Scene.Click(r.cam, w[2]); Engine.Run(0.5f);
 		Assert.Equal("000102", saved.Value);
 		AssertSolvedAndSaved(r, p);
 	}
@@ -351,7 +319,7 @@ public class PuzzleTests2
 	{
 		Scene.Fresh();
 		Rig r = null; ToggleButton[] b = new ToggleButton[3]; GameObject later = null;
-		StateInt stage = Var<StateInt>("console stage");
+		StateInt stage = Scene.Var<StateInt>("console stage");
 		Engine.Build(() =>
 		{
 			r = Stage(stage);
@@ -362,17 +330,17 @@ public class PuzzleTests2
 			}
 			later = new GameObject("Later view");
 			later.SetActive(false);
-			ToggleCode next = new ToggleCode { ActiveVar = stage, ActiveValue = 1, Buttons = new[] { b[0] }, OnEntered = Queue("Later", later) };
+			ToggleCode next = new ToggleCode { ActiveVar = stage, ActiveValue = 1, Buttons = new[] { b[0] }, OnEntered = Scene.ShowQueue("Later", later) };
 			ToggleCode code = new ToggleCode { Buttons = new[] { b[0], b[2] }, OnEntered = r.queue, CompleteVar = r.solved };
 			Scene.Add<ToggleConsole>(r.root, "Buttons", b, "Codes", new[] { next, code });
 		});
 		Begin(r);
-		Tap(r.cam, b[0]);
+		Scene.Click(r.cam, b[0]);
 		Assert.Equal("on", b[0].GetComponent<Sprite>().GetSpriteUV().name);
 		Assert.False(later.activeSelf);
-		Tap(r.cam, b[1]); Tap(r.cam, b[2]);
+		Scene.Click(r.cam, b[1]); Scene.Click(r.cam, b[2]);
 		Assert.False(r.shown.activeSelf);
-		Tap(r.cam, b[1]);
+		Scene.Click(r.cam, b[1]);
 		Assert.Null(b[1].GetComponent<Sprite>().GetSpriteUV());
 		Engine.Frame();
 		Assert.True(r.shown.activeSelf);
@@ -405,11 +373,11 @@ public class PuzzleTests2
 		Begin(r);
 		foreach (DragslideAnimation slider in s)
 		{
-			Vector3 p = r.cam.WorldToScreenPoint(slider.transform.position);
-			Engine.MouseDown(p.x, Screen.height - p.y); Engine.Frame();
-			Engine.MouseMove(p.x + 50, Screen.height - p.y); Engine.Frame();
-			Engine.MouseMove(p.x + 120, Screen.height - p.y); Engine.Frame();
-			Engine.MouseUp(p.x + 120, Screen.height - p.y); Engine.Frame();
+			Vector2 p = Scene.MousePosition(r.cam, slider.transform.position);
+			Engine.MouseDown(p.x, p.y); Engine.Frame();
+			Engine.MouseMove(p.x + 50, p.y); Engine.Frame();
+			Engine.MouseMove(p.x + 120, p.y); Engine.Frame();
+			Engine.MouseUp(p.x + 120, p.y); Engine.Frame();
 			Assert.Equal(1f, slider.Position);
 			Assert.Equal(slider == s[1], r.shown.activeSelf);
 		}
@@ -446,21 +414,21 @@ public class PuzzleTests2
 			held = new GameObject("Held lens done");
 			held.SetActive(false);
 			drag = Piece<DragMover>(r, "drag lens", 0, 0, "StartOffset", 0.5f, "GoalOffset", 0.25f, "GoalRadius", 0.05f, "GoalActivateTime", 0.5f,
-				"OnGoalEntered", Queue("Focus", focus), "OnComplete", r.queue, "Scrollers", new ScrollerData[0], "Movers", new Transform[0],
+				"OnGoalEntered", Scene.ShowQueue("Focus", focus), "OnComplete", r.queue, "Scrollers", new ScrollerData[0], "Movers", new Transform[0],
 				"ProximityAnimations", new Animation[0]);
 			hold = Piece<HoldMover>(r, "hold lens", 0, -3, "StartOffset", 0.5f, "GoalOffset", 0.75f, "GoalRadius", 0.05f, "GoalActivateTime", 0.5f,
-				"SpeedFactor", 0.25f, "OnComplete", Queue("Held", held), "Scrollers", new ScrollerData[0], "Movers", new Transform[0],
+				"SpeedFactor", 0.25f, "OnComplete", Scene.ShowQueue("Held", held), "Scrollers", new ScrollerData[0], "Movers", new Transform[0],
 				"ProximityAnimations", new Animation[0]);
 			drag.transform.localScale = hold.transform.localScale = new Vector3(4, 1, 1);
 		});
 		Begin(r);
-		Vector3 p = r.cam.WorldToScreenPoint(new Vector3(-1, 0, 0));
+		Vector2 p = Scene.MousePosition(r.cam, new Vector3(-1, 0, 0));
 		float px = r.cam.WorldToScreenPoint(Vector3.right).x - r.cam.WorldToScreenPoint(Vector3.zero).x;
-		Engine.MouseDown(p.x, Screen.height - p.y); Engine.Frame();
-		Engine.MouseMove(p.x - px, Screen.height - p.y); Engine.Frame();
+		Engine.MouseDown(p.x, p.y); Engine.Frame();
+		Engine.MouseMove(p.x - px, p.y); Engine.Frame();
 		Assert.Equal(0.625f, drag.Offset, 3);
-		Engine.MouseMove(p.x + 2 * px, Screen.height - p.y); Engine.Frame();
-		Engine.MouseUp(p.x + 2 * px, Screen.height - p.y); Engine.Frame();
+		Engine.MouseMove(p.x + 2 * px, p.y); Engine.Frame();
+		Engine.MouseUp(p.x + 2 * px, p.y); Engine.Frame();
 		Assert.Equal(0.25f, drag.Offset, 3);
 		Assert.True(focus.activeSelf);
 		Assert.False(r.shown.activeSelf);
@@ -468,10 +436,10 @@ public class PuzzleTests2
 		Assert.True(r.shown.activeSelf);
 		Assert.True(File.Exists(ProfileManager.CurrentProfile.Folder + "vars.txt"));
 
-		p = r.cam.WorldToScreenPoint(new Vector3(1, -3, 0));
-		Engine.MouseDown(p.x, Screen.height - p.y);
+		p = Scene.MousePosition(r.cam, new Vector3(1, -3, 0));
+		Engine.MouseDown(p.x, p.y);
 		Engine.Run(1f);
-		Engine.MouseUp(p.x, Screen.height - p.y); Engine.Frame();
+		Engine.MouseUp(p.x, p.y); Engine.Frame();
 		Assert.InRange(hold.Offset, 0.7f, 0.8f);
 		Engine.Run(0.6f);
 		Assert.True(held.activeSelf);
@@ -485,7 +453,7 @@ public class PuzzleTests2
 		Rig r = null; WedgeSwapPuzzle p = null; WedgeSwapWedge[] w = null; PuzzleHelp help = null; HintButton hint = null; PopupMessageDisplay popup = null;
 		PopupMessage how = ScriptableObject.CreateInstance<PopupMessage>();
 		how.key = "Put the wedges in order.";
-		StateString saved = Var<StateString>("wedges");
+		StateString saved = Scene.Var<StateString>("wedges");
 		Engine.Build(() =>
 		{
 			r = Stage(saved);
@@ -504,21 +472,21 @@ public class PuzzleTests2
 		Begin(r, saved, "");
 		Assert.Same(p, PuzzleHelp.RegisteredPuzzle);
 		Assert.Equal(5f, help.transform.position.x);
-		Tap(r.cam, help);
+		Scene.Click(r.cam, help);
 		Engine.Run(0.5f);
 		Assert.NotNull(Engine.FindControl("Put the wedges in order."));
-		Tap(r.cam, popup);
+		Scene.Click(r.cam, popup);
 		Engine.Run(0.5f);
 		Assert.Null(Engine.FindControl("Put the wedges in order."));
 
 		SpriteText label = GameObject.Find("Hint label").GetComponent<SpriteText>();
 		Assert.Equal("Charging", label.Text);
-		Tap(r.cam, hint);
+		Scene.Click(r.cam, hint);
 		Engine.Frame();
 		Assert.False(r.solved.Value);
 		Engine.Run(2f);
 		Assert.Equal("Skip", label.Text);
-		Tap(r.cam, hint);
+		Scene.Click(r.cam, hint);
 		Engine.Run(1f);
 		Assert.Equal(240f, w[2].transform.eulerAngles.z, 1);
 		AssertSolvedAndSaved(r, p);
@@ -531,12 +499,12 @@ public class PuzzleTests2
 	{
 		Scene.Fresh();
 		Rig r = null; WedgeSwapPuzzle p = null; WedgeSwapWedge[] w = null;
-		StateString saved = Var<StateString>("wedges");
+		StateString saved = Scene.Var<StateString>("wedges");
 		InventoryItem[] items = new InventoryItem[3];
 		GameObject[] sockets = new GameObject[3], fitted = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 		{
-			items[i] = Var<InventoryItem>("wedge key " + i);
+			items[i] = Scene.Var<InventoryItem>("wedge key " + i);
 			items[i].m_icon = UV("icon");
 		}
 		Engine.Build(() =>
@@ -553,7 +521,7 @@ public class PuzzleTests2
 				fitted[i] = new GameObject("fitted" + i);
 				fitted[i].SetActive(false);
 				Scene.Add<ItemClickMultiplexer>(sockets[i], "m_info", new[] { new LinkedBool { val = true }, new LinkedBool { msiID = 1, val = true }, new LinkedBool { msiID = 2 } },
-					"m_specialItem", items[i], "m_acceptedItems", new System.Collections.Generic.List<InventoryItem>(items), "m_actionQueue", Queue("Fit " + i, fitted[i]));
+					"m_specialItem", items[i], "m_acceptedItems", new System.Collections.Generic.List<InventoryItem>(items), "m_actionQueue", Scene.ShowQueue("Fit " + i, fitted[i]));
 				Scene.Set(sockets[i].GetComponent<ClickLauncher>(), "m_queues", new[] { new LaunchInfo(), new LaunchInfo { msiID = 1 }, new LaunchInfo { msiID = 2 } });
 			}
 			GameObject hint = new GameObject("Hint");
@@ -568,7 +536,7 @@ public class PuzzleTests2
 		{
 			InventoryDisplay.CurrentlySelectedItem = items[i];   // as a press on its inventory slot does
 			Engine.Frame();
-			Tap(r.cam, sockets[2].transform);
+			Scene.Click(r.cam, sockets[2].transform);
 			Assert.True(fitted[i].activeSelf);
 		}
 		Assert.Equal("000102", saved.Value);

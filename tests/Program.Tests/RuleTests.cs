@@ -34,11 +34,8 @@ public class RuleTests
 	public void ASavedProfileLoadsBackItsVariablesAndAnUnreadableOneIsCorrupted()
 	{
 		Scene.Fresh();
-		StateString location = ScriptableObject.CreateInstance<StateString>();
-		StateInt seed = ScriptableObject.CreateInstance<StateInt>();
-		location.name = "location";
-		seed.name = "seed";
-		Engine.Build(() => Scene.Add<StateManager>("StateManager", "m_allVars", new StateVariable[] { location, seed }, "m_profileHOSeedVar", seed));
+		Engine.Build(() => Scene.States());
+		StateString location = StateManager.CurrentLocationVar();
 		UserProfile anna = ProfileManager.CreateProfile("Anna");
 		Assert.Null(ProfileManager.CreateProfile("anna"));
 		ProfileManager.CurrentProfile = anna;

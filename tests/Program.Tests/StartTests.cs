@@ -6,15 +6,6 @@ using Xunit;
 /// <summary>The start and its menus (jobs M1-M7), played from the example's title scene.</summary>
 public class StartTests
 {
-	// A profile left on disk by an earlier session and chosen last; its saved story variables if given.
-	static void Saved(string name, string vars = null)
-	{
-		Directory.CreateDirectory(ProfileManager.ProfilesPath + name);
-		if (vars != null)
-			File.WriteAllText(ProfileManager.ProfilesPath + name + "/vars.txt", vars);
-		File.WriteAllText(Paths.GameAppDataPath + "lastprofile.txt", name);
-	}
-
 	static void Start()
 	{
 		TitleScene.Start();
@@ -39,12 +30,6 @@ public class StartTests
 		Engine.RegisterResource("ProfileSettings", single);
 	}
 
-	static void Press(string text)
-	{
-		Engine.ClickControl(text);
-		Engine.Run(0.5f);
-	}
-
 	static Engine.Control[] All(string kind)
 	{
 		return Engine.Controls.Where(c => c.Kind == kind).ToArray();
@@ -65,7 +50,7 @@ public class StartTests
 	public void StartShowsTheMainMenu()
 	{
 		Scene.Fresh();
-		Saved("Ann");
+		Scene.SavedProfile("Ann");
 		Start();
 		foreach (string b in new[] { "Play", "Profiles", "Options", "Exit", "Not you?" })
 			Assert.Equal("Button", Engine.FindControl(b).Kind);
@@ -115,33 +100,33 @@ public class StartTests
 	{
 		Scene.Fresh();
 		Start();
-		Press("Ok");
+		Scene.Press("Ok");
 		Assert.NotNull(Engine.FindControl("Please choose a different name."));
 		Engine.Type("Ann");
 		Engine.Frame();
 		Engine.Key(KeyCode.Return);
 		Engine.Run(0.5f);
 		Assert.NotNull(Engine.FindControl("Ann"));
-		Press("Not you?");
-		Press("New Profile");
+		Scene.Press("Not you?");
+		Scene.Press("New Profile");
 		Engine.Type("ann");
 		Engine.Frame();
-		Press("Ok");
+		Scene.Press("Ok");
 		Assert.NotNull(Engine.FindControl("Please choose a different name."));
-		Press("Cancel");
-		Press("Not you?");
-		Press("New Profile");
+		Scene.Press("Cancel");
+		Scene.Press("Not you?");
+		Scene.Press("New Profile");
 		Engine.Type("Bob");
 		Engine.Frame();
-		Press("Ok");
+		Scene.Press("Ok");
 		Assert.NotNull(Engine.FindControl("Bob"));
-		Press("Not you?");
-		Press("Ann");
+		Scene.Press("Not you?");
+		Scene.Press("Ann");
 		Assert.NotNull(Engine.FindControl("Ann"));
-		Press("Not you?");
+		Scene.Press("Not you?");
 		Engine.Control[] buttons = All("Button");
 		ClickAt(buttons[System.Array.FindIndex(buttons, b => b.Text == "Bob") + 1]);
-		Press("Yes, delete");
+		Scene.Press("Yes, delete");
 		Assert.Null(Engine.FindControl("Bob"));
 		Assert.Equal(new[] { "Ann" }, Directory.GetDirectories(ProfileManager.ProfilesPath).Select(Path.GetFileName));
 
@@ -154,9 +139,9 @@ public class StartTests
 	public void PlayLoadsTheStartSceneAndSavesTheLocationThere()
 	{
 		Scene.Fresh();
-		Saved("Ann");
+		Scene.SavedProfile("Ann");
 		Start();
-		Press("Play");
+		Scene.Press("Play");
 		Engine.Run(1f);
 		Assert.Equal("Start", Application.loadedLevelName);
 		Assert.Contains("location\tStart", Vars("Ann"));
@@ -168,9 +153,9 @@ public class StartTests
 	{
 		Scene.Fresh();
 		Engine.SetScreenSize(1440, 900);
-		Saved("Ann");
+		Scene.SavedProfile("Ann");
 		Start();
-		Press("Options");
+		Scene.Press("Options");
 		ClickAt(All("Slider")[0], 0.25f);
 		foreach (Engine.Control toggle in All("Toggle"))
 			ClickAt(toggle);
@@ -181,17 +166,17 @@ public class StartTests
 		Engine.MouseUp(version.Rect.center.x, version.Rect.center.y);
 		Engine.Run(0.5f);
 		Assert.StartsWith(VersionInfo.ProductName, All("RepeatButton")[0].Text);
-		Press("Ok");
+		Scene.Press("Ok");
 		string prefs = File.ReadAllText(GameSettings.SettingsFilePath);
 		Assert.Contains("bgmVolume=0.25", prefs);
 		Assert.Contains("fullscreen=False", prefs);
 		Assert.Contains("customCursor=False", prefs);
 
-		Press("Options");
+		Scene.Press("Options");
 		ClickAt(All("Slider")[2], 0.5f);
 		Engine.Key(KeyCode.Escape);
 		Engine.Run(0.5f);
-		Press("Exit");
+		Scene.Press("Exit");
 		Assert.True(Engine.QuitRequested);
 		Assert.Contains("sfxVolume=0.5", File.ReadAllText(GameSettings.SettingsFilePath));
 
@@ -206,9 +191,9 @@ public class StartTests
 	public void InGameMenuOpensResumesAndExitsToTitleThroughBlack()
 	{
 		Scene.Fresh();
-		Saved("Ann");
+		Scene.SavedProfile("Ann");
 		Start();
-		Press("Play");
+		Scene.Press("Play");
 		Engine.Run(1f);
 		PopupMessageDisplay.ShowMessage(ScriptableObject.CreateInstance<PopupMessage>());
 		Engine.Run(0.5f);
@@ -217,7 +202,7 @@ public class StartTests
 		Engine.Click(100f, 700f);
 		Engine.Key(KeyCode.Escape);
 		Engine.Run(0.5f);
-		Press("Resume Game");
+		Scene.Press("Resume Game");
 		Assert.Null(Engine.FindControl("Exit to Title"));
 		Engine.Click(984f, 40f); // the MenuButton, top right
 		Engine.Run(0.5f);
@@ -238,19 +223,19 @@ public class StartTests
 	public void NoticesShowAndGoAway()
 	{
 		Scene.Fresh();
-		Saved("Ann");
+		Scene.SavedProfile("Ann");
 		Start();
-		Press("Options");
+		Scene.Press("Options");
 		ClickAt(All("Toggle")[0]);
 		Assert.Equal(new[] { "Your current resolution is not supported in windowed mode.", "Go to fullscreen mode" },
 			Engine.Controls.Select(c => c.Text));
-		Press("Go to fullscreen mode");
+		Scene.Press("Go to fullscreen mode");
 		Assert.True(Screen.fullScreen);
-		Press("Ok");
+		Scene.Press("Ok");
 
 		SystemGUI.PushState("unavailableContent");
 		Engine.Run(0.5f);
-		Press("Ok");
+		Scene.Press("Ok");
 		Assert.NotNull(Engine.FindControl("Play"));
 
 		PopupMessage message = ScriptableObject.CreateInstance<PopupMessage>();
@@ -269,11 +254,11 @@ public class StartTests
 	public void ACorruptedProfileIsDroppedWithANotice()
 	{
 		Scene.Fresh();
-		Saved("Ann", "garbage");
+		Scene.SavedProfile("Ann", "garbage");
 		Start();
-		Press("Play");
+		Scene.Press("Play");
 		Assert.NotNull(Engine.FindControl("One or more profiles are corrupted. The corrupted profiles have been lost."));
-		Press("Ok");
+		Scene.Press("Ok");
 		Assert.NotNull(Engine.FindControl("What is your Name?"));
 		Assert.False(Directory.Exists(ProfileManager.ProfilesPath + "Ann"));
 		Assert.Equal("Title", Application.loadedLevelName);
@@ -283,13 +268,13 @@ public class StartTests
 	public void WithoutALastProfileThePlayerMustChooseOne()
 	{
 		Scene.Fresh();
-		Saved("Ann");
-		Saved("Bob");
+		Scene.SavedProfile("Ann");
+		Scene.SavedProfile("Bob");
 		File.Delete(Paths.GameAppDataPath + "lastprofile.txt");
 		Start();
 		Assert.NotNull(Engine.FindControl("Choose a Profile"));
 		Assert.Null(Engine.FindControl("Cancel"));
-		Press("Bob");
+		Scene.Press("Bob");
 		Assert.Equal("Bob", ProfileManager.CurrentProfile.Name);
 		Assert.NotNull(Engine.FindControl("Play"));
 	}
@@ -299,21 +284,21 @@ public class StartTests
 	{
 		Scene.Fresh();
 		OneProfileOnly();
-		Saved("Player", "2\nlocation\tTemple\nhoSeed\t7\n");
+		Scene.SavedProfile("Player", "2\nlocation\tTemple\nhoSeed\t7\n");
 		Start();
 		Assert.Null(Engine.FindControl("Not you?"));
-		Press("New Game");
+		Scene.Press("New Game");
 		Engine.Key(KeyCode.Escape);
 		Engine.Run(0.5f);
-		Press("New Game");
-		Press("No");
-		Press("Continue");
+		Scene.Press("New Game");
+		Scene.Press("No");
+		Scene.Press("Continue");
 		Engine.Run(1f);
 		Assert.Equal("Temple", Application.loadedLevelName);
 
 		Restart(OneProfileOnly);
-		Press("New Game");
-		Press("Yes");
+		Scene.Press("New Game");
+		Scene.Press("Yes");
 		Engine.Run(1f);
 		Assert.Equal("Start", Application.loadedLevelName);
 		Assert.Contains("location\tStart", Vars("Player"));

@@ -6,41 +6,13 @@ using Xunit;
 /// <summary>Jobs S1-S6: the book and journal, quests, amethyst, dialogue, music and ambience, localisation and text.</summary>
 public class StoryTests
 {
-	static StateBool Bool(string name)
-	{
-		StateBool b = ScriptableObject.CreateInstance<StateBool>();
-		b.name = name;
-		return b;
-	}
-
 	// The game-init objects every level has: the state variables and a camera that takes the player's clicks.
 	static Camera World(params StateVariable[] vars)
 	{
-		StateInt seed = ScriptableObject.CreateInstance<StateInt>();
-		seed.name = "seed";
-		StateString location = ScriptableObject.CreateInstance<StateString>();
-		location.name = "location";
-		Scene.Add<StateManager>("StateManager", "m_allVars", vars.Concat(new StateVariable[] { seed, location }).ToArray(),
-			"m_profileHOSeedVar", seed, "m_profileLocationVar", location);
-		Camera cam = Scene.Add<Camera>("Camera");
-		cam.transform.position = new Vector3(0, 0, -10);
+		Scene.States(vars);
+		Camera cam = Scene.CameraAt(new Vector3(0, 0, -10));
 		cam.gameObject.AddComponent<HybridInput>();
 		return cam;
-	}
-
-	static GameObject Box(string name, Transform parent, float x, float y)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		go.transform.position = new Vector3(x, y, 0);
-		go.AddComponent<BoxCollider>();
-		return go;
-	}
-
-	static void Click(Camera cam, GameObject target)
-	{
-		Vector3 p = cam.WorldToScreenPoint(target.transform.position);
-		Engine.Click(p.x, Screen.height - p.y);
 	}
 
 	static MetaState States(GameObject go, params StateBool[] checks)
@@ -105,9 +77,9 @@ public class StoryTests
 	{
 		GameObject root = new GameObject("BookRoot");
 		Book book = root.AddComponent<Book>();
-		Sprite Child(string name, float x, float y) { return Box(name, root.transform, x, y).AddComponent<Sprite>(); }
-		BookTabButton Tab(BookTab tab, float x) { return Scene.Add<BookTabButton>(Box(tab.ToString(), root.transform, x, 4), "m_tab", tab, "m_select", new GameObject("Select").AddComponent<Animation>()); }
-		BookPageButton Turn(bool prev, float x) { return Scene.Add<BookPageButton>(Child(prev ? "Prev" : "Next", x, -3).gameObject, "m_prevPage", prev, "m_suppressionStateBool", Bool("suppress")); }
+		Sprite Child(string name, float x, float y) { return Scene.Box(name, x, y, 1, root).AddComponent<Sprite>(); }
+		BookTabButton Tab(BookTab tab, float x) { return Scene.Add<BookTabButton>(Scene.Box(tab.ToString(), x, 4, 1, root), "m_tab", tab, "m_select", new GameObject("Select").AddComponent<Animation>()); }
+		BookPageButton Turn(bool prev, float x) { return Scene.Add<BookPageButton>(Child(prev ? "Prev" : "Next", x, -3).gameObject, "m_prevPage", prev, "m_suppressionStateBool", Scene.Var<StateBool>("suppress")); }
 		GameObject Items(string name) { GameObject g = new GameObject(name); g.transform.parent = root.transform; return g; }
 		Scene.Set(book, "m_bubbleText", new GameObject("Bubble").AddComponent<PixelCorrectSpriteText>(), "m_mapBubble", Child("MapBubble", 5, 0),
 			"m_backgroundSprite", Child("Background", 0, -9), "m_journalTabButton", Tab(BookTab.JOURNAL, -2), "m_mapTabButton", Tab(BookTab.MAP, 0),
@@ -118,7 +90,7 @@ public class StoryTests
 				new JournalPageData { m_name = "B", m_prefab = Page("Saw a ship.", null), m_var = pageB, m_tiebreakOrder = 1 } });
 		SpriteSequence seq = ScriptableObject.CreateInstance<SpriteSequence>();
 		seq.sprites = new[] { Uv(), Uv(), Uv() };
-		GameObject button = Box("BookButton", null, -5, -4);
+		GameObject button = Scene.Box("BookButton", -5, -4, 1);
 		button.AddComponent<Sprite>();
 		button.AddComponent<Button3D>();
 		Scene.Add<BookButton>(button, "m_spriteSequence", seq, "m_newEntryGlows", new[] { glow }, "m_attractRate", 20f);
@@ -141,7 +113,7 @@ public class StoryTests
 		{
 			Engine.Build(() =>
 			{
-				pageA = Bool("pageA"); pageB = Bool("pageB");
+				pageA = Scene.Var<StateBool>("pageA"); pageB = Scene.Var<StateBool>("pageB");
 				cam = World(pageA, pageB);
 				glow = new GameObject("Glow").AddComponent<MeshRenderer>();
 				book = BookScene(cam, pageA, pageB, glow, voice);
@@ -158,27 +130,27 @@ public class StoryTests
 		Engine.Frame();
 		Assert.True(glow.enabled);
 		GameObject bookButton = GameObject.Find("BookButton");
-		Click(cam, bookButton);
+		Scene.Click(cam, bookButton);
 		Assert.True(Book.Open && book.gameObject.activeSelf);
 		Assert.False(glow.enabled);
 		Assert.Equal("Saw a ship.", ShownPage(book));
-		Click(cam, bookButton);
+		Scene.Click(cam, bookButton);
 		Assert.False(Book.Open || book.gameObject.activeSelf);
 		pageA.Value = true;
 		Engine.Frame();
 		Assert.True(glow.enabled);
-		Click(cam, bookButton);
+		Scene.Click(cam, bookButton);
 		Assert.Equal("Found the key.", ShownPage(book));
 		Assert.Same(voice.audioClip, AudioManager.VoiceSource.clip);
 		Assert.True(AudioManager.VoiceSource.isPlaying);
 
-		Click(cam, book.m_pageLeftButton.gameObject);
+		Scene.Click(cam, book.m_pageLeftButton.gameObject);
 		Assert.Equal("Saw a ship.", ShownPage(book));
 		Assert.False(AudioManager.VoiceSource.isPlaying);
-		Click(cam, book.m_mapTabButton.gameObject);
+		Scene.Click(cam, book.m_mapTabButton.gameObject);
 		Assert.True(book.m_mapItems.activeSelf);
 		Assert.False(book.m_journalItems.activeSelf);
-		Click(cam, bookButton);
+		Scene.Click(cam, bookButton);
 		Assert.False(Book.Open || book.gameObject.activeSelf);
 
 		profile.Save();
@@ -192,9 +164,9 @@ public class StoryTests
 		ProfileManager.RefreshProfiles();
 		ProfileManager.CurrentProfile = ProfileManager.Profiles[0];
 		Engine.Frame();
-		Click(cam, GameObject.Find("BookButton"));
+		Scene.Click(cam, GameObject.Find("BookButton"));
 		Assert.Equal("Found the key.", ShownPage(book));
-		Click(cam, book.m_pageLeftButton.gameObject);
+		Scene.Click(cam, book.m_pageLeftButton.gameObject);
 		Assert.Equal("Saw a ship.", ShownPage(book));
 	}
 
@@ -208,10 +180,8 @@ public class StoryTests
 
 	static TextMesh Local3d(string key)
 	{
-		TaggedText tt = ScriptableObject.CreateInstance<TaggedText>();
-		tt.text = key;
 		GameObject go = new GameObject("Label");
-		return Scene.Add<Local3dText>(go, "m_text", tt, "m_textMesh", go.AddComponent<TextMesh>()).m_textMesh;
+		return Scene.Add<Local3dText>(go, "m_text", Scene.TaggedText(key), "m_textMesh", go.AddComponent<TextMesh>()).m_textMesh;
 	}
 
 	[Fact]
@@ -310,7 +280,7 @@ public class StoryTests
 		Scene.Fresh();
 		File.WriteAllText(GameSettings.SettingsFilePath, "sfxVolume=0.5\nbgmVolume=0.4\nvoiceVolume=0.3\n");
 		GameSettings.LoadSettings();
-		StateBool storm = Bool("storm"), calm = Bool("calm");
+		StateBool storm = Scene.Var<StateBool>("storm"), calm = Scene.Var<StateBool>("calm");
 		AudioClip harbour = new AudioClip("harbour", 60), gulls = new AudioClip("gulls", 60), battle = new AudioClip("battle", 60), waves = new AudioClip("waves", 5);
 		Engine.Build(() =>
 		{
@@ -356,7 +326,7 @@ public class StoryTests
 			glow = Scene.Add<SpeakerGlow>("NaiaGlow", "m_triggerSpeaker", "Naia").gameObject.AddComponent<MeshRenderer>();
 			glow.sharedMaterial = new Material((Shader)null);
 			hud = Scene.Add<HideDuringSubtitles>("Hud").gameObject.AddComponent<MeshRenderer>();
-			Box("Skip", null, 5, -4).AddComponent<MeshRenderer>().gameObject.AddComponent<SkipButton>();
+			Scene.Box("Skip", 5, -4, 1).AddComponent<MeshRenderer>().gameObject.AddComponent<SkipButton>();
 			GameObject queue = new GameObject("Talk");
 			talk = Scene.Add<ActionQueue>(queue, "m_skippable", true, "m_actions", new ActionQueueElement[] { Scene.Add<SubtitleAction>(queue, "m_subtitle", line) });
 		});
@@ -370,7 +340,7 @@ public class StoryTests
 		Assert.True(glow.sharedMaterial.color.a > quiet.a);
 		Assert.False(hud.enabled);
 
-		Click(cam, GameObject.Find("Skip"));
+		Scene.Click(cam, GameObject.Find("Skip"));
 		Engine.Frame();
 		Assert.False(AudioManager.VoiceSource.isPlaying);
 		Assert.False(global::Subtitles.IsPlaying);
@@ -384,7 +354,7 @@ public class StoryTests
 	public void FairiesFillTheAmethystAndAFullOneIsUsed()
 	{
 		Scene.Fresh();
-		StateBool fairy1 = Bool("fairy1"), fairy2 = Bool("fairy2"), has = Bool("hasAmethyst");
+		StateBool fairy1 = Scene.Var<StateBool>("fairy1"), fairy2 = Scene.Var<StateBool>("fairy2"), has = Scene.Var<StateBool>("hasAmethyst");
 		has.Value = true;
 		Camera cam = null;
 		Amethyst amethyst = null;
@@ -394,7 +364,7 @@ public class StoryTests
 			cam = World(fairy1, fairy2, has);
 			GameObject gui = new GameObject("AmethystGUI");
 			States(gui);
-			GameObject gem = Box("Amethyst", gui.transform, -5, 3);
+			GameObject gem = Scene.Box("Amethyst", -5, 3, 1, gui);
 			Animation anim = gem.AddComponent<Animation>();
 			AnimationClip open = new AnimationClip("open", 0.5f);
 			anim.AddClip(open, "open");
@@ -408,7 +378,7 @@ public class StoryTests
 			GameObject scene = new GameObject("Cave");
 			States(scene);
 			foreach (var f in new[] { (fairy1, -2f), (fairy2, 2f) })
-				Scene.Add<AmethystFairy>(Box(f.Item1.name, scene.transform, f.Item2, 0), "m_collectionBool", f.Item1, "m_collectionEffect", comet.GetComponent<AmethystComet>(), "m_info", PerState(true));
+				Scene.Add<AmethystFairy>(Scene.Box(f.Item1.name, f.Item2, 0, 1, scene), "m_collectionBool", f.Item1, "m_collectionEffect", comet.GetComponent<AmethystComet>(), "m_info", PerState(true));
 			door = new GameObject("DoorOpen");
 			door.SetActive(false);
 			GameObject altar = new GameObject("Altar");
@@ -418,34 +388,27 @@ public class StoryTests
 		});
 		Engine.Frame();
 		Assert.False(full.activeSelf);
-		Click(cam, GameObject.Find("fairy1"));
+		Scene.Click(cam, GameObject.Find("fairy1"));
 		Assert.True(fairy1.Value);
 		Assert.NotNull(GameObject.Find("Comet(Clone)"));
-		Click(cam, GameObject.Find("Amethyst"));
+		Scene.Click(cam, GameObject.Find("Amethyst"));
 		Engine.Run(2);
 		Assert.Equal(0.5f, amethyst.LevelObject.localScale.y);
 		Assert.False(door.activeSelf);
-		Click(cam, GameObject.Find("fairy2"));
+		Scene.Click(cam, GameObject.Find("fairy2"));
 		Engine.Run(2);
 		Assert.True(full.activeSelf);
 		Assert.Equal(1f, amethyst.LevelObject.localScale.y);
-		Click(cam, GameObject.Find("Amethyst"));
+		Scene.Click(cam, GameObject.Find("Amethyst"));
 		Engine.Run(1);
 		Assert.True(door.activeSelf);
-	}
-
-	static TaggedText Tagged(string text)
-	{
-		TaggedText tt = ScriptableObject.CreateInstance<TaggedText>();
-		tt.text = text;
-		return tt;
 	}
 
 	[Fact]
 	public void TheQuestBarAndTaskFollowTheStory()
 	{
 		Scene.Fresh();
-		StateBool met = Bool("metBoatman"), key = Bool("keyFound");
+		StateBool met = Scene.Var<StateBool>("metBoatman"), key = Scene.Var<StateBool>("keyFound");
 		QuestBar bar = null;
 		TextMesh task = null;
 		PixelCorrectSpriteText mirror = null;
@@ -462,7 +425,7 @@ public class StoryTests
 			bar = Scene.Add<QuestBar>(go, "m_questText", new GameObject("QuestText").AddComponent<PixelCorrectSpriteText>(),
 				"m_hideParamAnimation", slide.AddComponent<ParamAnimation>(), "m_animation", anim, "m_showHideSpeed", 0.5f,
 				"m_questAssignAnimation", clip, "m_questCompleteAnimation", clip,
-				"m_text", new[] { new LinkedTaggedText { msiID = 0 }, new LinkedTaggedText { msiID = 1, text = Tagged("Find the key.") }, new LinkedTaggedText { msiID = 2 } });
+				"m_text", new[] { new LinkedTaggedText { msiID = 0 }, new LinkedTaggedText { msiID = 1, text = Scene.TaggedText("Find the key.") }, new LinkedTaggedText { msiID = 2 } });
 			GameObject mirrorGo = new GameObject("BookQuest");
 			mirror = Scene.Add<QuestBarMirror>(mirrorGo, "m_questText", mirrorGo.AddComponent<PixelCorrectSpriteText>()).GetComponent<PixelCorrectSpriteText>();
 			GameObject taskGo = new GameObject("Task");
@@ -541,14 +504,14 @@ public class StoryTests
 	public void ACollectedJournalItemFliesToTheBookButtonAndShowsInTheBook()
 	{
 		Scene.Fresh();
-		StateBool shell = Bool("shell");
+		StateBool shell = Scene.Var<StateBool>("shell");
 		SpriteUV shellUv = Uv();
 		GameObject button = null;
 		Sprite inBook = null;
 		Engine.Build(() =>
 		{
 			Camera cam = World(shell);
-			BookScene(cam, Bool("a"), Bool("b"), new GameObject("Glow").AddComponent<MeshRenderer>(), null);
+			BookScene(cam, Scene.Var<StateBool>("a"), Scene.Var<StateBool>("b"), new GameObject("Glow").AddComponent<MeshRenderer>(), null);
 			button = GameObject.Find("BookButton");
 			button.AddComponent<Animation>().clip = new AnimationClip("bounce", 1f);
 			inBook = Scene.Add<BookCollectable>("Shell", "m_visibleVar", shell, "m_visibleSprite", shellUv).gameObject.AddComponent<Sprite>();
@@ -573,13 +536,13 @@ public class StoryTests
 	public void TheAmuletTabIconAppearsWithItsAnimationOnceTheAmuletIsCollected()
 	{
 		Scene.Fresh();
-		StateBool amulet = Bool("amulet"), saw = Bool("sawAmulet");
+		StateBool amulet = Scene.Var<StateBool>("amulet"), saw = Scene.Var<StateBool>("sawAmulet");
 		Camera cam = null;
 		Renderer icon = null, sparkle = null;
 		Engine.Build(() =>
 		{
 			cam = World(amulet, saw);
-			Book book = BookScene(cam, Bool("a"), Bool("b"), new GameObject("Glow").AddComponent<MeshRenderer>(), null);
+			Book book = BookScene(cam, Scene.Var<StateBool>("a"), Scene.Var<StateBool>("b"), new GameObject("Glow").AddComponent<MeshRenderer>(), null);
 			GameObject go = new GameObject("AmuletIcon");
 			go.transform.parent = book.m_questTabButton.transform;
 			icon = go.AddComponent<MeshRenderer>();
@@ -589,7 +552,7 @@ public class StoryTests
 			Scene.Set(Scene.Add<AmuletTabIcon>(go), "m_collectionBool", amulet, "m_sawAppearanceBool", saw);
 		});
 		GameObject bookButton = GameObject.Find("BookButton");
-		void Reopen() { if (Book.Open) Click(cam, bookButton); Click(cam, bookButton); Engine.Frame(); Engine.Frame(); Assert.True(Book.Open); }
+		void Reopen() { if (Book.Open) Scene.Click(cam, bookButton); Scene.Click(cam, bookButton); Engine.Frame(); Engine.Frame(); Assert.True(Book.Open); }
 		Engine.Frame();
 		Reopen();
 		Assert.False(icon.enabled || sparkle.enabled);
