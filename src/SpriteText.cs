@@ -269,6 +269,8 @@ public class SpriteText : MonoBehaviour, IDynamicFontUser
 		DynamicFontManager.NonTextChange(this);
 	}
 
+	protected virtual bool PixelCorrect { get { return false; } }
+
 	public virtual void RebuildMesh()
 	{
 		if (Font == null)
@@ -288,7 +290,7 @@ public class SpriteText : MonoBehaviour, IDynamicFontUser
 			m_parsedText = Text;
 			m_markup = null;
 		}
-		Mesh mesh = BuildMesh(m_parsedText, Alignment, Anchor, LineSpacing, false, WrapWidth, m_markup);
+		Mesh mesh = BuildMesh(m_parsedText, Alignment, Anchor, LineSpacing, PixelCorrect, WrapWidth, m_markup);
 		MeshFilter component = GetComponent<MeshFilter>();
 		if (!(component != null))
 		{
