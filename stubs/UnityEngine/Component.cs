@@ -17,7 +17,6 @@ namespace UnityEngine
 		public Animation animation { get { return m_gameObject.animation; } }
 		public Camera camera { get { return m_gameObject.camera; } }
 		public ParticleSystem particleSystem { get { return m_gameObject.particleSystem; } }
-		public AudioSource audio { get { return m_gameObject.audio; } }
 
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }

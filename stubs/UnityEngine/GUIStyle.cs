@@ -63,7 +63,6 @@ namespace UnityEngine
 			contentOffset = other.contentOffset;
 		}
 
-		public static GUIStyle none { get { return new GUIStyle(); } }
 		public static implicit operator GUIStyle(string str) { return GUI.skin.GetStyle(str); }
 
 		public float lineHeight { get { return (fontSize > 0 ? fontSize : 12) * 1.2f; } }

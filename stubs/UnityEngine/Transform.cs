@@ -94,7 +94,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string name) { return Find(name); }
 
 		public bool IsChildOf(Transform parent)
 		{
