@@ -14,10 +14,6 @@ public abstract class PuzzleBase : MonoBehaviour, IHintUser
 	/// Seconds of play before the hint button can skip the puzzle (scaled by HintStatus.SkipTimeMultiplier).
 	/// </summary>
 	public float m_skipTime = 120.0f;
-	/// <summary>
-	/// Marks the puzzle solved (the variables its MetaState or CanBeActive look at).
-	/// </summary>
-	public StateVariableSetter[] m_setOnCompleted = new StateVariableSetter[0];
 	public ActionQueue m_actionQueueOnCompleted;
 
 	protected float m_timePassed;
@@ -87,8 +83,6 @@ public abstract class PuzzleBase : MonoBehaviour, IHintUser
 		if (m_completed)
 			yield break;
 		m_completed = true;
-		foreach (StateVariableSetter setter in m_setOnCompleted)
-			setter.Go();
 		Active = false;
 		if (m_actionQueueOnCompleted)
 			m_actionQueueOnCompleted.StartActionQueue();

@@ -40,8 +40,7 @@ public class PuzzleTests1
 		{
 			m_banner = new GameObject("Solved banner");
 			m_banner.SetActive(false);
-			m_queue = Scene.ShowQueue("On completed", m_banner);
-			m_queue.m_requiresProfileLock = true;
+			m_queue = Scene.SolvedQueue("On completed", m_banner, m_solved);
 			scene();
 		});
 		Engine.Frame();
@@ -51,8 +50,7 @@ public class PuzzleTests1
 	T Puzzle<T>(params object[] fields) where T : PuzzleBase
 	{
 		T p = Scene.Add<T>(typeof(T).Name, fields);
-		StateVariableSetter set = new StateVariableSetter(m_solved);
-		Scene.Set(p, "m_setOnCompleted", new[] { set }, "m_actionQueueOnCompleted", m_queue, "m_skipTime", 5f);
+		Scene.Set(p, "m_actionQueueOnCompleted", m_queue, "m_skipTime", 5f);
 		return p;
 	}
 
@@ -99,10 +97,10 @@ public class PuzzleTests1
 	void AssertSolved(PuzzleBase p, params string[] saved)
 	{
 		Engine.Run(1f);
-		Assert.Equal(!(p is JigsawPuzzle), m_solved.Value);
+		Assert.True(m_solved.Value);
 		Assert.True(m_banner.activeSelf);
 		string vars = Scene.SavedVars();
-		Assert.Contains("solved\t" + m_solved.Value, vars);
+		Assert.Contains("solved\tTrue", vars);
 		foreach (string s in saved)
 			Assert.Contains(s, vars);
 	}

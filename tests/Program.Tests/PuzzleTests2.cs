@@ -34,16 +34,14 @@ public class PuzzleTests2
 		meta.States = new[] { closed, unsolved, done };
 		r.shown = new GameObject("Solved view");
 		r.shown.SetActive(false);
-		r.queue = Scene.ShowQueue("On solved", r.shown);
-		r.queue.m_requiresProfileLock = true;
+		r.queue = Scene.SolvedQueue("On solved", r.shown, r.solved);
 		return r;
 	}
 
 	static T Puzzle<T>(Rig r, params object[] fields) where T : PuzzleBase
 	{
-		StateVariableSetter set = new StateVariableSetter(r.solved);
 		T p = Scene.Add<T>(r.root, fields);
-		Scene.Set(p, "m_setOnCompleted", new[] { set }, "m_actionQueueOnCompleted", r.queue);
+		Scene.Set(p, "m_actionQueueOnCompleted", r.queue);
 		return p;
 	}
 
@@ -71,11 +69,20 @@ public class PuzzleTests2
 
 	static void AssertSolvedAndSaved(Rig r, PuzzleBase p)
 	{
+		Engine.Frame();
 		Assert.True(r.solved.Value);
 		Assert.True(r.shown.activeSelf);
 		Assert.False(p.Active);
 		Assert.Contains("solved\tTrue", Scene.SavedVars());
 		Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
+	}
+
+	// The completion queue ran once (it saves the profile at its end) and marked the puzzle solved.
+	static void AssertSolvedOnce(Rig r)
+	{
+		Assert.True(r.solved.Value);
+		Assert.Single(Engine.Log, l => l.StartsWith("On solved Processor finished"));
+		Assert.Contains("solved\tTrue", Scene.SavedVars());
 	}
 
 	[Fact]
@@ -344,7 +351,9 @@ public class PuzzleTests2
 		Assert.Null(b[1].GetComponent<Sprite>().GetSpriteUV());
 		Engine.Frame();
 		Assert.True(r.shown.activeSelf);
-		Assert.True(File.Exists(ProfileManager.CurrentProfile.Folder + "vars.txt"));
+		// A switch turned off and on again does not solve the console twice.
+		Scene.Click(r.cam, b[0]); Scene.Click(r.cam, b[0]);
+		AssertSolvedOnce(r);
 		Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
 	}
 
@@ -364,12 +373,13 @@ public class PuzzleTests2
 	{
 		Scene.Fresh();
 		Rig r = null; DragslideAnimation[] s = new DragslideAnimation[2]; TelescopeAperture[] a = new TelescopeAperture[2];
-		Engine.Build(() =>
+		System.Action build = () =>
 		{
 			r = Stage();
 			for (int i = 0; i < 2; i++) a[i] = Aperture(r, i * 3 - 3, out s[i]);
 			Scene.Add<Telescope>(r.root, "m_apertures", a, "m_threshold", 0.9f, "m_actionQueue", r.queue, "m_completeVar", r.solved);
-		});
+		};
+		Engine.Build(build);
 		Begin(r);
 		foreach (DragslideAnimation slider in s)
 		{
@@ -382,20 +392,15 @@ public class PuzzleTests2
 			Assert.Equal(slider == s[1], r.shown.activeSelf);
 		}
 		Assert.Equal(1f, a[1].Position);
-		Assert.True(r.shown.activeSelf);
-		Assert.True(File.Exists(ProfileManager.CurrentProfile.Folder + "vars.txt"));
+		Engine.Frame();
+		AssertSolvedOnce(r);
 
-		// Back at a telescope solved before: its apertures stand open.
-		Scene.Fresh();
-		Engine.Build(() =>
-		{
-			r = Stage();
-			for (int i = 0; i < 2; i++) a[i] = Aperture(r, i * 3 - 3, out s[i]);
-			Scene.Add<Telescope>(r.root, "m_apertures", a, "m_threshold", 0.9f, "m_actionQueue", r.queue, "m_completeVar", r.solved);
-		});
-		ProfileManager.UseTestProfile();
-		r.solved.Value = true;
+		// Back at the telescope when the game is started again: the saved solved state opens its apertures and runs nothing.
+		Scene.Fresh(true);
+		Engine.Build(build);
+		Begin(r);
 		Engine.Run(0.2f);
+		Assert.True(r.solved.Value);
 		Assert.Equal(1f, s[0].Position);
 		Assert.False(r.shown.activeSelf);
 		Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
@@ -406,37 +411,47 @@ public class PuzzleTests2
 	{
 		Scene.Fresh();
 		Rig r = null; DragMover drag = null; HoldMover hold = null; GameObject focus = null, held = null;
-		Engine.Build(() =>
+		System.Action build = () =>
 		{
-			r = Stage();
+			// The dragged lens plays while "lens open" is set (by the story before); its completion queue clears it.
+			StateBool open = Scene.Var<StateBool>("lens open");
+			r = Stage(open);
+			r.queue.m_actions = r.queue.m_actions.Append(Scene.Add<SetStateVariableAction>(r.queue.gameObject, "m_setter",
+				new StateVariableSetter(open) { m_boolMode = SetBoolMode.SetFalse })).ToArray();
 			focus = new GameObject("In focus");
 			focus.SetActive(false);
 			held = new GameObject("Held lens done");
 			held.SetActive(false);
 			drag = Piece<DragMover>(r, "drag lens", 0, 0, "StartOffset", 0.5f, "GoalOffset", 0.25f, "GoalRadius", 0.05f, "GoalActivateTime", 0.5f,
 				"OnGoalEntered", Scene.ShowQueue("Focus", focus), "OnComplete", r.queue, "Scrollers", new ScrollerData[0], "Movers", new Transform[0],
-				"ProximityAnimations", new Animation[0]);
+				"ProximityAnimations", new Animation[0], "ActiveVar", open);
 			hold = Piece<HoldMover>(r, "hold lens", 0, -3, "StartOffset", 0.5f, "GoalOffset", 0.75f, "GoalRadius", 0.05f, "GoalActivateTime", 0.5f,
 				"SpeedFactor", 0.25f, "OnComplete", Scene.ShowQueue("Held", held), "Scrollers", new ScrollerData[0], "Movers", new Transform[0],
 				"ProximityAnimations", new Animation[0]);
 			drag.transform.localScale = hold.transform.localScale = new Vector3(4, 1, 1);
-		});
+		};
+		// The dragged lens moved a unit left, then three right: from 0.5 onto its goal, 0.25.
+		System.Action dragOntoGoal = () =>
+		{
+			Vector2 from = Scene.MousePosition(r.cam, new Vector3(-1, 0, 0));
+			float px = r.cam.WorldToScreenPoint(Vector3.right).x - r.cam.WorldToScreenPoint(Vector3.zero).x;
+			Engine.MouseDown(from.x, from.y); Engine.Frame();
+			Engine.MouseMove(from.x - px, from.y); Engine.Frame();
+			Engine.MouseMove(from.x + 2 * px, from.y); Engine.Frame();
+			Engine.MouseUp(from.x + 2 * px, from.y); Engine.Frame();
+		};
+		Engine.Build(build);
 		Begin(r);
-		Vector2 p = Scene.MousePosition(r.cam, new Vector3(-1, 0, 0));
-		float px = r.cam.WorldToScreenPoint(Vector3.right).x - r.cam.WorldToScreenPoint(Vector3.zero).x;
-		Engine.MouseDown(p.x, p.y); Engine.Frame();
-		Engine.MouseMove(p.x - px, p.y); Engine.Frame();
-		Assert.Equal(0.625f, drag.Offset, 3);
-		Engine.MouseMove(p.x + 2 * px, p.y); Engine.Frame();
-		Engine.MouseUp(p.x + 2 * px, p.y); Engine.Frame();
+		drag.ActiveVar.Value = true;
+		dragOntoGoal();
 		Assert.Equal(0.25f, drag.Offset, 3);
 		Assert.True(focus.activeSelf);
 		Assert.False(r.shown.activeSelf);
 		Engine.Run(0.6f);
 		Assert.True(r.shown.activeSelf);
-		Assert.True(File.Exists(ProfileManager.CurrentProfile.Folder + "vars.txt"));
+		AssertSolvedOnce(r);
 
-		p = Scene.MousePosition(r.cam, new Vector3(1, -3, 0));
+		Vector2 p = Scene.MousePosition(r.cam, new Vector3(1, -3, 0));
 		Engine.MouseDown(p.x, p.y);
 		Engine.Run(1f);
 		Engine.MouseUp(p.x, p.y); Engine.Frame();
@@ -444,6 +459,16 @@ public class PuzzleTests2
 		Engine.Run(0.6f);
 		Assert.True(held.activeSelf);
 		Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception"));
+
+		// The game started again: the solved lens, dragged onto its goal, runs nothing.
+		Scene.Fresh(true);
+		Engine.Build(build);
+		Begin(r);
+		dragOntoGoal();
+		Engine.Run(0.6f);
+		Assert.True(r.solved.Value);
+		Assert.False(r.shown.activeSelf);
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("On solved Processor finished"));
 	}
 
 	[Fact]

@@ -15,11 +15,12 @@ using UnityEngine;
 /// </summary>
 public static class Scene
 {
-	/// <summary>Starts from nothing: no objects, the game's static state as at launch, an empty app-data folder.</summary>
-	public static void Fresh()
+	/// <summary>Starts from nothing: no objects, the game's static state as at launch, an empty app-data folder
+	/// (or, when the game is started again, the one the last run saved in).</summary>
+	public static void Fresh(bool startAgain = false)
 	{
+		string data = startAgain ? Engine.PersistentDataPath : Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
 		Engine.Reset();
-		string data = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
 		Engine.PersistentDataPath = data;
 		if (s_launch == null)
 		{
@@ -105,6 +106,15 @@ public static class Scene
 	{
 		GameObject go = new GameObject(name);
 		return Add<ActionQueue>(go, "m_actions", new ActionQueueElement[] { Add<SetActiveAction>(go, "m_target", target, "m_active", true) });
+	}
+
+	/// <summary>A puzzle's completion queue: its first step marks it solved (a saved-state step, so it holds the profile lock), then it shows the target.</summary>
+	public static ActionQueue SolvedQueue(string name, GameObject target, StateBool solved)
+	{
+		ActionQueue queue = ShowQueue(name, target);
+		queue.m_actions = queue.m_actions.Prepend(Add<SetStateVariableAction>(queue.gameObject, "m_setter", new StateVariableSetter(solved))).ToArray();
+		queue.m_requiresProfileLock = true;
+		return queue;
 	}
 
 	/// <summary>A named object at (x, y, 0), under the parent if given, with a square box collider of the size.</summary>
