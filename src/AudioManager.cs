@@ -140,6 +140,7 @@ public static class AudioManager
 		public AudioSource m_source;
 		public bool m_unpausable;
 		public bool m_paused;
+		public float m_pausedAt;
 	}
 
 	/// <summary>
@@ -216,6 +217,12 @@ public static class AudioManager
 				{
 					sfx.m_source.Pause();
 					sfx.m_paused = true;
+					sfx.m_pausedAt = sfx.m_source.time;
+				}
+				else if (sfx.m_paused && sfx.m_source.time != sfx.m_pausedAt)
+				{
+					// Stopped while paused (back at 0): it stays stopped.
+					sfx.m_paused = false;
 				}
 				else if (sfx.m_paused && Time.timeScale != 0)
 				{

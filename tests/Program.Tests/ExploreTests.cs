@@ -155,6 +155,52 @@ public class ExploreTests
 		Assert.False(SkippableLockout.Active || FullscreenFader.Visible || statue);
 		Assert.Equal(1f, Time.timeScale);
 	}
+
+	// S5: the move pauses the game while the next node loads; the leaving level's looping bell stops with it,
+	// while rain kept across levels, paused by the load, plays on from where it was.
+	[Fact]
+	public void ALevelsLoopingSoundStopsWhenThePlayerLeavesItAndOnePausedByTheLoadResumes()
+	{
+		Scene.Fresh();
+		GamePrefabs();
+		AudioClip bell = new AudioClip("bell", 2f), rain = new AudioClip("rain", 60f);
+		GameObject door = null;
+		System.Func<AudioClip, GameObject> sound = clip =>
+		{
+			GameObject go = new GameObject(clip.name);
+			Scene.Add<MetaState>(go, "m_states", States());
+			Scene.Add<VarAmbient>(go, "m_ambient", clip, "m_playAsSFX", true, "m_info", new[] { new LinkedBool { val = true } });
+			return go;
+		};
+		Engine.RegisterScene("Harbour", () =>
+		{
+			Cam();
+			door = Spot("ToTemple", 200, 0);
+			Scene.Add<MetaState>(door, "m_states", States());
+			Scene.Add<MoveToNode>(door, "m_nodeName", "Temple", "m_info", new[] { new LinkedBool { val = true } });
+			sound(bell);
+			sound(rain).AddComponent<DontDestroyOnLoad>();
+			Scene.Add<Node>("Node");
+		});
+		Engine.RegisterScene("Temple", () =>
+		{
+			Cam();
+			Scene.Add<Node>("Node");
+		});
+		System.Func<AudioClip, AudioSource> playing = clip =>
+			System.Array.Find(GameObject.Find("AudioManager").GetComponents<AudioSource>(), s => s.clip == clip && s.isPlaying);
+		Load("Harbour");
+		Assert.True(playing(bell).loop);
+		AudioSource rainSource = playing(rain);
+		Engine.Run(1f);
+		Scene.Click(s_cam, door);
+		Engine.Run(2f);
+		Assert.Equal("Temple", Application.loadedLevelName);
+		Assert.Null(playing(bell));
+		Assert.Same(rainSource, playing(rain));
+		Assert.True(rainSource.time > 2.5f);
+	}
+
 	static Material Mat() { return new Material(Shader.Find("Unlit/Transparent")); }
 
 	// The game GUI prefab's back button, bottom left.
