@@ -416,8 +416,7 @@ public class PuzzleTests2
 			// The dragged lens plays while "lens open" is set (by the story before); its completion queue clears it.
 			StateBool open = Scene.Var<StateBool>("lens open");
 			r = Stage(open);
-			r.queue.m_actions = r.queue.m_actions.Append(Scene.Add<SetStateVariableAction>(r.queue.gameObject, "m_setter",
-				new StateVariableSetter(open) { m_boolMode = SetBoolMode.SetFalse })).ToArray();
+			Scene.SetFirst(r.queue, new StateVariableSetter(open) { m_boolMode = SetBoolMode.SetFalse });
 			focus = new GameObject("In focus");
 			focus.SetActive(false);
 			held = new GameObject("Held lens done");

@@ -112,9 +112,15 @@ public static class Scene
 	public static ActionQueue SolvedQueue(string name, GameObject target, StateBool solved)
 	{
 		ActionQueue queue = ShowQueue(name, target);
-		queue.m_actions = queue.m_actions.Prepend(Add<SetStateVariableAction>(queue.gameObject, "m_setter", new StateVariableSetter(solved))).ToArray();
+		SetFirst(queue, new StateVariableSetter(solved));
 		queue.m_requiresProfileLock = true;
 		return queue;
+	}
+
+	/// <summary>Puts a step that applies the setter at the head of the queue.</summary>
+	public static void SetFirst(ActionQueue queue, StateVariableSetter setter)
+	{
+		queue.m_actions = queue.m_actions.Prepend(Add<SetStateVariableAction>(queue.gameObject, "m_setter", setter)).ToArray();
 	}
 
 	/// <summary>A named object at (x, y, 0), under the parent if given, with a square box collider of the size.</summary>
