@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>Starts the game at its title scene and plays it from the commands typed on standard input.</summary>
+/// <summary>Starts the game at its boot scene and plays it from the commands typed on standard input.</summary>
 public static class Program
 {
 	public static void Main()

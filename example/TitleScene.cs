@@ -106,11 +106,11 @@ public static class TitleScene
 		menuButton.AddComponent<MenuButton>();
 	}
 
-	/// <summary>Starts the game at its title scene, as the player's build would.</summary>
+	/// <summary>Starts the game at its boot scene, as the player's build would; it goes on through the logos to the title.</summary>
 	public static void Start()
 	{
 		Register();
-		Application.LoadLevel(kTitle);
+		Application.LoadLevel("Boot");
 		Engine.Frame();
 	}
 

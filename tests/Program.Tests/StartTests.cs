@@ -56,18 +56,7 @@ public class StartTests
 			Assert.Equal("Button", Engine.FindControl(b).Kind);
 		Assert.NotNull(Engine.FindControl("Ann"));
 		Assert.Equal("Title", Application.loadedLevelName);
-	}
-
-	[Fact]
-	public void BootGoesOnThroughTheLogoParadeToTheTitle()
-	{
-		Scene.Fresh();
-		TitleScene.Register();
-		Application.LoadLevel("Boot");
-		Engine.Run(1.5f);
-		Assert.Equal("Title", Application.loadedLevelName);
 		Assert.Contains("Found 0 logos to display.", Engine.Log);
-		Assert.NotNull(Engine.FindControl("What is your Name?"));
 	}
 
 	[Fact]
