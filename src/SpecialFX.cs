@@ -6,6 +6,7 @@ public class SpecialFX : MonoBehaviour {
 	
 	public GameObject pureEffect;
 	public GameObject superEffect;
+	public BannerDisplay bannerDisplay;
 	
 	public AudioClip impureMatchSfx;
 	public AudioClip pureMatchSfx;
@@ -42,6 +43,7 @@ public class SpecialFX : MonoBehaviour {
 		yield return new WaitForSeconds(3);
 		
 		AudioManager.PlaySFX(_instance.levelUpSfx);
+		_instance.bannerDisplay.LevelUp();
 		
 		yield return new WaitForSeconds(4);
 	}
@@ -49,15 +51,18 @@ public class SpecialFX : MonoBehaviour {
 	public static IEnumerator StartLevelEffect()
 	{
 		AudioManager.PlaySFX(_instance.readySfx);
+		_instance.bannerDisplay.Ready();
 		
 		yield return new WaitForSeconds(2.5f);
 		
 		AudioManager.PlaySFX(_instance.goSfx);
+		_instance.bannerDisplay.Go();
 	}
 	
 	public static IEnumerator TimeLimitReachedEffect()
 	{
 		AudioManager.PlaySFX(_instance.timeOverSfx);
+		_instance.bannerDisplay.TimesUp();
 		
 		yield return new WaitForSeconds(4);
 	}

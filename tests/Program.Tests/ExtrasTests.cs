@@ -157,7 +157,7 @@ public class ExtrasTests
 		Engine.RegisterScene("Valrilia", () =>
 		{
 			Scene.Add<Node>("Valrilia", "m_sceneHasGUI", false);
-			Scene.Add<SpecialFX>("SpecialFX");
+			Scene.Add<SpecialFX>("SpecialFX", "bannerDisplay", Banner());
 			GameObject indicator = new GameObject("Indicator");
 			GameObject bar = new GameObject("Mojo add");
 			Rend(bar);
@@ -211,6 +211,29 @@ public class ExtrasTests
 			if (more != null)
 				more(s_valrilia);
 		});
+	}
+
+	// The banner over the table: a sprite and its additive copy under one animation, with a texture and clip for each moment.
+	static BannerDisplay Banner()
+	{
+		GameObject g = new GameObject("Banner");
+		Sprite normal = Child(g, "Banner normal").AddComponent<Sprite>();
+		normal.renderer.enabled = false;
+		BannerDisplay banner = Scene.Add<BannerDisplay>(g, "m_animationRoot", g.AddComponent<Animation>(), "m_normalVersion", normal,
+			"m_additiveVersion", Child(g, "Banner add").AddComponent<Sprite>());
+		foreach (string moment in new[] { "ready", "go", "levelUp", "timesUp" })
+		{
+			SpriteUV uv = UV(400, 100);
+			uv.name = moment;
+			Scene.Set(banner, moment + "Texture", uv, moment + "AddTexture", UV(400, 100), moment + "Anim", new AnimationClip(moment, 2f));
+		}
+		return banner;
+	}
+
+	static string BannerShown()
+	{
+		Sprite banner = GameObject.Find("Banner normal").GetComponent<Sprite>();
+		return banner.renderer.enabled ? banner.m_spriteUV.name : null;
 	}
 
 	static Sprite Animated(GameObject g, float clip)
@@ -310,7 +333,9 @@ public class ExtrasTests
 		Scene.Click(s_cam, new Vector3(0, -200, -60));
 		Assert.False(s_tutorial.gameObject.activeSelf);
 		Assert.True(Bool("showedTutorial").Value);
+		Assert.Equal("ready", BannerShown());
 		Engine.Run(3f);
+		Assert.Equal("go", BannerShown());
 		Assert.Equal(ValriliaGameState.SelectBucket, s_valrilia.GameState);
 
 		// Three gems of one kind lie two in one bucket, one in the other. Clicking the pair pours it into the centre;
@@ -501,6 +526,7 @@ public class ExtrasTests
 		// Nothing more is played: the clock runs out, the score is saved and shown where the player leaves for.
 		Number3D clock = GameObject.Find("Clock").GetComponent<Number3D>();
 		RunUntil(() => clock.display == "0:00");
+		RunUntil(() => BannerShown() == "timesUp");
 		RunUntil(() => Application.loadedLevelName == "Harbour");
 		Engine.Run(1f);
 		Assert.Equal(new[] { "Ann\t600" }, File.ReadAllLines(Paths.GameAppDataPath + "zemscore.txt"));
