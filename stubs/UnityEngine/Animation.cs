@@ -17,18 +17,13 @@ namespace UnityEngine
 
 		// Settable by the host (Unity reads it from the clip's curves).
 		public float length { get; set; }
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
 	}
 
 	public sealed class AnimationEvent
 	{
 		public string stringParameter = "";
-		public float floatParameter;
-		public int intParameter;
 		public Object objectReferenceParameter;
-		public string functionName = "";
-		public float time;
 	}
 
 	// time = start time + elapsed * speed while enabled; a Once/Clamp state that runs off its clip stops and rewinds.
@@ -39,7 +34,6 @@ namespace UnityEngine
 		string m_name;
 		float m_time, m_ref, m_speed = 1f;
 		bool m_enabled;
-		WrapMode m_wrapMode;
 
 		internal AnimationState(Animation animation, AnimationClip clip, string name) { m_animation = animation; m_clip = clip; m_name = name; }
 
@@ -51,7 +45,6 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (m_wrapMode != WrapMode.Default) return m_wrapMode;
 				if (m_animation != null && m_animation.wrapMode != WrapMode.Default) return m_animation.wrapMode;
 				return m_clip != null ? m_clip.wrapMode : WrapMode.Default;
 			}
@@ -92,9 +85,7 @@ namespace UnityEngine
 			set { Settle(); Rebase(); m_speed = value; }
 		}
 
-		public WrapMode wrapMode { get { return Wrap; } set { Settle(); m_wrapMode = value; } }
 		public float weight { get; set; }
-		public int layer { get; set; }
 		public float length { get { return m_clip != null ? m_clip.length : 0f; } }
 		public AnimationClip clip { get { return m_clip; } }
 		public string name { get { return m_name; } set { m_name = value; } }
@@ -123,17 +114,7 @@ namespace UnityEngine
 			else { m_clips.Add(clip); m_names.Add(newName); }
 		}
 
-		public void RemoveClip(string clipName)
-		{
-			int i = m_names.IndexOf(clipName);
-			if (i < 0) return;
-			m_clips.RemoveAt(i);
-			m_names.RemoveAt(i);
-			m_states.RemoveAll(s => s.name == clipName);
-		}
-
 		public AnimationClip GetClip(string name) { AnimationState s = GetState(name); return s != null ? s.clip : null; }
-		public int GetClipCount() { return States().Count; }
 
 		List<AnimationState> States()
 		{
@@ -149,11 +130,9 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() { return States().ToArray().GetEnumerator(); }
 
 		public bool isPlaying { get { return States().Exists(s => s.Playing); } }
-		public bool IsPlaying(string name) { AnimationState s = GetState(name); return s != null && s.Playing; }
 
 		public bool Play() { return Play(PlayMode.StopSameLayer); }
 		public bool Play(PlayMode mode) { return m_clip != null && Play(m_clip.name, mode); }
-		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 
 		// Stops the other states; a stopped state starts from its current time (0 unless set), a playing one goes on.
 		public bool Play(string animation, PlayMode mode)
@@ -167,13 +146,8 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-
 		public void Stop() { foreach (AnimationState s in States()) { s.enabled = false; s.time = 0f; } }
-		public void Stop(string name) { AnimationState s = GetState(name); if (s != null) { s.enabled = false; s.time = 0f; } }
 		public void Rewind() { foreach (AnimationState s in States()) s.time = 0f; }
-		public void Rewind(string name) { AnimationState s = GetState(name); if (s != null) s.time = 0f; }
 		public void Sample() { }
 
 		void OnEnable() { if (playAutomatically && m_clip != null) Play(); }

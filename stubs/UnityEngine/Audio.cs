@@ -10,9 +10,6 @@ namespace UnityEngine
 		public AudioClip(string name, float length) { this.name = name; this.length = length; }
 
 		public float length { get; set; }
-		public int frequency { get { return 44100; } }
-		public int channels { get { return 1; } }
-		public int samples { get { return (int)(length * frequency); } }
 	}
 
 	public sealed class AudioSource : Behaviour
@@ -22,7 +19,6 @@ namespace UnityEngine
 		public bool loop;
 		public bool mute;
 		public bool playOnAwake = true;
-		public bool ignoreListenerPause;
 		[NonSerialized] bool m_playing, m_paused;
 		[NonSerialized] float m_pos, m_ref;
 

@@ -11,8 +11,6 @@ namespace UnityEngine
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 		public float depth;
-		public int cullingMask = -1;
-		public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture;
 		float m_aspect;
@@ -23,8 +21,6 @@ namespace UnityEngine
 			get { if (m_aspectSet) return m_aspect; Rect p = pixelRect; return p.height > 0f ? p.width / p.height : 1f; }
 			set { m_aspect = value; m_aspectSet = true; }
 		}
-
-		public void ResetAspect() { m_aspectSet = false; }
 
 		// The viewport rect (clamped to 0..1) in pixels of the screen, or of the target texture when there is one.
 		public Rect pixelRect
@@ -37,22 +33,6 @@ namespace UnityEngine
 				return new Rect(x0 * w, y0 * h, (x1 - x0) * w, (y1 - y0) * h);
 			}
 		}
-
-		public float pixelWidth { get { return pixelRect.width; } }
-		public float pixelHeight { get { return pixelRect.height; } }
-
-		// The enabled camera tagged "MainCamera", else the first enabled camera.
-		public static Camera main
-		{
-			get
-			{
-				Camera[] all = allCameras;
-				foreach (Camera c in all) if (c.gameObject.tag == "MainCamera") return c;
-				return all.Length > 0 ? all[0] : null;
-			}
-		}
-
-		public static Camera current { get { return main; } }
 
 		public static Camera[] allCameras
 		{
@@ -101,7 +81,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
 		// Starts on the near plane; along forward (orthographic) or away from the camera through the point (perspective).
 		public Ray ViewportPointToRay(Vector3 position)

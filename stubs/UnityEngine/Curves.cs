@@ -8,8 +8,6 @@ namespace UnityEngine
 		float m_Time;
 		float m_Value;
 
-		public Keyframe(float time, float value) { m_Time = time; m_Value = value; }
-
 		public float time { get { return m_Time; } set { m_Time = value; } }
 		public float value { get { return m_Value; } set { m_Value = value; } }
 	}
@@ -22,11 +20,6 @@ namespace UnityEngine
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public AnimationCurve() : this(new Keyframe[0]) { }
 
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-		}
-
 		public Keyframe[] keys
 		{
 			get { return (Keyframe[])m_keys.Clone(); }
@@ -36,8 +29,6 @@ namespace UnityEngine
 				Array.Sort(m_keys, (a, b) => a.time.CompareTo(b.time));
 			}
 		}
-
-		public int length { get { return m_keys.Length; } }
 
 		// Clamped outside the keys' range.
 		public float Evaluate(float time)
@@ -75,20 +66,6 @@ namespace UnityEngine
 	{
 		GradientColorKey[] m_colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
 		GradientAlphaKey[] m_alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-
-		public GradientColorKey[] colorKeys { get { return (GradientColorKey[])m_colorKeys.Clone(); } set { m_colorKeys = Sorted(value); } }
-		public GradientAlphaKey[] alphaKeys { get { return (GradientAlphaKey[])m_alphaKeys.Clone(); } set { m_alphaKeys = Sorted(value); } }
-
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
-
-		static T[] Sorted<T>(T[] keys)
-		{
-			T[] copy = keys != null ? (T[])keys.Clone() : new T[0];
-			Array.Sort(copy, (a, b) => KeyTime(a).CompareTo(KeyTime(b)));
-			return copy;
-		}
-
-		static float KeyTime(object key) { return key is GradientColorKey ? ((GradientColorKey)key).time : ((GradientAlphaKey)key).time; }
 
 		public Color Evaluate(float time)
 		{

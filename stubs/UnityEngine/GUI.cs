@@ -32,20 +32,16 @@ namespace UnityEngine
 
 		public static void SetNextControlName(string name) { s_nextName = name; }
 		public static void FocusControl(string name) { s_focusName = string.IsNullOrEmpty(name) ? null : name; s_focusId = -1; }
-		public static string GetNameOfFocusedControl() { return s_focusName ?? ""; }
 
 		public static void Label(Rect position, string text) { Passive("Label", position, text, null); }
 		public static void Label(Rect position, string text, GUIStyle style) { Passive("Label", position, text, null); }
 		public static void Label(Rect position, GUIContent content) { Passive("Label", position, content.Shown, null); }
-		public static void Label(Rect position, GUIContent content, GUIStyle style) { Passive("Label", position, content.Shown, null); }
 		public static void Box(Rect position, string text) { Passive("Box", position, text, null); }
-		public static void Box(Rect position, string text, GUIStyle style) { Passive("Box", position, text, null); }
 		public static void DrawTexture(Rect position, Texture image) { Passive("Texture", position, image ? image.name : "", image); }
 
 		public static bool Button(Rect position, string text) { return DoButton(position, text, "Button"); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return DoButton(position, text, "Button"); }
 		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return DoButton(position, content.Shown, "Button"); }
-		public static bool RepeatButton(Rect position, string text) { return DoButton(position, text, "RepeatButton"); }
 		public static bool RepeatButton(Rect position, string text, GUIStyle style) { return DoButton(position, text, "RepeatButton"); }
 
 		public static bool Toggle(Rect position, bool value, string text) { return Toggle(position, value, text, null); }
@@ -57,8 +53,6 @@ namespace UnityEngine
 		}
 
 		public static string TextField(Rect position, string text) { return TextField(position, text, -1, null); }
-		public static string TextField(Rect position, string text, GUIStyle style) { return TextField(position, text, -1, style); }
-		public static string TextField(Rect position, string text, int maxLength) { return TextField(position, text, maxLength, null); }
 		public static string TextField(Rect position, string text, int maxLength, GUIStyle style)
 		{
 			text = text ?? "";

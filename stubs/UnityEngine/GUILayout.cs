@@ -121,7 +121,6 @@ namespace UnityEngine
 		}
 
 		public static void BeginArea(Rect screenRect) { BeginArea(screenRect, "", null); }
-		public static void BeginArea(Rect screenRect, string text) { BeginArea(screenRect, text, null); }
 		public static void BeginArea(Rect screenRect, GUIStyle style) { BeginArea(screenRect, "", style); }
 		public static void BeginArea(Rect screenRect, string text, GUIStyle style)
 		{
@@ -140,11 +139,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static void BeginVertical(params GUILayoutOption[] options) { BeginGroup(false, options); }
 		public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { BeginGroup(false, options); }
 		public static void EndVertical() { EndGroup(); }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { BeginGroup(true, options); }
-		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { BeginGroup(true, options); }
 		public static void EndHorizontal() { EndGroup(); }
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { BeginGroup(false, options); return scrollPosition; }
 		public static void EndScrollView() { EndGroup(); }
@@ -167,17 +164,14 @@ namespace UnityEngine
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Label(Row(GUI.skin.label, options), text); }
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(Row(style, options), text, style); }
 		public static void Label(Texture image, params GUILayoutOption[] options) { GUI.Label(Row(GUI.skin.label, options), new GUIContent(image)); }
-		public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(Row(style, options), content, style); }
 
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Button(Row(GUI.skin.button, options), text); }
 		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Button(Row(style, options), text, style); }
 		public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return GUI.Button(Row(style, options), content, style); }
 
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Toggle(Row(GUI.skin.toggle, options), value, text); }
-		public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Toggle(Row(style, options), value, text, style); }
 
 		public static string TextField(string text, params GUILayoutOption[] options) { return GUI.TextField(Row(GUI.skin.textField, options), text); }
-		public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.TextField(Row(style, options), text, style); }
 
 		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options)
 		{

@@ -12,8 +12,6 @@ namespace UnityEngine
 		public int left, right, top, bottom;
 		public RectOffset() { }
 		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-		public int horizontal { get { return left + right; } }
-		public int vertical { get { return top + bottom; } }
 		internal RectOffset Copy() { return new RectOffset(left, right, top, bottom); }
 	}
 
@@ -21,7 +19,6 @@ namespace UnityEngine
 	public class GUIStyleState
 	{
 		public Color textColor = Color.black;
-		public Texture2D background;
 		internal GUIStyleState Copy() { return (GUIStyleState)MemberwiseClone(); }
 	}
 
@@ -30,9 +27,7 @@ namespace UnityEngine
 	{
 		public string text = "";
 		public Texture image;
-		public string tooltip = "";
 		public GUIContent() { }
-		public GUIContent(string text) { this.text = text ?? ""; }
 		public GUIContent(Texture image) { this.image = image; }
 		public GUIContent(string text, Texture image) { this.text = text ?? ""; this.image = image; }
 		internal string Shown { get { return text != "" || image == null ? text : image.name; } }
@@ -65,16 +60,6 @@ namespace UnityEngine
 
 		public static implicit operator GUIStyle(string str) { return GUI.skin.GetStyle(str); }
 
-		public float lineHeight { get { return (fontSize > 0 ? fontSize : 12) * 1.2f; } }
-
-		public Vector2 CalcSize(GUIContent content)
-		{
-			string text = content == null ? "" : content.text ?? "";
-			float w = fixedWidth > 0f ? fixedWidth : text.Length * (fontSize > 0 ? fontSize : 12) * 0.55f + padding.horizontal;
-			float h = fixedHeight > 0f ? fixedHeight : lineHeight + padding.vertical;
-			return new Vector2(w, h);
-		}
-		public float CalcHeight(GUIContent content, float width) { return CalcSize(content).y; }
 		public override string ToString() { return name; }
 	}
 
@@ -95,9 +80,6 @@ namespace UnityEngine
 		public GUIStyle textField { get { return m_textField; } set { m_textField = value; } }
 		public GUIStyle toggle { get { return m_toggle; } set { m_toggle = value; } }
 		public GUIStyle horizontalSlider { get { return m_horizontalSlider; } set { m_horizontalSlider = value; } }
-		public GUIStyle horizontalSliderThumb { get { return m_horizontalSliderThumb; } set { m_horizontalSliderThumb = value; } }
-		public GUIStyle verticalScrollbar { get { return m_verticalScrollbar; } set { m_verticalScrollbar = value; } }
-		public GUIStyle window { get { return m_window; } set { m_window = value; } }
 		public GUIStyle[] customStyles { get { return m_CustomStyles; } set { m_CustomStyles = value; } }
 
 		public GUIStyle FindStyle(string styleName)

@@ -22,7 +22,6 @@ namespace UnityEngine
 		}
 		public HideFlags hideFlags { get; set; }
 
-		public int GetInstanceID() { return m_id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		static bool IsNull(Object o) { return (object)o == null || o.m_destroyed; }

@@ -11,8 +11,6 @@ namespace UnityEngine
 		public float energy;
 		public float startEnergy;
 		public float size;
-		public float rotation;
-		public float angularVelocity;
 		public Color color;
 	}
 
@@ -25,7 +23,6 @@ namespace UnityEngine
 			public float lifetime;
 			public float startLifetime;
 			public float size;
-			public float rotation;
 			public Color32 color;
 		}
 
@@ -98,12 +95,6 @@ namespace UnityEngine
 		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) { foreach (ParticleSystem s in Targets(withChildren)) { s.Advance(); s.m_playing = s.m_paused = false; } }
 
-		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren) { foreach (ParticleSystem s in Targets(withChildren)) { s.Advance(); if (s.m_playing) s.m_paused = true; } }
-
-		public void Clear() { Clear(true); }
-		public void Clear(bool withChildren) { foreach (ParticleSystem s in Targets(withChildren)) { s.Advance(); s.m_particles.Clear(); } }
-
 		// Runs the system forward by t seconds (starting it if stopped), then leaves it paused.
 		public void Simulate(float t) { Simulate(t, true); }
 		public void Simulate(float t, bool withChildren)
@@ -129,9 +120,7 @@ namespace UnityEngine
 		}
 
 		public bool isPlaying { get { Advance(); return m_playing && !m_paused; } }
-		public bool isPaused { get { Advance(); return m_paused; } }
 		public bool isStopped { get { Advance(); return !m_playing && !m_paused; } }
-		public float time { get { Advance(); return m_elapsed; } }
 		public int particleCount { get { Advance(); return m_particles.Count; } }
 
 		public void Emit(int count)
@@ -167,7 +156,7 @@ namespace UnityEngine
 		public float minSize = 0.1f, maxSize = 0.1f;
 		public float minEnergy = 3f, maxEnergy = 3f;
 		public float minEmission = 50f, maxEmission = 50f;
-		public Vector3 worldVelocity, localVelocity, rndVelocity;
+		public Vector3 worldVelocity, localVelocity;
 		public bool useWorldSpace = true;
 		[NonSerialized] List<Particle> m_particles = new List<Particle>();
 		[NonSerialized] float m_acc, m_last = Time.time;
@@ -214,7 +203,6 @@ namespace UnityEngine
 		}
 
 		public void Simulate(float deltaTime) { Advance(); Step(deltaTime); }
-		public void ClearParticles() { m_particles.Clear(); }
 
 		public int particleCount { get { Advance(); return m_particles.Count; } }
 

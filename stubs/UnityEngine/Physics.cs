@@ -5,13 +5,6 @@ namespace UnityEngine
 {
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
-		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
-
 		// Nearest hit among the enabled colliders on active objects whose layer is in the mask.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
@@ -34,26 +27,9 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 
 		// Local-space test: o + t*d (t is the world distance along the ray); returns the local point and uv.
 		internal virtual bool RaycastLocal(Vector3 o, Vector3 d, out float t, out Vector3 local, out Vector2 uv) { t = 0f; local = Vector3.zero; uv = Vector2.zero; return false; }
-
-		// The local box whose world AABB is the bounds.
-		internal virtual Bounds LocalBounds { get { return new Bounds(); } }
-
-		public Bounds bounds
-		{
-			get
-			{
-				Bounds lb = LocalBounds;
-				Vector3 a = lb.min, b = lb.max;
-				Bounds w = new Bounds(transform.TransformPoint(a), Vector3.zero);
-				for (int i = 1; i < 8; i++)
-					w.Encapsulate(transform.TransformPoint(new Vector3((i & 1) != 0 ? b.x : a.x, (i & 2) != 0 ? b.y : a.y, (i & 4) != 0 ? b.z : a.z)));
-				return w;
-			}
-		}
 
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
@@ -91,11 +67,9 @@ namespace UnityEngine
 		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 
-		internal override Bounds LocalBounds { get { return new Bounds(center, size); } }
-
 		internal override bool RaycastLocal(Vector3 o, Vector3 d, out float t, out Vector3 local, out Vector2 uv)
 		{
-			return BoxHit(LocalBounds, o, d, out t, out local, out uv);
+			return BoxHit(new Bounds(center, size), o, d, out t, out local, out uv);
 		}
 	}
 
@@ -103,8 +77,6 @@ namespace UnityEngine
 	{
 		public Vector3 center = Vector3.zero;
 		public float radius = 0.5f;
-
-		internal override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2f); } }
 
 		float WorldRadius
 		{
@@ -132,9 +104,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
-		public bool convex;
-
-		internal override Bounds LocalBounds { get { return sharedMesh != null ? sharedMesh.bounds : new Bounds(); } }
 
 		// Against the mesh's triangles (both faces), uv from the mesh's uvs; a mesh with no triangles is tested by its bounds box.
 		internal override bool RaycastLocal(Vector3 o, Vector3 d, out float t, out Vector3 local, out Vector2 uv)

@@ -6,12 +6,6 @@ namespace UnityEngine
 		static int s_seed = System.Environment.TickCount;
 		static System.Random s_random = new System.Random(s_seed);
 
-		public static int seed
-		{
-			get { return s_seed; }
-			set { s_seed = value; s_random = new System.Random(value); }
-		}
-
 		public static float value { get { return (float)(s_random.Next(0, 16777217) / 16777216.0); } }
 
 		public static float Range(float min, float max) { return min + (max - min) * value; }

@@ -27,40 +27,10 @@ namespace UnityEngine
 			set { sharedMaterial = m_instance = value; }
 		}
 
-		public Material[] sharedMaterials
-		{
-			get { return sharedMaterial != null ? new[] { sharedMaterial } : new Material[0]; }
-			set { sharedMaterial = value != null && value.Length > 0 ? value[0] : null; }
-		}
-
-		public Material[] materials
-		{
-			get { Material m = material; return m != null ? new[] { m } : new Material[0]; }
-			set { material = value != null && value.Length > 0 ? value[0] : null; }
-		}
-
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-
-		// World AABB of the MeshFilter's mesh bounds (a point at the position without a mesh).
-		public Bounds bounds
-		{
-			get
-			{
-				Transform t = transform;
-				MeshFilter f = GetComponent<MeshFilter>();
-				if (f == null || f.sharedMesh == null) return new Bounds(t.position, Vector3.zero);
-				Bounds lb = f.sharedMesh.bounds;
-				Vector3 a = lb.min, b = lb.max;
-				Bounds w = new Bounds(t.TransformPoint(a), Vector3.zero);
-				for (int i = 1; i < 8; i++)
-					w.Encapsulate(t.TransformPoint(new Vector3((i & 1) != 0 ? b.x : a.x, (i & 2) != 0 ? b.y : a.y, (i & 4) != 0 ? b.z : a.z)));
-				return w;
-			}
-		}
 	}
 
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
+	public class SkinnedMeshRenderer : Renderer { }
 	public class ParticleRenderer : Renderer { }
 
 	public class Shader : Object
@@ -89,7 +59,6 @@ namespace UnityEngine
 		Dictionary<string, float> m_floats = new Dictionary<string, float>();
 		Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
 		Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
-		Dictionary<string, Vector2> m_scales = new Dictionary<string, Vector2>();
 		Dictionary<string, Matrix4x4> m_matrices = new Dictionary<string, Matrix4x4>();
 
 		public Material(Shader shader) { m_shader = shader; name = shader != null ? shader.name : ""; }
@@ -103,7 +72,6 @@ namespace UnityEngine
 			m_floats = new Dictionary<string, float>(s.m_floats);
 			m_textures = new Dictionary<string, Texture>(s.m_textures);
 			m_offsets = new Dictionary<string, Vector2>(s.m_offsets);
-			m_scales = new Dictionary<string, Vector2>(s.m_scales);
 			m_matrices = new Dictionary<string, Matrix4x4>(s.m_matrices);
 		}
 
@@ -120,27 +88,16 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
-		// Unset colours read white, floats 0, offsets zero, scales one, matrices identity.
+		// Unset colours read white, offsets zero.
 		public Color GetColor(string propertyName) { Color c; return m_colors.TryGetValue(propertyName, out c) ? c : Color.white; }
 		public void SetColor(string propertyName, Color color) { m_colors[propertyName] = color; }
-		public float GetFloat(string propertyName) { float f; return m_floats.TryGetValue(propertyName, out f) ? f : 0f; }
 		public void SetFloat(string propertyName, float value) { m_floats[propertyName] = value; }
 		public Texture GetTexture(string propertyName) { Texture t; return m_textures.TryGetValue(propertyName, out t) ? t : null; }
 		public void SetTexture(string propertyName, Texture texture) { m_textures[propertyName] = texture; }
 		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return m_offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { m_offsets[propertyName] = offset; }
-		public Vector2 GetTextureScale(string propertyName) { Vector2 v; return m_scales.TryGetValue(propertyName, out v) ? v : Vector2.one; }
-		public void SetTextureScale(string propertyName, Vector2 scale) { m_scales[propertyName] = scale; }
-		public Matrix4x4 GetMatrix(string propertyName) { Matrix4x4 m; return m_matrices.TryGetValue(propertyName, out m) ? m : Matrix4x4.identity; }
 		public void SetMatrix(string propertyName, Matrix4x4 matrix) { m_matrices[propertyName] = matrix; }
-
-		public bool HasProperty(string propertyName)
-		{
-			return m_colors.ContainsKey(propertyName) || m_floats.ContainsKey(propertyName) || m_textures.ContainsKey(propertyName)
-				|| m_matrices.ContainsKey(propertyName) || propertyName == "_Color" || propertyName == "_MainTex";
-		}
 	}
 
 	// Getters return copies and setters copy, as Unity; assigning triangles recalculates the bounds.
@@ -167,7 +124,6 @@ namespace UnityEngine
 			set { m_colors = value != null ? Array.ConvertAll(value, c => (Color)c) : new Color[0]; }
 		}
 		public int[] triangles { get { return Copy(m_triangles); } set { m_triangles = Copy(value); RecalculateBounds(); } }
-		public int vertexCount { get { return m_vertices.Length; } }
 		public Bounds bounds { get { return m_bounds; } set { m_bounds = value; } }
 
 		public void Clear() { Clear(true); }
@@ -185,8 +141,6 @@ namespace UnityEngine
 			foreach (Vector3 v in m_vertices) b.Encapsulate(v);
 			m_bounds = b;
 		}
-
-		public void RecalculateNormals() { }
 	}
 
 	public class MeshFilter : Component
@@ -224,7 +178,6 @@ namespace UnityEngine
 		public int width { get { return m_width; } }
 		public int height { get { return m_height; } }
 		public TextureWrapMode wrapMode { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 	}
 
 	public class Texture2D : Texture
@@ -246,14 +199,11 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 	}
 
 	public class RenderTexture : Texture
 	{
-		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { m_width = width; m_height = height; this.depth = depth; this.format = format; }
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
@@ -280,10 +230,7 @@ namespace UnityEngine
 		public Font() { }
 		public Font(string name) { this.name = name; }
 
-		public Material material { get; set; }
 		public FontTextureRebuildCallback textureRebuildCallback { get; set; }
-
-		public bool HasCharacter(char c) { return true; }
 
 		public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal) { }
 
@@ -303,20 +250,10 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Font font;
-		public int fontSize;
-		public FontStyle fontStyle;
-		public float characterSize = 1f;
-		public float lineSpacing = 1f;
-		public TextAnchor anchor = TextAnchor.UpperLeft;
-		public TextAlignment alignment = TextAlignment.Left;
-		public Color color = Color.white;
 	}
 
 	public sealed class Light : Behaviour
 	{
 		public float intensity = 1f;
-		public Color color = Color.white;
-		public float range = 10f;
 	}
 }
