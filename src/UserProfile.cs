@@ -58,7 +58,8 @@ public class UserProfile
 				text.Append(s.Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\r", "\\r")).Append('\n');
 			string path = Folder + data.FileName + ".txt";
 			File.WriteAllText(path + ".tmp", text.ToString());
-			File.Move(path + ".tmp", path, true);
+			File.Delete(path);
+			File.Move(path + ".tmp", path);
 		}
 	}
 

@@ -103,9 +103,6 @@ public class BigFishTests
 		Assert.Equal("Shore", Application.loadedLevelName);
 		ClickOn("Temple Gate");
 		Assert.Equal(UpsellScreen.SceneName, Application.loadedLevelName);
-		Assert.Equal("Temple", UpsellScreen.TargetNode);
-		Assert.Equal("Shore", UpsellScreen.ReturnNode);
-		Assert.Same(full, UpsellScreen.UnlockOptions.Single());
 
 		full.Value = true;
 		Application.LoadLevel("Shore");

@@ -721,16 +721,16 @@ public class ExploreTests
 		open.Value = true;
 		Assert.False(bars.enabled);
 		keys.Value = 3;
-		boat.Value = "Gull";
+		boat.Value = "Gull\\n2\nroom";
 		lamps.Value = new[] { true, false };
 		seals.Value = new[] { false, true, false };
 		Load("Temple");
-		Assert.Contains("gate open\tTrue\nkeys\t3\nboat\tGull\nlamps\tTrue False\nseals\tFalse True False\n", Saved("vars"));
+		Assert.Contains("gate open\tTrue\nkeys\t3\nboat\tGull\\\\n2\\nroom\nlamps\tTrue False\nseals\tFalse True False\n", Saved("vars"));
 
 		Scene.Fresh();
 		Engine.PersistentDataPath = data;
 		Launch();
-		Assert.True(open.Value && keys.Value == 3 && boat.Value == "Gull");
+		Assert.True(open.Value && keys.Value == 3 && boat.Value == "Gull\\n2\nroom");
 		Assert.Equal(new[] { true, false }, lamps.Value);
 		Assert.Equal(new[] { false, true, false }, seals.Value);
 		Assert.False(bars.enabled);

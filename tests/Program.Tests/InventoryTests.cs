@@ -210,12 +210,14 @@ public class InventoryTests
 			Hotspot("Ring in shell", 0, 100, Queue("Present ring", true, go => new Action[] {
 				Scene.Add<ItemPresentationAction>(go, "m_item", m_ring, "m_getVar", m_gotRing, "m_heroUV", m_bigUV) }));
 		});
+		m_ring.m_description = @"Gold\nold\tworn \\ \x";
 		Engine.Frame();
 		Scene.Click(m_cam, GameObject.Find("Ring in shell"));
 		Engine.Run(3f);
 		Assert.True(ItemPresenter.Showing);
 		Assert.True(presenter.m_presentationObject.activeSelf);
 		Assert.Equal("Ring", presenter.m_itemNameText.Text);
+		Assert.Equal("Gold\nold\tworn \\ \\x", presenter.m_descriptionText.Text);
 		Assert.Null(Shown(0));
 		Scene.Click(m_cam, presenter.gameObject);
 		Engine.Run(2.5f);

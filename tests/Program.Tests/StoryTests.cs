@@ -482,10 +482,12 @@ public class StoryTests
 	{
 		Scene.Fresh();
 		RichTextMarkup.Parser parser = new RichTextMarkup.Parser();
-		parser.Parse("a<b>b<i>c</i></b><size=x>d</b><color=#00ff0080>e</color><color=nope>");
-		Assert.Equal("abc<size=x>d</b>e<color=nope>", parser.PostParseText);
-		Assert.Equal(new[] { "1 Bold", "2 BoldAndItalic", "3 Normal", "16 Normal", "17 Normal" }, parser.AllMarkup.Select(m => m.Offset + " " + m.FontStyle));
+		parser.Parse("a<b>b<i>c</i></b><size=x>d</b><color=#00ff0080>e</color><color=nope><color=red>f");
+		Assert.Equal("abc<size=x>d</b>e<color=nope>f", parser.PostParseText);
+		Assert.Equal(new[] { "1 Bold", "2 BoldAndItalic", "3 Normal", "16 Normal", "17 Normal", "29 Normal" }, parser.AllMarkup.Select(m => m.Offset + " " + m.FontStyle));
 		Assert.Equal(new Color32(0, 255, 0, 128), parser.AllMarkup[3].Color32.Value);
+		Assert.Null(parser.AllMarkup[4].Color32);
+		Assert.Equal(new Color32(255, 0, 0, 255), parser.AllMarkup[5].Color32.Value);
 
 		Font font = new Font("Serif");
 		int at, length;
