@@ -1,10 +1,9 @@
-// Stand-in for Unity 4's Random (seedable; Range(int,int) excludes max, Range(float,float) includes it).
+// Stand-in for Unity 4's Random (Range(int,int) excludes max, Range(float,float) includes it).
 namespace UnityEngine
 {
 	public sealed class Random
 	{
-		static int s_seed = System.Environment.TickCount;
-		static System.Random s_random = new System.Random(s_seed);
+		static System.Random s_random = new System.Random();
 
 		public static float value { get { return (float)(s_random.Next(0, 16777217) / 16777216.0); } }
 

@@ -688,7 +688,6 @@ public class ExploreTests
 	public void StoryStateIsSavedAsTheProfilesVarsLoadedAtTheNextStartAndListenersAreTold()
 	{
 		Scene.Fresh();
-		string data = Engine.PersistentDataPath;
 		StateBool open = null;
 		StateInt keys = null;
 		StateString boat = null;
@@ -727,8 +726,7 @@ public class ExploreTests
 		Load("Temple");
 		Assert.Contains("gate open\tTrue\nkeys\t3\nboat\tGull\\\\n2\\nroom\nlamps\tTrue False\nseals\tFalse True False\n", Saved("vars"));
 
-		Scene.Fresh();
-		Engine.PersistentDataPath = data;
+		Scene.Fresh(true);
 		Launch();
 		Assert.True(open.Value && keys.Value == 3 && boat.Value == "Gull\\n2\nroom");
 		Assert.Equal(new[] { true, false }, lamps.Value);

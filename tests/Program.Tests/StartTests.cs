@@ -15,9 +15,7 @@ public class StartTests
 	// The game started again on the same app-data folder.
 	static void Restart(System.Action before = null)
 	{
-		string data = Engine.PersistentDataPath;
-		Scene.Fresh();
-		Engine.PersistentDataPath = data;
+		Scene.Fresh(true);
 		if (before != null)
 			before();
 		Start();

@@ -157,9 +157,7 @@ public class StoryTests
 		Assert.Equal("2\n1\n0\n", File.ReadAllText(profile.Folder + "journal.txt"));
 
 		// The next start: the same profile chosen again shows the newest page first, the older one to its left.
-		string data = Engine.PersistentDataPath;
-		Scene.Fresh();
-		Engine.PersistentDataPath = data;
+		Scene.Fresh(true);
 		Build();
 		ProfileManager.RefreshProfiles();
 		ProfileManager.CurrentProfile = ProfileManager.Profiles[0];
