@@ -157,8 +157,8 @@ public class Book : MonoBehaviour, IStateListener, IProfileData
     {
         m_bookVisibility = true;
         m_instance.transform.root.gameObject.SetActive(true);
-        UpdateTab();
         m_instance.OnStateChange();
+        UpdateTab();
         
         if(m_newJournalPage)
         {
@@ -331,8 +331,7 @@ public class Book : MonoBehaviour, IStateListener, IProfileData
                 m_instance.m_mapTabButton.Lit = m_instance.m_questTabButton.Lit = false;
                 
                 m_instance.m_backgroundSprite.SetSpriteUV(m_instance.m_journalBackground);
-                m_instance.LoadJournalPage(m_instance.m_journalsDisplaySorted[m_instance.m_currentPage]);
-                m_instance.CheckPageButtons();
+                m_instance.Page = m_instance.m_currentPage;
                 break;
             case BookTab.MAP:
                 MapShown = true;
@@ -410,9 +409,9 @@ public class JournalPageData
 
     public int CompareTo(JournalPageData other)
     {
-        if(Recency < 0)
+        if(Recency < 0 && other.Recency >= 0)
             return 1;
-        if(other.Recency < 0)
+        if(other.Recency < 0 && Recency >= 0)
             return -1;
         
         return (Recency != other.Recency) ?

@@ -32,6 +32,9 @@ protected virtual bool OverridePickupSound { get { return false; } }
 protected virtual void Start() {
 	m_extant[m_hiddenObject] = this;
 }
+protected virtual void OnEnable() {
+	m_extant[m_hiddenObject] = this;
+}
 protected virtual void OnDisable() {
 	m_extant.Remove( m_hiddenObject );
 }

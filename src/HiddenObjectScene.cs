@@ -169,6 +169,10 @@ protected override void Activate() {
 	}
 	HintStatus.RegisteredHintUser = this;
 	InventoryDisplay.TurnOff();
+	Zoomup.OnZoomupOpened -= OnZoomupChanged;
+	Zoomup.OnZoomupClosed -= OnZoomupChanged;
+	Zoomup.OnZoomupOpened += OnZoomupChanged;
+	Zoomup.OnZoomupClosed += OnZoomupChanged;
 
 	if( m_clickyPants != null ) {
 		m_clickyPants.enabled = true;
@@ -406,7 +410,7 @@ protected void SetFound( HiddenObject ho ) {
 
 protected void _GetAllObjects() {
 	for( int i = 0; i < m_chosenObjects.Length; ++i ) {
-		if( !m_chosenObjects[i].Found ) {
+		if( m_chosenObjects[i].ChosenIndex >= 0 ) {
 			StartCoroutine( _GetObject( m_chosenObjects[i] ) );
 		}
 	}

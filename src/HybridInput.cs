@@ -119,11 +119,14 @@ public class HybridInput : MonoBehaviour
     }
 
 	/// <summary>
-	/// Transforms a point in one camera into where it would be in another camera.
+	/// Transforms a point in one camera into where it would be in another camera, at the same depth.
 	/// </summary>
 	public static Vector3 TransformWorldPoint(Vector3 point, Camera fromCam, Camera toCam)
 	{
-		return toCam.ViewportToWorldPoint(TransformViewportPoint(fromCam.WorldToViewportPoint(point), fromCam, toCam));
+		Vector3 viewportPoint = fromCam.WorldToViewportPoint(point);
+		Vector3 toViewportPoint = TransformViewportPoint(viewportPoint, fromCam, toCam);
+		toViewportPoint.z = viewportPoint.z;
+		return toCam.ViewportToWorldPoint(toViewportPoint);
 	}
         
     public static Vector2 TransformViewportPoint (Vector2 point, Camera fromCam, Camera toCam)

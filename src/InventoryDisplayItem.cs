@@ -87,7 +87,10 @@ public class InventoryDisplayItem : MonoBehaviour
         m_numerator = numerator;
         m_denominator = denominator;
 
-        UpdateQuantitySprites();
+        if (m_shown)
+        {
+            UpdateQuantitySprites();
+        }
     }
 
     protected void UpdateQuantitySprites()

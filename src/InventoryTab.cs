@@ -123,7 +123,7 @@ public class InventoryTab : MonoBehaviour
 		else
 		{
 			if(m_tooltipFadeOutTime <= 0)
-				SetTooltip(null);
+				m_tooltipAlpha = 0.0f;
 			else
 				m_tooltipAlpha = Mathf.Clamp01(m_tooltipAlpha - Time.deltaTime / m_tooltipFadeOutTime);
 			if(m_tooltipAlpha == 0)

@@ -46,6 +46,7 @@ public class QuestBar : GameGUIItem, IMetaStateControlled, IProfileDependent
 	// seconds to wait before dropping a quest
 	[SerializeField] private float m_finishedQuestRelishTime = 2.0f;
 	protected bool m_aborting;
+	protected Coroutine m_updateTask;
 	[SerializeField] private AudioClip m_newQuestSFX;
 	[SerializeField] private AudioClip m_completedQuestSFX;
 
@@ -104,12 +105,15 @@ public class QuestBar : GameGUIItem, IMetaStateControlled, IProfileDependent
 		// what should be displayed?
 		TaggedText tt = m_text[Controller.State].text;
 		
-		StartCoroutine(UpdateTask(tt));
+		m_updateTask = StartCoroutine(UpdateTask(tt, m_updateTask));
 	}
 	
-	public IEnumerator UpdateTask(TaggedText tt)
+	public IEnumerator UpdateTask(TaggedText tt, Coroutine previousTask)
 	{
 		m_aborting = false;
+		
+		// let the update before this one finish first
+		yield return previousTask;
 		
 		// give the other effects a chance to start
 		yield return new WaitForSeconds(0.25f);

@@ -92,14 +92,14 @@ public class UserProfile
 	}
 
 	/// <summary>
-	/// The strings of every file in the folder by FileName, or null if one cannot be read.
+	/// The strings of every file in the folder by FileName (none while there is no folder), or null if one cannot be read.
 	/// </summary>
 	protected Dictionary<string, string[]> Read()
 	{
 		Dictionary<string, string[]> files = new Dictionary<string, string[]>();
 		try
 		{
-			foreach (string path in Directory.GetFiles(Folder, "*.txt"))
+			foreach (string path in Directory.Exists(Folder) ? Directory.GetFiles(Folder, "*.txt") : new string[0])
 			{
 				string[] lines = File.ReadAllText(path).Replace("\r", "").Split('\n');
 				int count;

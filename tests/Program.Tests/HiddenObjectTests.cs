@@ -95,18 +95,22 @@ public class HiddenObjectTests
 		World(found);
 		GameObject fanfare = null, followUp = null, parade = null;
 		HiddenObjectScene ho = null;
+		HiddenObjectOnFound skit = null;
 		Engine.Build(() =>
 		{
 			fanfare = Hidden("Fanfare");
 			followUp = Hidden("Follow-up shown");
 			parade = Hidden("Parade scroll");
 			ho = HOScene(found, fanfare, followUp);
+			skit = Scene.Add<HiddenObjectOnFound>("Key skit", "m_hiddenObject", ho.m_requiredObjects[1]);
 			GameObject p = new GameObject("Parade");
 			p.AddComponent<Animation>().clip = new AnimationClip("appear", 1f);
 			Scene.Add<ItemParade>(p, "m_children", new[] { parade }, "m_items", new ItemParadePair[0], "m_setToTrueWhenDone", new StateBool[0],
 				"m_appearSFX", new AudioClip[0], "m_exitNode", "Harbour");
 		});
 		Engine.Frame();
+		skit.gameObject.SetActive(false);
+		skit.gameObject.SetActive(true);
 		HiddenObjectLabel vaseLabel = System.Array.Find(ho.m_normalLabelList.Labels, l => l.Name == "vase");
 		Assert.Equal("vase", vaseLabel.GetComponent<SpriteText>().Text);
 
@@ -118,7 +122,12 @@ public class HiddenObjectTests
 		Assert.False(fanfare.activeSelf);
 
 		Scene.Click(s_cam, new Vector3(100, 50));
-		Engine.Run(3f);
+		HiddenObjectScene.GetAllObjects();
+		Engine.Run(1f);
+		// The key, still being found, is not taken twice; its skit replaces the fly-down.
+		Assert.Equal(0.5f, System.Array.Find(ho.m_normalLabelList.Labels, l => l.Name == "key").renderer.material.color.a);
+		Assert.Equal(50f, GameObject.Find("key").transform.position.y);
+		Engine.Run(2f);
 		Assert.Equal("True True", Saved("hoFound"));
 		Assert.True(fanfare.activeSelf);
 		Assert.True(parade.activeSelf);
@@ -195,6 +204,7 @@ public class HiddenObjectTests
 		GameObject fanfare = null, done = null;
 		MorphingObjectScene mo = null;
 		Engine.Build(() => mo = MOScene(found, solved, fanfare = Hidden("Fanfare"), done = Hidden("Done"), first, second));
+		mo.m_morphingObjects[0].CollectionEffect = Engine.Prefab("Sparkle");
 		Sprite clock = mo.m_morphingObjects[0].GetComponent<Sprite>();
 		var looks = new System.Collections.Generic.List<SpriteUV>();
 		for (int i = 0; i < 75; i++)
@@ -206,6 +216,7 @@ public class HiddenObjectTests
 		Assert.Equal(new[] { first, second, first }, looks.Take(3));
 
 		Scene.Click(s_cam, new Vector3(-100, 0));
+		Assert.Equal("(-100.00, 0.00, 0.00)", GameObject.Find("Sparkle(Clone)").transform.position.ToString("F2"));
 		Assert.Equal(new[] { true, false }, found.Value);
 		Assert.Null(clock.GetSpriteUV());
 		Assert.False(fanfare.activeSelf);

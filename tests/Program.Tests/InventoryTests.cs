@@ -300,11 +300,14 @@ public class InventoryTests
 		m_coins.Value = 2;
 		Engine.Frame();
 		Assert.Same(m_key, Shown(0));
+		InventoryDisplayItem coin = System.Array.Find(m_display.GetComponentsInChildren<InventoryDisplayItem>(), d => d.Item == m_coin);
+		Assert.Null(coin.m_numeratorSprite.GetSpriteUV());
 		Assert.Null(m_leftArrow.GetSpriteUV());
 		Assert.Same(m_arrowUV, m_rightArrow.GetSpriteUV());
 		Scene.Click(m_cam, m_rightArrow.transform.parent.gameObject);
 		Assert.Same(m_ring, Shown(0));
 		Assert.Same(m_coin, Shown(2));
+		Assert.Same(m_digits[2], coin.m_numeratorSprite.GetSpriteUV());
 		Assert.Null(m_rightArrow.GetSpriteUV());
 		Assert.Same(m_arrowUV, m_leftArrow.GetSpriteUV());
 		Vector2 p = Scene.MousePosition(m_cam, m_slots[1].transform.position);
@@ -315,6 +318,13 @@ public class InventoryTests
 		Engine.MouseMove(0, 0);
 		Engine.Run(0.5f);
 		Assert.Equal("", m_tooltip.Text);
+		// With no fade-out the tooltip and its backing go at once.
+		Scene.Set(m_tab.GetComponent<InventoryTab>(), "m_tooltipFadeOutTime", 0f);
+		Engine.MouseMove(p.x, p.y);
+		Engine.Run(0.1f);
+		Engine.MouseMove(0, 0);
+		Engine.Frame();
+		Assert.Equal(0f, m_tab.GetComponentInChildren<Sprite>().renderer.material.color.a);
 		Scene.Click(m_cam, m_tab);
 		Engine.Run(0.5f);
 		Assert.Equal(1f, m_slide.Position);

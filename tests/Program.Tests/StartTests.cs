@@ -55,6 +55,12 @@ public class StartTests
 		Assert.NotNull(Engine.FindControl("Ann"));
 		Assert.Equal("Title", Application.loadedLevelName);
 		Assert.Contains("Found 0 logos to display.", Engine.Log);
+
+		// The start's command loop reads on past commands it cannot take, to the end of its input.
+		Scene.Fresh();
+		System.Console.SetIn(new StringReader("click 5\nkey Nope\nwait\nscreen\n"));
+		Program.Main();
+		Assert.True(Engine.QuitRequested);
 	}
 
 	[Fact]
@@ -120,6 +126,9 @@ public class StartTests
 		Restart();
 		Assert.Equal("Ann", ProfileManager.CurrentProfile.Name);
 		Assert.NotNull(Engine.FindControl("Play"));
+		UserProfile cat = new UserProfile("Cat");
+		cat.Save();
+		Assert.True(File.Exists(cat.Folder + "vars.txt"));
 	}
 
 	[Fact]

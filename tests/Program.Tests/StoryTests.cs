@@ -125,6 +125,10 @@ public class StoryTests
 		ProfileManager.CurrentProfile = profile;
 		Engine.Frame();
 		Assert.False(book.gameObject.activeSelf);
+		// Opened before any page is unlocked, the journal shows none, and later shows the pages as they come.
+		Scene.Click(cam, GameObject.Find("BookButton"));
+		Assert.Equal("", ShownPage(book));
+		Scene.Click(cam, GameObject.Find("BookButton"));
 
 		pageB.Value = true;
 		Engine.Frame();
@@ -446,6 +450,12 @@ public class StoryTests
 		Assert.Equal(string.Empty, GameObject.Find("QuestText").GetComponent<PixelCorrectSpriteText>().Text);
 		Assert.False(mirror.gameObject.activeSelf);
 		Assert.Equal("Sail away.", task.text);
+
+		// A quest given and done at once ends with no quest shown.
+		key.Value = false;
+		key.Value = true;
+		Engine.Run(10);
+		Assert.Null(QuestBar.CurrentText);
 	}
 
 	[Fact]
