@@ -264,6 +264,13 @@ public class Amethyst : MonoBehaviour, IMetaStateControlled, IStateListener
 		else
 		{
 			m_nCurrentLevel = m_nNextLevel;
+			if (m_nCurrentLevel == m_nMaxLevel)
+			{
+				foreach (GameObject o in AmethystFullObjects)
+				{
+					o.SetActive(true);
+				}
+			}
 			LevelObject.localScale = new Vector3(
 				LevelObject.localScale.x,
 				m_nMaxLevel == 0 ? 0 : (float)m_nNextLevel / (float)m_nMaxLevel,

@@ -59,6 +59,7 @@ public class Bomb : MonoBehaviour
 		m_aborting = false;
 		m_playing = true;
 		bool playedChime = false;
+		m_chimeAudioSource = null;
 		
 		float detTimer = m_detTime;
 		

@@ -235,6 +235,9 @@ public class Bucket : MonoBehaviour {
 	}
 	
 	public void AddGems(List<Gem> gems) {
+		if (gems.Count == 0) {
+			return;
+		}
 		var cmp1 = new CompareByDistanceFromPoint(this.transform.position);
 		gems.Sort(cmp1.Compare);
 		Vector3 furthest = gems[gems.Count - 1].transform.position;

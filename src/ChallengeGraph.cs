@@ -136,7 +136,7 @@ public class ChallengeGraph
                     {
                         if (rawParts.Length == 2)
                         {
-                            StateBool completer = (StateBool)StateManager.FindVariable(rawParts[1]);
+                            StateBool completer = StateManager.FindVariable(rawParts[1]) as StateBool;
                             if (completer == null)
                             {
                                 Debug.LogError("Could not fetch StateBool " + rawParts[1] + " for challenge " + inUseNode.Name + " on line " + (arrayIndex + 1));
@@ -155,7 +155,7 @@ public class ChallengeGraph
                             }
                             else
                             {
-                                StateInt completer = (StateInt)StateManager.FindVariable(rawParts[1]);
+                                StateInt completer = StateManager.FindVariable(rawParts[1]) as StateInt;
                                 if (completer == null)
                                 {
                                     Debug.LogError("Could not fetch StateInt " + rawParts[1] + " for challenge " + inUseNode.Name + " on line " + (arrayIndex + 1));

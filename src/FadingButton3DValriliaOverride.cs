@@ -36,7 +36,7 @@ public class FadingButton3DValriliaOverride : FadingGUIItem
         OnGUIText oGT = GetComponent<OnGUIText>();
         if(oGT)
         {
-            oGT.Visible = GameGUIManager.Visible && !FullscreenFader.Visible;
+            oGT.Visible = (GameGUIManager.Visible || InValrilia) && !FullscreenFader.Visible;
         }
 
         gameObject.layer = (GameGUIManager.Interactive || InValrilia) ?

@@ -318,7 +318,7 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
         m_displayList.RemoveAll(idi => toRemove.Contains(idi));
         foreach (InventoryDisplayItem idi in toRemove) Object.Destroy(idi.gameObject);
 
-        InventoryItem[] itemsToDisplay = System.Array.FindAll(AllItems, item => (item.Quantity > 0 || item.Seeking > 0));
+        InventoryItem[] itemsToDisplay = System.Array.FindAll(AllItems, item => item != null && (item.Quantity > 0 || item.Seeking > 0));
 
         foreach (InventoryItem item in itemsToDisplay)
         {

@@ -106,8 +106,8 @@ public class LevelClearText : SpriteText {
                 vertices[i * 4 + 3] = letterCenter + (startVertices[i * 4 + 3] -
                     letterCenter) * letterScale + letterOffset;
 
-                float colorParam = Mathf.Repeat(Time.time +
-                        i * m_colorCharWidth / m_colorPeriod, 1);
+                float colorParam = Mathf.Repeat((Time.time +
+                        i * m_colorCharWidth) / m_colorPeriod, 1);
                 Color c = m_color.Evaluate(colorParam);
                 colors[i * 4] = c;
                 colors[i * 4 + 1] = c;

@@ -56,11 +56,13 @@ public partial class LocalText : MonoBehaviour
             Debug.LogError("No values file found for \"" + CurrentLanguage + "\"; dictionary is empty.");
         }
 
+        StreamReader englishReader = null;
+        StreamReader valuesReader = null;
         try
         {
             // For each newline in the language file, add a key/value pair to the dictionary.
-            StreamReader englishReader = new StreamReader(KeysPath);
-            StreamReader valuesReader = new StreamReader(valuesPath);
+            englishReader = new StreamReader(KeysPath);
+            valuesReader = new StreamReader(valuesPath);
 
             while(englishReader.Peek() > -1 && valuesReader.Peek() > -1)
             {
@@ -81,6 +83,13 @@ public partial class LocalText : MonoBehaviour
         catch(Exception e)
         {
             Debug.LogError("Couldn't read localized files; dictionary empty: " + e);
+        }
+        finally
+        {
+            if(englishReader != null)
+                englishReader.Close();
+            if(valuesReader != null)
+                valuesReader.Close();
         }
     }
     

@@ -228,6 +228,7 @@ public class MetaState : MonoBehaviour, IStateListener
 		{
 			StateManager.Unsubscribe( sv, this );
 		}
+		m_subscribedVars.Clear();
 		
 		m_initialized = false;
 		Initialize();

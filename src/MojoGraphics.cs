@@ -29,6 +29,9 @@ public class MojoGraphics : MonoBehaviour {
     protected void Awake() {
         m_originalSpriteUV = GetComponent <Sprite>().m_spriteUV;
         OnGraphicChange += GraphicChange;
+        if (m_useAltGraphics) {
+            GraphicChange();
+        }
     }
 
     protected void OnDestroy() {

@@ -159,7 +159,10 @@ public class Node : MonoBehaviour
 	public static void LoadNode(string nodeName)
 	{
 		s_nextNodeName = nodeName;
-		m_oldTimeScale = Time.timeScale;
+		if(m_oldTimeScale == null)
+		{
+			m_oldTimeScale = Time.timeScale;
+		}
 		Time.timeScale = 0;
 		Application.LoadLevel(nodeName);
 	}
@@ -171,6 +174,7 @@ public class Node : MonoBehaviour
 			if(m_oldTimeScale != null)
 			{
 				Time.timeScale = (float)m_oldTimeScale;
+				m_oldTimeScale = null;
 			}
 		}
 		

@@ -33,7 +33,8 @@ public class PopupMessageDisplay : MonoBehaviour
 	
     public static void ShowMessage(PopupMessage pm, PopupMessageStyle style, PopupMessageDisplay.OnMessageCleared callback)
     {
-        s_instance.SetStyle(style);
+        if (!s_instance.m_showing)
+            s_instance.SetStyle(style);
         s_instance._ShowMessage(pm, callback);
     }
 	
@@ -120,7 +121,7 @@ public class PopupMessageDisplay : MonoBehaviour
 		yield return new WaitForSeconds(0.33f);
 		m_continueText.renderer.enabled = true; // Show the continue text		
 		m_dismissable = true; // This means that a tap will make us disappear
-		m_dismissed = false; // Make sure the message has not been dismissed
+		m_dismissed = !m_showing; // Make sure the message has not been dismissed, unless Clear() has been called meanwhile
 
 		while (!m_dismissed)
 		{

@@ -116,7 +116,8 @@ public class RobotClaw : MonoBehaviour
 		m_playing = true;
 
 		yield return Warn();
-		if(!m_aborting)
+		bool didDeploy = !m_aborting;
+		if(didDeploy)
 			yield return Deploy();
 
 		if(m_queuedTargets.Count > 0)
@@ -178,7 +179,8 @@ public class RobotClaw : MonoBehaviour
 		}
 		while(hasQueued);
 
-		yield return Undeploy();
+		if(didDeploy)
+			yield return Undeploy();
 		m_warningSprite.renderer.enabled = false;
 
 		m_aborting = false;

@@ -49,6 +49,7 @@ public class StateBoolArrayFixed : StateVariable
         if (s == string.Empty)
         {
             Reset();
+            StateManager.NotifySubscribers(this);
             return;
         }
 

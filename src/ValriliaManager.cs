@@ -1289,10 +1289,12 @@ public class ValriliaManager : MonoBehaviour
 			AudioManager.CancelBGM(m_noBGMReq);
 		}
 		SystemGUI.OnExitToTitleCleanup -= SaveScore;
+		MojoGraphics.UseAltGraphics = false;
 	}
 
 	private void SaveScore()
 	{
+		SystemGUI.OnExitToTitleCleanup -= SaveScore;
 		FinalScore = m_score;
 		ValriliaHighScoreDisplay.AddScore(m_score);
 	}

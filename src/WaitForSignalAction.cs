@@ -57,4 +57,9 @@ public class WaitForSignalAction : Action
 	{
 		m_waitingForSignal = false;
 	}
+	
+	void OnDestroy()
+	{
+		OnContinue -= _Continue;
+	}
 }

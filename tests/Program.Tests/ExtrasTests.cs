@@ -358,6 +358,9 @@ public class ExtrasTests
 		Engine.Run(2.5f);
 		Assert.Equal("600", s_valrilia.GetComponent<ScoreDisplay>().totalDisplay.display);
 		Assert.NotNull(GameObject.Find("Pure match(Clone)"));
+		// The emptied bucket poured out moves nothing.
+		pair.MoveAllGems(centre);
+		Assert.Empty(centre.Gems);
 
 		// The board is cleared, time is added and the next round is laid out; the clock stands while the menu is open.
 		Engine.Run(12f);
@@ -468,8 +471,11 @@ public class ExtrasTests
 	[Fact]
 	public void MojoModeTakesAnyThreeAlikeAndTheAdversarysBombDropsMoreGems()
 	{
-		// Three gems at 0.4 fill the mojo meter while gems are left: the table shows its mojo face and any three alike may be picked.
-		PlayToMatch(v => Scene.Set(v, "m_initialGems", 6, "m_normalMojoBonus", 0.4f, "m_adversaryWakeScore", 1, "m_canBombScore", 1));
+		// Three gems at 0.4 fill the mojo meter while gems are left: the table shows its mojo face and any three alike may be picked;
+		// the selectors that appear then show their mojo face too.
+		SpriteUV mojo = null;
+		PlayToMatch(v => Scene.Set(v, "m_initialGems", 6, "m_normalMojoBonus", 0.4f, "m_adversaryWakeScore", 1, "m_canBombScore", 1,
+			"m_mojoSelectorPrefab", Scene.Add<MojoGraphics>(Scene.Add<Sprite>(Engine.Prefab("Selector"), "m_spriteUV", UV(50, 50)).gameObject, "m_altSpriteUV", mojo = UV(50, 50)).gameObject));
 		Sprite table = GameObject.Find("Table").GetComponent<Sprite>();
 		SpriteUV plain = table.m_spriteUV;
 		RunUntil(() => s_valrilia.GameState == ValriliaGameState.MojoMode);
@@ -480,6 +486,7 @@ public class ExtrasTests
 		Scene.Click(s_cam, three[0]);
 		Scene.Click(s_cam, three[1]);
 		Assert.NotNull(three[1].transform.Find("Selector(Clone)"));
+		Assert.Same(mojo, three[1].transform.Find("Selector(Clone)").GetComponent<Sprite>().m_spriteUV);
 		Scene.Click(s_cam, three[2]);
 		Engine.Run(1.5f);
 		Assert.True(three.All(g => !g));
