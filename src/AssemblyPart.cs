@@ -78,7 +78,7 @@ public class AssemblyPart : MonoBehaviour, IStateListener
 		OnStateChange();
 	}
 
-	protected void OnDisable()
+	protected void OnDestroy()
 	{
 		foreach (PartState state in m_states)
 		{

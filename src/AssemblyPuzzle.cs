@@ -58,7 +58,7 @@ public class AssemblyReaction
 	public void AutoName()
 	{
 		if (m_effect != null)
-			name = m_effect.name.Substring(m_effect.name.LastIndexOf(" "));
+			name = m_effect.name.Substring(m_effect.name.LastIndexOf(" ") + 1);
 		else
 			name = string.Empty;
 	}

@@ -83,13 +83,13 @@ public class CodeInputPuzzle : Puzzle
 			if ( m_currentIndex == m_solutionString.Length )
 				Complete();
 		}
-		else if ( s == m_solutionString.Substring( 0, 1 ) )
-		{
-			m_currentIndex = 1;
-		}
 		else
 		{
-			m_currentIndex = 0;
+			// Keep the longest start of the code that the last keys pushed still spell.
+			string l_typed = m_solutionString.Substring( 0, m_currentIndex ) + s;
+			for ( m_currentIndex = l_typed.Length - 1; m_currentIndex > 0; m_currentIndex-- )
+				if ( l_typed.EndsWith( m_solutionString.Substring( 0, m_currentIndex ), System.StringComparison.Ordinal ) )
+					break;
 		}
 	}
 

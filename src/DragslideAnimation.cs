@@ -36,6 +36,7 @@ public class DragslideAnimation : MonoBehaviour
 		m_dragging = true;
 		m_dragStart = HybridInput.LastInputPosition;
 		m_dragStartParam = m_paramAnimation.Position;
+		m_lastPosition = m_dragStartParam;
 
 		// Stop the magic happening from the on-off of mouse movement.
 		HybridInput.DiscardNextInputUp = true;
@@ -49,7 +50,7 @@ public class DragslideAnimation : MonoBehaviour
 	// Update some flags.
 	protected void				Update()
 	{
-		if ( ( m_dragging == true && HybridInput.Dragging == false ) || SkippableLockout.Active)
+		if ( m_dragging == true && ( HybridInput.Dragging == false || SkippableLockout.Active ) )
 		{
 			m_dragging = false;
 			HybridInput.TouchscreenOffset = Vector2.zero;

@@ -39,6 +39,7 @@ public class HexBoardgamePiece : MonoBehaviour
 	
 	public void OnInputDown()
 	{
+		StopAllCoroutines();
 		StartCoroutine( Rotate() );
 	}
 	

@@ -115,7 +115,7 @@ public class JigsawPuzzle : Puzzle, ICaughtItemUser
 				{
 					if (x.ClusterRoot != x)
 					{
-						return 1;
+						return (y.ClusterRoot != y) ? 0 : 1;
 					}
 					if (y.ClusterRoot != y)
 					{
@@ -323,7 +323,10 @@ public class JigsawPuzzle : Puzzle, ICaughtItemUser
 			foreach(JigsawPiece jp in m_pieces)
 			{
 				jp.LockTo(jp);
-				jp.transform.parent = this.m_finalPieceParent.transform;
+				if (this.m_finalPieceParent != null)
+				{
+					jp.transform.parent = this.m_finalPieceParent.transform;
+				}
 			}
 		}
 		this.Active = false;

@@ -52,10 +52,10 @@ public class LeverSimonPuzzle : Puzzle
 			if (++this.m_nCurrentLever >= this.m_CCurrentSequence.Count)
 			{
 				this.m_nCurrentLever = 0;
+				this.m_bWaitingForInput = false;
 				if (++this.m_nCurrentSequence >= this.GoalSequences.Length)
 				{
 					yield return new WaitForSeconds(this.SequenceDelay);
-					this.m_bWaitingForInput = false;
 					base.StartCoroutine(this.OnCompleted());
 				}
 				else

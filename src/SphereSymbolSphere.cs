@@ -34,7 +34,7 @@ public class SphereSymbolSphere : MonoBehaviour
             while (!l_bBreak)
             {
                 float l_fIncrement = a_fAmount * Time.deltaTime / MoveTime;
-                if (l_fIncrement + l_fTotalRotation > a_fAmount)
+                if (Mathf.Abs(l_fIncrement + l_fTotalRotation) > Mathf.Abs(a_fAmount))
                 {
                     l_fIncrement = a_fAmount - l_fTotalRotation;
                     l_bBreak = true;
@@ -58,11 +58,11 @@ public class SphereSymbolSphere : MonoBehaviour
         {
             foreach (Vector3 pos in GoalPositions)
             {
-                if (Mathf.Abs(pos.x - gameObject.transform.eulerAngles.x) < SphereSymbolSphere.EPSILON)
+                if (Mathf.Abs(Mathf.DeltaAngle(pos.x, gameObject.transform.eulerAngles.x)) < SphereSymbolSphere.EPSILON)
                 {
-                    if (Mathf.Abs(pos.y - gameObject.transform.eulerAngles.y) < SphereSymbolSphere.EPSILON)
+                    if (Mathf.Abs(Mathf.DeltaAngle(pos.y, gameObject.transform.eulerAngles.y)) < SphereSymbolSphere.EPSILON)
                     {
-                        if (Mathf.Abs(pos.z - gameObject.transform.eulerAngles.z) < SphereSymbolSphere.EPSILON)
+                        if (Mathf.Abs(Mathf.DeltaAngle(pos.z, gameObject.transform.eulerAngles.z)) < SphereSymbolSphere.EPSILON)
                         {
                             return true;
                         }

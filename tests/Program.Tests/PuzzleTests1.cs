@@ -122,7 +122,9 @@ public class PuzzleTests1
 		{
 			puzzle = Puzzle<AssemblyPuzzle>();
 			held = Scene.Add<AssemblyPart>(Piece("Key", 200, 200), "m_states", new PartState[0], "m_canLift", true);
-			rest = Scene.Add<AssemblyPart>(Piece("Lock", 600, 400), "m_states", new PartState[0]);
+			rest = Scene.Add<AssemblyPart>(Piece("Lock", 600, 400), "m_states", new[] { new PartState { m_requirements = new StateBool[0] },
+				new PartState { m_requirements = new[] { joined }, m_disabled = true } });
+			rest.gameObject.AddComponent<Sprite>();
 			AssemblyReaction r = new AssemblyReaction { m_activatedPart = rest, m_heldPart = held, m_requirements = new StateBool[0], m_effect = joined };
 			Scene.Set(puzzle, "m_parts", new[] { held, rest }, "m_reactions", new[] { r });
 		});
@@ -131,8 +133,11 @@ public class PuzzleTests1
 		Assert.Equal(new Vector3(200, 200, 0), held.transform.position);
 		Assert.Equal(0, held.gameObject.layer);
 		AssertUnsolved();
+		rest.gameObject.SetActive(false); // its close-up shut and opened again
+		rest.gameObject.SetActive(true);
 		Drag(held, rest.transform.position);
 		Assert.True(joined.Value);
+		Assert.Equal(2, rest.gameObject.layer);
 		AssertSolved(puzzle, "joined\tTrue");
 	}
 
@@ -365,13 +370,15 @@ public class PuzzleTests1
 			JigsawPiece piece = Scene.Add<JigsawPiece>(Piece("Piece", 200, 200), "m_item", item, "m_itemConsumedCountVar", used, "m_goalPoint", new Vector2(500, 400));
 			GameObject dragger = new GameObject("Dragger");
 			Scene.Add<Draggable>(dragger, "m_inCamera", m_cam);
-			puzzle = Puzzle<JigsawPuzzle>("m_pieces", new[] { piece }, "m_dragger", dragger.AddComponent<JigsawPieceDragger>(), "m_serializedState", saved, "m_absoluteAssembly", true);
+			puzzle = Puzzle<JigsawPuzzle>("m_pieces", new[] { piece }, "m_dragger", dragger.AddComponent<JigsawPieceDragger>(), "m_serializedState", saved,
+				"m_floatingAssembly", true, "m_moveToAbsoluteOnComplete", true);
 		});
 		Assert.False(puzzle.Active);
 		got.Value = true;
 		Engine.Frame();
 		Assert.True(puzzle.Active);
 		SkipByHint();
+		Engine.Run(1f); // the finished picture flies to its place first
 		AssertSolved(puzzle, "jigsaw\t0", "piece used\t1");
 		Assert.Equal(new Vector2(500, 400), (Vector2)puzzle.m_pieces[0].transform.position);
 	}
@@ -407,7 +414,8 @@ public class PuzzleTests1
 		Assert.False(puzzle.WaitingForInput);
 		Engine.Run(1f);
 		foreach (LeverSimonLever lever in new[] { l[2], l[0] })
-			Click(lever, 0.3f);
+			Click(lever, 0.2f);
+		Click(l[2]); // pulled while the next sequence is on its way: not taken
 		Engine.Run(1f);
 		AssertUnsolved();
 		Click(l[1], 0.5f);

@@ -241,13 +241,14 @@ public class PuzzleTests2
 	public void SpheresTurnedToTheirSymbolsSolveThePuzzleFromTheirSavedTurn()
 	{
 		Scene.Fresh();
-		Rig r = null; SphereSymbolPuzzle p = null; SphereSymbolSphere sphere = null; SphereSymbolButton turn = null;
+		Rig r = null; SphereSymbolPuzzle p = null; SphereSymbolSphere sphere = null; SphereSymbolButton turn = null, flip = null;
 		StateString saved = Scene.Var<StateString>("spheres");
 		Engine.Build(() =>
 		{
 			r = Stage(saved);
 			sphere = Piece<SphereSymbolSphere>(r, "sphere", 0, 0, "MoveTime", 0.2f, "GoalPositions", new[] { new Vector3(0, 0, 90) });
 			turn = Piece<SphereSymbolButton>(r, "turn", 3, 0, "Sphere", sphere, "Axis", Vector3.forward, "Amount", 90f);
+			flip = Piece<SphereSymbolButton>(r, "flip", -3, 0, "Sphere", sphere, "Axis", Vector3.right, "Amount", 90f);
 			p = Puzzle<SphereSymbolPuzzle>(r, "Spheres", new[] { sphere }, "StateVar", saved);
 			sphere.Puzzle = p;
 		});
@@ -256,6 +257,11 @@ public class PuzzleTests2
 		Scene.Click(r.cam, turn);
 		Engine.Run(0.5f);
 		Assert.False(r.solved.Value);
+		for (int i = 0; i < 4; i++) // flipped full circle: back where it was
+		{
+			Scene.Click(r.cam, flip);
+			Engine.Run(0.5f);
+		}
 		Scene.Click(r.cam, turn);
 		Engine.Run(0.5f);
 		Assert.Equal(90f, float.Parse(saved.Value.Split(' ')[2]), 1);
