@@ -130,7 +130,7 @@ public class Appearance : MonoBehaviour, IMetaStateControlled, IOptionControlled
 			m_defaultSpriteUVs[s] = s.GetSpriteUV();
 		}
 		
-		if ( !GetComponent<ParticleSystem>() )
+		if ( !t.GetComponent<ParticleSystem>() )
 		{
 			foreach ( Transform child in t )
 			{

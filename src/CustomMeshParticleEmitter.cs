@@ -306,7 +306,7 @@ public class CustomMeshParticleEmitter : MonoBehaviour
 		m_system.GetParticles(parts);
 		
 		//walk through the accumulated particles
-		for (int i = parts.Length - m_unhandledSystemParticles; i < parts.Length; i++)
+		for (int i = Mathf.Max(0, parts.Length - m_unhandledSystemParticles); i < parts.Length; i++)
 		{
 			//get a random triangle index
 			int triIndex = RandomTriangleIndex();

@@ -101,7 +101,7 @@ public class Lightning : MetaStateActivated
         while (t < m_fadeTime)
         {
             var c = renderer.material.color;
-            c.a = 0.5f - t / m_fadeTime;
+            c.a = 0.5f * (1 - t / m_fadeTime);
             renderer.material.color = c;
             foreach (var sm in m_subRenderers)
             {

@@ -13,6 +13,7 @@ public class MeshDistortor : MonoBehaviour
     [SerializeField] private float m_speed = 0.2f;
 
     private float m_time;
+    private Vector3[] m_originals;
 
     private void OnEnable()
     {
@@ -23,7 +24,7 @@ public class MeshDistortor : MonoBehaviour
     {
         var m = GetComponent<MeshFilter>().mesh;
         var vs = m.vertices;
-        var os = m.vertices;
+        var os = m_originals ?? (m_originals = m.vertices);
 
         while (true)
         {

@@ -27,7 +27,7 @@ public class MeshWanderSurface : WandererWaypointProvider
         var l_vEndPoint = l_axWaypoints[l_iNumWaypoints-1];
         var l_vStartPoint = a_CWanderer.transform.position;
         System.Array.Sort(l_axWaypoints, delegate(Vector3 a_v1, Vector3 a_v2) 
-            { return (int)Mathf.Sign(Vector3.Distance(a_v1,l_vStartPoint)/Vector3.Distance(a_v1,l_vEndPoint) - Vector3.Distance(a_v2,l_vStartPoint)/Vector3.Distance(a_v2,l_vEndPoint)); });
+            { return (Vector3.Distance(a_v1,l_vStartPoint)/Vector3.Distance(a_v1,l_vEndPoint)).CompareTo(Vector3.Distance(a_v2,l_vStartPoint)/Vector3.Distance(a_v2,l_vEndPoint)); });
 
         for (int i=0; i<l_iNumWaypoints; ++i)
         {

@@ -43,8 +43,8 @@ public class RoundRectMeshMaker : MonoBehaviour
 		
 		var vertices = new Vector3[9 + m_cornerQuality * 4];
 
-		float hw = m_width/2;
-		float hh = m_height/2;
+		float hw = m_width/2f;
+		float hh = m_height/2f;
 
 		SweepCorner(vertices, 1, new Vector3(hw - m_cornerRadius, hh - m_cornerRadius, 0), 90,  0);
 		SweepCorner(vertices, 3 + m_cornerQuality, new Vector3(hw - m_cornerRadius, -hh + m_cornerRadius, 0), 0 , -90);
@@ -85,8 +85,8 @@ public class RoundRectMeshMaker : MonoBehaviour
 			float theta = Mathf.Lerp(startAngle, endAngle, (float)i/(totalControlVertices-1)) * Mathf.Deg2Rad;
 
 			vertices[startOffset+i] = cornerCenter + (new Vector3(Mathf.Cos(theta), Mathf.Sin(theta), 0) * m_cornerRadius);
-			vertices[startOffset+i].x = Mathf.Clamp(vertices[startOffset+i].x, -m_maxWidth/2, m_maxWidth/2);
-			vertices[startOffset+i].y = Mathf.Clamp(vertices[startOffset+i].y, -m_maxHeight/2, m_maxHeight/2);
+			vertices[startOffset+i].x = Mathf.Clamp(vertices[startOffset+i].x, -m_maxWidth/2f, m_maxWidth/2f);
+			vertices[startOffset+i].y = Mathf.Clamp(vertices[startOffset+i].y, -m_maxHeight/2f, m_maxHeight/2f);
 		}
 	}
 	

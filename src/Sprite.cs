@@ -369,6 +369,7 @@ public class Sprite
                 m_material = global::SpriteMaterial.AlphaBlended;
             }
             SyncWithAtlas();
+            Material tintMaterial = renderer.material;
             float startTime = Time.time;
             while (startTime + duration > Time.time)
             {
@@ -393,15 +394,21 @@ public class Sprite
                 // materials, so you CAN modify these.  Alternatively, alpha blending is a colourable parameter to
                 // Sprite shaders...  The latter would be better if I had access to the shader, but I actually
                 // want to preserve the non-transparent shaders when they're in the atlas...  To keep it
-                // separated, we're using the renderer.material approach here.  There may be some additional
-                // cleanup indicated somewhere.  This doesn't seem to leak memory, but sync...
-                renderer.material.SetColor("_Color", fadeColor);
+                // separated, we're using the renderer.material approach here; that instance is destroyed when
+                // the fade ends or is interrupted.
+                tintMaterial.SetColor("_Color", fadeColor);
                 yield return 0;
                 if (CurrentCoroutineID != id)
                 {
+                    Destroy(tintMaterial);
+                    if (wasBackground)
+                    {
+                        m_material = global::SpriteMaterial.Solid;
+                    }
                     yield break;
                 }
             }
+            Destroy(tintMaterial);
             if (wasBackground)
             {
                 m_material = global::SpriteMaterial.Solid;

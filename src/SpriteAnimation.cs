@@ -77,6 +77,10 @@ public class SpriteAnimation
                 if (endTime<=Time.time)
                 {
                     yield return 1;
+                    if (id!=CurrentCoroutineID)
+                    {
+                        yield break;
+                    }
                 }
                 else
                 {
@@ -144,6 +148,7 @@ public class SpriteAnimation
             {
                 transform.localPosition = new Vector3(m_sequence.offsets[m_sequence.offsets.Length-1].x, m_sequence.offsets[m_sequence.offsets.Length-1].y, transform.localPosition.z);
             }
+            m_playing = false;
         }
     }
 }

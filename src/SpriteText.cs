@@ -352,7 +352,7 @@ public class SpriteText : MonoBehaviour, IDynamicFontUser
 			int breakIndex;
 			int breakLength;
 			float lineWidth;
-			bool wrap = WordWrapper.GetWrap(text, lineStart, m_font, wrapWidth, out breakIndex, out breakLength, out lineWidth, FontSize, FontStyle, m_markup);
+			bool wrap = WordWrapper.GetWrap(text, lineStart, m_font, wrapWidth, out breakIndex, out breakLength, out lineWidth, FontSize, FontStyle, markup);
 			lineStarts.Add(lineStart);
 			lineWidths.Add(lineWidth);
 			maxLineWidth = Mathf.Max(maxLineWidth, lineWidth);
@@ -584,7 +584,7 @@ public class SpriteText : MonoBehaviour, IDynamicFontUser
 		{
 			return;
 		}
-		if ((bool)m_font && m_registered)
+		if (m_registered)
 		{
 			m_registered = false;
 			DynamicFontManager.Deregister(this);
@@ -605,7 +605,9 @@ public class SpriteText : MonoBehaviour, IDynamicFontUser
 		Vector3[] otherVertices = b.vertices;
 		Vector2[] uv = a.uv;
 		Vector2[] otherUv = b.uv;
-		if (vertices.Length != otherVertices.Length || uv.Length != otherUv.Length)
+		Color[] colors = a.colors;
+		Color[] otherColors = b.colors;
+		if (vertices.Length != otherVertices.Length || uv.Length != otherUv.Length || colors.Length != otherColors.Length)
 		{
 			return false;
 		}
@@ -619,6 +621,13 @@ public class SpriteText : MonoBehaviour, IDynamicFontUser
 		for (int j = 0; j < uv.Length; j++)
 		{
 			if (uv[j] != otherUv[j])
+			{
+				return false;
+			}
+		}
+		for (int k = 0; k < colors.Length; k++)
+		{
+			if (colors[k] != otherColors[k])
 			{
 				return false;
 			}

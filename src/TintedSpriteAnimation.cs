@@ -77,6 +77,8 @@ public class TintedSpriteAnimation : MonoBehaviour
 				if(endTime <= Time.time) // Skip frame.
 				{
 					yield return 1;
+					if(id != CurrentCoroutineID)
+						yield break;
 				}
 				else
 				{
@@ -140,6 +142,7 @@ public class TintedSpriteAnimation : MonoBehaviour
 			GetComponent<Sprite>().SetSpriteUV(m_sequence.sprites[m_sequence.sprites.Length-1]);
 			if(m_useOffsets)
 				transform.localPosition = new Vector3(m_sequence.offsets[m_sequence.offsets.Length-1].x, m_sequence.offsets[m_sequence.offsets.Length-1].y, transform.localPosition.z);
+			m_playing = false;
 		}
 	}
 }

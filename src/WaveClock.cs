@@ -134,8 +134,9 @@ public class WaveClock : MonoBehaviour {
 
     private void OnDestroy() {
         if (m_mesh != null) {
-            // Destroy all mesh objects we generated.
+            // Destroy the mesh and the material instance we generated.
             Destroy(m_mesh);
+            Destroy(GetComponent<MeshRenderer>().sharedMaterial);
         }
     }
     #endregion

@@ -546,6 +546,7 @@ public class ExploreTests
 		MeshRenderer bars = null, statue = null;
 		Sprite door = null;
 		Lightning storm = null;
+		ParticleSystem foam = null;
 		Engine.RegisterScene("Garden", () =>
 		{
 			Cam();
@@ -553,6 +554,10 @@ public class ExploreTests
 			Scene.Add<MetaState>(gate, "m_states", States(new[] { new StateVariableChecker(open) }, new[] { new StateVariableChecker(keys, 2) }));
 			bars = Painted<MeshRenderer>("Bars", gate);
 			Scene.Add<Appearance>(bars.gameObject, "m_vis", Looks(true, false, false));
+			// Foam emitted over a triangle by the bars, at most 3 flecks at a time.
+			foam = Scene.Add<ParticleSystem>(Child("Foam", bars.gameObject), "maxParticles", 3, "emissionRate", 600f, "enableEmission", false);
+			Mesh tri = new Mesh { vertices = new[] { new Vector3(10, 10, 0), new Vector3(20, 10, 0), new Vector3(10, 20, 0) }, triangles = new[] { 0, 1, 2 } };
+			Scene.Add<CustomMeshParticleEmitter>(foam.gameObject, "m_meshLink", Scene.Add<MeshFilter>(foam.gameObject, "sharedMesh", tri));
 			door = Painted<Sprite>("Door", gate);
 			Scene.Set(door, "m_spriteUV", shut);
 			AppearanceInfo[] doorLooks = Looks(false, true, true);
@@ -572,6 +577,9 @@ public class ExploreTests
 		});
 		Load("Garden");
 		Assert.True(bars.enabled && door.GetSpriteUV() == null && !storm.Active && !statue.enabled);
+		ParticleSystem.Particle[] flecks = new ParticleSystem.Particle[3];
+		Assert.Equal(3, foam.GetParticles(flecks));
+		Assert.All(flecks, f => Assert.InRange(f.position.x, 10f, 20f));
 		open.Value = true;
 		keys.Value = 1;
 		Engine.Run(1f);
@@ -594,6 +602,15 @@ public class ExploreTests
 		Assert.True(bars.enabled && door.GetSpriteUV() == null && !storm.Active);
 		Scene.Click(s_cam, gate);
 		Assert.True(knocked.activeSelf);
+
+		Appearance.CrossfadeTime = 1f;
+		open.Value = true; // the door fades in...
+		Engine.Run(0.5f);
+		open.Value = false; // ...and out again before that ends
+		Engine.Run(1.5f);
+		open.Value = true;
+		Engine.Run(1.5f);
+		Assert.Same(shut.atlas.GetMaterial(SpriteMaterial.Solid), door.renderer.sharedMaterial);
 	}
 
 	static CustomCursor Pointer(string name)
