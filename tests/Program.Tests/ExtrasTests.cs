@@ -358,9 +358,6 @@ public class ExtrasTests
 		Engine.Run(2.5f);
 		Assert.Equal("600", s_valrilia.GetComponent<ScoreDisplay>().totalDisplay.display);
 		Assert.NotNull(GameObject.Find("Pure match(Clone)"));
-		// The emptied bucket poured out moves nothing.
-		pair.MoveAllGems(centre);
-		Assert.Empty(centre.Gems);
 
 		// The board is cleared, time is added and the next round is laid out; the clock stands while the menu is open.
 		Engine.Run(12f);

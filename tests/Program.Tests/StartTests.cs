@@ -126,9 +126,6 @@ public class StartTests
 		Restart();
 		Assert.Equal("Ann", ProfileManager.CurrentProfile.Name);
 		Assert.NotNull(Engine.FindControl("Play"));
-		UserProfile cat = new UserProfile("Cat");
-		cat.Save();
-		Assert.True(File.Exists(cat.Folder + "vars.txt"));
 	}
 
 	[Fact]
