@@ -13,11 +13,11 @@ public class LinkedGameObject : IMetaStateLinked
   {
     get
     {
-      return this.m_id;
+      return m_id;
     }
     set
     {
-      this.m_id = value;
+      m_id = value;
     }
   }
 
@@ -25,11 +25,11 @@ public class LinkedGameObject : IMetaStateLinked
   {
     get
     {
-      return this.m_gameObject;
+      return m_gameObject;
     }
     set
     {
-      this.m_gameObject = value;
+      m_gameObject = value;
     }
   }
 }
