@@ -25,12 +25,12 @@ public class BookPageButton : MonoBehaviour
             if(value && !m_suppressionStateBool.Value)
             {
                 m_sprite.SetSpriteUV(m_spriteUV);
-                gameObject.layer = 0; // Default
+                gameObject.layer = (int)Layers.Default; // Default
             }
             else
             {
                 m_sprite.SetSpriteUV(null);
-                gameObject.layer = 2; // Ignore Raycast
+                gameObject.layer = (int)Layers.IgnoreRaycast; // Ignore Raycast
             }
         }
     }

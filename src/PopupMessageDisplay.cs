@@ -44,7 +44,7 @@ public class PopupMessageDisplay : MonoBehaviour
 	}
 		
 	// Is there a pop up?
-	public static bool IsOpen { get { return s_instance.gameObject.layer == 0; } }
+	public static bool IsOpen { get { return s_instance.gameObject.layer == (int)Layers.Default; } }
 	
 	protected bool m_showing = false;
 	
@@ -104,7 +104,7 @@ public class PopupMessageDisplay : MonoBehaviour
 		
 		m_showing = true;
 		
-		Layer.SetLayerRecursive(gameObject,0); // Turn me on
+		Layer.SetLayerRecursive(gameObject,(int)Layers.Default); // Turn me on
 			
 		// Fade in!
 		m_backdropSprite.FadeToSpriteUV(m_backdropSpriteUV,0.25f);
@@ -140,7 +140,7 @@ public class PopupMessageDisplay : MonoBehaviour
 				m_emitters[i].emit = false;			
 			}
 			
-			Layer.SetLayerRecursive(gameObject,2); // Turn me off
+			Layer.SetLayerRecursive(gameObject,(int)Layers.IgnoreRaycast); // Turn me off
 			
 			m_showing = false;
 		
@@ -169,7 +169,7 @@ public class PopupMessageDisplay : MonoBehaviour
 			Debug.Log("Multiple instances of PopupMessageDisplay.");
 		}
 		
-		Layer.SetLayerRecursive(gameObject,2); // Our object should be hidden at first
+		Layer.SetLayerRecursive(gameObject,(int)Layers.IgnoreRaycast); // Our object should be hidden at first
 	
 		// Ensure that all the emitters are off
 		for (int i = 0; i < m_emitters.Length; ++i)

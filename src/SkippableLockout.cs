@@ -45,7 +45,7 @@ public class SkippableLockout : MonoBehaviour
 	public static void Add()
 	{
 		m_instance.m_count++;		
-		Layer.SetLayerRecursive(m_instance.gameObject,0); // Makes it active, even if SetActiveRecursively is run
+		Layer.SetLayerRecursive(m_instance.gameObject,(int)Layers.Default); // Makes it active, even if SetActiveRecursively is run
 		
 		if (m_instance.m_count == 1)
 		{
@@ -67,7 +67,7 @@ public class SkippableLockout : MonoBehaviour
 		m_instance.m_count--;
 		if (m_instance.m_count == 0)
 		{
-			Layer.SetLayerRecursive(m_instance.gameObject,2);
+			Layer.SetLayerRecursive(m_instance.gameObject,(int)Layers.IgnoreRaycast);
 			LastLockoutEndTime = Time.time;
 
 			foreach (ILockoutWatcher watcher in m_watchers)
