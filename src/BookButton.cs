@@ -124,8 +124,8 @@ public class BookButton : MonoBehaviour
             Destroy(o);
         
         // Play animation
-        if(this.animation)
-            this.animation.Play();
+        if(animation)
+            animation.Play();
         
         yield break;
     }

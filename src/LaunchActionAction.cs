@@ -38,7 +38,7 @@ public class LaunchActionAction : Action {
         ActionQueue launching = ActionQueueToLaunch;
         if ( launching != null )
         {
-            processor.Spawn( launching.name, launching.GetActionFeed(), launching.m_skippable, launching.m_lockout, launching.RequiresProfileLock, this.Waits ); 
+            processor.Spawn( launching.name, launching.GetActionFeed(), launching.m_skippable, launching.m_lockout, launching.RequiresProfileLock, Waits ); 
         }
         else if ( ConsumesProfileLock )
         {
@@ -50,7 +50,7 @@ public class LaunchActionAction : Action {
 
     public override Coroutine Skip(ActionProcessor processor)
     {
-        return this.StartAction( processor );
+        return StartAction( processor );
     }
 
     protected override ProfileLockRequirement CheckProfileLockRequirement( ProfileLockRequirement incoming, HashSet< ActionQueue > visited )

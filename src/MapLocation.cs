@@ -18,7 +18,7 @@ public class MapLocation : MonoBehaviour
 	{
 		get
 		{
-			return this.ContainsNode(Node.CurrentNode.NodeName);
+			return ContainsNode(Node.CurrentNode.NodeName);
 		}
 	}
 	

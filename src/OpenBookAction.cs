@@ -53,7 +53,7 @@ public class OpenBookAction : Action
         if (Waits)
             processor.StopSkipping();
 
-        return this.StartAction( processor );
+        return StartAction( processor );
     }
 
     private void StopWaiting()

@@ -63,7 +63,7 @@ public class QuestBar : GameGUIItem, IMetaStateControlled, IProfileDependent
 		m_openingParamAnimation = GetComponent<ParamAnimation>();
 		m_hideParamAnimation.Position = 0;
 		CurrentText = null;
-		SystemGUI.OnExitToTitleCleanup += this.Abort;
+		SystemGUI.OnExitToTitleCleanup += Abort;
 	}
 	
 	protected void Abort()
@@ -73,7 +73,7 @@ public class QuestBar : GameGUIItem, IMetaStateControlled, IProfileDependent
 
 	private void OnDestroy()
 {
-	SystemGUI.OnExitToTitleCleanup -= this.Abort;
+	SystemGUI.OnExitToTitleCleanup -= Abort;
 }
 	
 	// meta-state stuff

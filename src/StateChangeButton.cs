@@ -45,7 +45,7 @@ public class StateChangeButton : MonoBehaviour
     /// </summary>
     protected virtual void Awake()
     {
-        m_menu.menu.AddButton(this.Button, m_menu.drawOrder);
+        m_menu.menu.AddButton(Button, m_menu.drawOrder);
     }
 
 }

@@ -36,7 +36,7 @@ public class StateChangeButtonWithFlags : StateChangeButton
         {
             if (!m_BFGOnly || BFGLibSettings.EnableBFGLib)
             {
-                m_menu.menu.AddButton(this.Button, m_menu.drawOrder);
+                m_menu.menu.AddButton(Button, m_menu.drawOrder);
             }
         }
     }
