@@ -246,7 +246,7 @@ public class ActionProcessor : MonoBehaviour, ISkippable
     {
         while (m_actionFeed.MoveNext())
         {
-            if (m_actionFeed.Current.LockRequirement > 0)
+            if (m_actionFeed.Current.LockRequirement > ProfileLockRequirement.None)
             {
                 if (m_profileLock == null || !m_profileLock.Valid)
                 {
