@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,20 +13,20 @@ public class ClickLauncher : MonoBehaviour, IManagedInput, IMetaStateControlled,
   
   public int Priority
   {
-    get { return this.m_priority; }
+    get { return m_priority; }
   }
 
   public MetaState Controller
   {
     get
     {
-      if ((UnityEngine.Application.isEditor && !UnityEngine.Application.isPlaying || !(bool)((UnityEngine.Object)this.m_controller)))
-        this.m_controller = MetaState.FindController(this.transform);
-      return this.m_controller;
+      if ((UnityEngine.Application.isEditor && !UnityEngine.Application.isPlaying || !m_controller))
+        m_controller = MetaState.FindController(transform);
+      return m_controller;
     }
     set
     {
-      this.m_controller = value;
+      m_controller = value;
     }
   }
 
@@ -35,17 +34,17 @@ public class ClickLauncher : MonoBehaviour, IManagedInput, IMetaStateControlled,
   {
     get
     {
-      if (!(bool)((UnityEngine.Object)this.m_optionController) && !this.m_optionControllerCached)
+      if (!m_optionController && !m_optionControllerCached)
       {
-        this.m_optionController = OptionControlled.FindController(this.transform);
-        this.m_optionControllerCached = true;
+        m_optionController = OptionControlled.FindController(transform);
+        m_optionControllerCached = true;
       }
-      return this.m_optionController;
+      return m_optionController;
     }
     set
     {
-      this.m_optionController = value;
-      this.m_optionControllerCached = true;
+      m_optionController = value;
+      m_optionControllerCached = true;
     }
   }
 
@@ -53,14 +52,14 @@ public class ClickLauncher : MonoBehaviour, IManagedInput, IMetaStateControlled,
   {
     get
     {
-      if (this.m_minions == null)
+      if (m_minions == null)
       {
-        this.m_minions = new List<IManagedInput>();
-        foreach (UnityEngine.Component component in this.gameObject.GetComponents(typeof (IManagedInput)))
-          this.m_minions.Add((IManagedInput)component);
-        this.m_minions.Sort((Comparison<IManagedInput>) ((a, b) => b.Priority - a.Priority));
+        m_minions = new List<IManagedInput>();
+        foreach (UnityEngine.Component minion in gameObject.GetComponents(typeof (IManagedInput)))
+          m_minions.Add((IManagedInput)minion);
+        m_minions.Sort((a, b) => b.Priority - a.Priority);
       }
-      return this.m_minions;
+      return m_minions;
     }
   }
 
@@ -68,36 +67,36 @@ public class ClickLauncher : MonoBehaviour, IManagedInput, IMetaStateControlled,
   {
     get
     {
-      return (UnityEngine.Object)this.m_queues[this.Controller.State].actionQueue != (UnityEngine.Object)null;
+      return m_queues[Controller.State].actionQueue != null;
     }
   }
 
   protected void Reset()
   {
-    this.m_queues = new LaunchInfo[0];
-    this.SyncToMetaState();
+    m_queues = new LaunchInfo[0];
+    SyncToMetaState();
   }
 
   public void OnMetaStateChange()
   {
-    this.UpdateLayer();
+    UpdateLayer();
   }
 
   public void OnOptionChange()
   {
-    this.UpdateLayer();
+    UpdateLayer();
   }
 
   public void SyncToMetaState()
   {
-    if (!((UnityEngine.Object)this.Controller != (UnityEngine.Object)null))
+    if (Controller == null)
       return;
-    this.Controller.StandardSync<LaunchInfo>((UnityEngine.Object)this, ref this.m_queues);
+    Controller.StandardSync<LaunchInfo>(this, ref m_queues);
   }
 
   public void OnInputUp()
   {
-    foreach (IManagedInput managedInput in this.Minions)
+    foreach (IManagedInput managedInput in Minions)
     {
       if (managedInput.OnManagedInputUp())
         break;
@@ -106,8 +105,8 @@ public class ClickLauncher : MonoBehaviour, IManagedInput, IMetaStateControlled,
 
   public bool OnManagedInputUp()
   {
-    ActionQueue actionQueue = this.m_queues[this.Controller.State].actionQueue;
-    if (!((UnityEngine.Object)actionQueue != (UnityEngine.Object)null))
+    ActionQueue actionQueue = m_queues[Controller.State].actionQueue;
+    if (actionQueue == null)
       return false;
     actionQueue.StartActionQueue();
     return true;
@@ -115,17 +114,16 @@ public class ClickLauncher : MonoBehaviour, IManagedInput, IMetaStateControlled,
 
   protected void UpdateLayer()
   {
-    if ((UnityEngine.Object)this.Controller == (UnityEngine.Object)null)
+    if (Controller == null)
     {
-      Debug.LogWarning((object)(this.name + " cannot handle callback without MetaState component"));
+      Debug.LogWarning(name + " cannot handle callback without MetaState component");
     }
     else
     {
-      bool flag = (!(bool)((UnityEngine.Object)this.OptionController) || this.OptionController.Enabled) && this.Minions.Exists((Predicate<IManagedInput>) (minion => minion.WantsInput));
-      if (flag)
-        this.gameObject.layer = Layer.GetDefault(this.gameObject);
+      if ((!OptionController || OptionController.Enabled) && Minions.Exists(minion => minion.WantsInput))
+        gameObject.layer = Layer.GetDefault(gameObject);
       else
-        this.gameObject.layer = Layer.GetIgnore(this.gameObject);
+        gameObject.layer = Layer.GetIgnore(gameObject);
     }
   }
 }
