@@ -17,7 +17,7 @@ public class ItemClickLauncher : ItemUser, IManagedInput, IMetaStateControlled
   {
     get
     {
-      return this.m_priority;
+      return m_priority;
     }
   }
 
@@ -25,13 +25,13 @@ public class ItemClickLauncher : ItemUser, IManagedInput, IMetaStateControlled
   {
     get
     {
-      if ((UnityEngine.Application.isEditor && !UnityEngine.Application.isPlaying || !(bool)((Object) this.m_controller)))
-        this.m_controller = MetaState.FindController(this.transform);
-      return this.m_controller;
+      if ((UnityEngine.Application.isEditor && !UnityEngine.Application.isPlaying || !m_controller))
+        m_controller = MetaState.FindController(transform);
+      return m_controller;
     }
     set
     {
-      this.m_controller = value;
+      m_controller = value;
     }
   }
 
@@ -39,8 +39,8 @@ public class ItemClickLauncher : ItemUser, IManagedInput, IMetaStateControlled
   {
     get
     {
-      if (this.m_info[this.Controller.State].val)
-        return (Object) InventoryDisplay.CurrentlySelectedItem != (Object) null;
+      if (m_info[Controller.State].val)
+        return InventoryDisplay.CurrentlySelectedItem != null;
       else
         return false;
     }
@@ -48,8 +48,8 @@ public class ItemClickLauncher : ItemUser, IManagedInput, IMetaStateControlled
 
   protected void Reset()
   {
-    this.m_info = new LinkedBool[0];
-    this.SyncToMetaState();
+    m_info = new LinkedBool[0];
+    SyncToMetaState();
   }
 
   public void OnMetaStateChange()
@@ -58,21 +58,21 @@ public class ItemClickLauncher : ItemUser, IManagedInput, IMetaStateControlled
 
   public void SyncToMetaState()
   {
-    if (!((Object) this.Controller != (Object) null))
+    if (Controller == null)
       return;
-    this.Controller.StandardSync<LinkedBool>((Object) this, ref this.m_info);
+    Controller.StandardSync<LinkedBool>(this, ref m_info);
   }
 
   public bool OnManagedInputUp()
   {
     InventoryItem currentlySelectedItem = InventoryDisplay.CurrentlySelectedItem;
-    if ((Object) currentlySelectedItem == (Object) null || (Object) this.m_actionQueue == (Object) null || !this.m_info[this.Controller.State].val)
+    if (currentlySelectedItem == null || m_actionQueue == null || !m_info[Controller.State].val)
       return false;
-    if ((Object) this.m_item != (Object) currentlySelectedItem)
+    if (m_item != currentlySelectedItem)
     {
-      if ((Object) this.m_wrongItemActionQueue != (Object) null)
+      if (m_wrongItemActionQueue != null)
       {
-        this.m_wrongItemActionQueue.StartActionQueue();
+        m_wrongItemActionQueue.StartActionQueue();
         return true;
       }
       else
@@ -81,9 +81,9 @@ public class ItemClickLauncher : ItemUser, IManagedInput, IMetaStateControlled
     else
     {
       InventoryDisplay.UsedSelectedItem = true;
-      if (this.m_keepItemSelected)
+      if (m_keepItemSelected)
         InventoryDisplay.KeepCurrentItemSelected = true;
-      this.m_actionQueue.StartActionQueue();
+      m_actionQueue.StartActionQueue();
       return true;
     }
   }
@@ -91,24 +91,24 @@ public class ItemClickLauncher : ItemUser, IManagedInput, IMetaStateControlled
   public override List<InventoryItem> DesiredItems()
   {
     List<InventoryItem> all = new List<InventoryItem>();
-    if ((Object) this.m_item != (Object) null && (Object) this.m_actionQueue != (Object) null && Layer.IsActiveLayer(this.gameObject) && this.m_info[this.Controller.State].val)
-      all.Add(this.m_item);
+    if (m_item != null && m_actionQueue != null && Layer.IsActiveLayer(gameObject) && m_info[Controller.State].val)
+      all.Add(m_item);
     return all;
   }
 
   protected void Awake()
   {
-    InventoryDisplay.SelectedItemChanged += new InventoryDisplay.SelectedItemChangedHandler(this.OnSelectedItemChanged);
+    InventoryDisplay.SelectedItemChanged += OnSelectedItemChanged;
   }
 
   protected void OnSelectedItemChanged(InventoryItem newItem)
   {
-    this.GetComponent<ClickLauncher>().OnMetaStateChange();
+    GetComponent<ClickLauncher>().OnMetaStateChange();
   }
 
   protected override void OnDestroy()
   {
     base.OnDestroy();
-    InventoryDisplay.SelectedItemChanged -= new InventoryDisplay.SelectedItemChangedHandler(this.OnSelectedItemChanged);
+    InventoryDisplay.SelectedItemChanged -= OnSelectedItemChanged;
   }
 }

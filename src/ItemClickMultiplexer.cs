@@ -18,7 +18,7 @@ public class ItemClickMultiplexer : ItemUser, IManagedInput, IMetaStateControlle
   {
     get
     {
-      return this.m_priority;
+      return m_priority;
     }
   }
 
@@ -26,13 +26,13 @@ public class ItemClickMultiplexer : ItemUser, IManagedInput, IMetaStateControlle
   {
     get
     {
-      if ((UnityEngine.Application.isEditor && !UnityEngine.Application.isPlaying || !(bool)((Object) this.m_controller)))
-        this.m_controller = MetaState.FindController(this.transform);
-      return this.m_controller;
+      if ((UnityEngine.Application.isEditor && !UnityEngine.Application.isPlaying || !m_controller))
+        m_controller = MetaState.FindController(transform);
+      return m_controller;
     }
     set
     {
-      this.m_controller = value;
+      m_controller = value;
     }
   }
 
@@ -40,8 +40,8 @@ public class ItemClickMultiplexer : ItemUser, IManagedInput, IMetaStateControlle
   {
     get
     {
-      if (this.m_info[this.Controller.State].val)
-        return (Object) InventoryDisplay.CurrentlySelectedItem != (Object) null;
+      if (m_info[Controller.State].val)
+        return InventoryDisplay.CurrentlySelectedItem != null;
       else
         return false;
     }
@@ -51,8 +51,8 @@ public class ItemClickMultiplexer : ItemUser, IManagedInput, IMetaStateControlle
 
   protected void Reset()
   {
-    this.m_info = new LinkedBool[0];
-    this.SyncToMetaState();
+    m_info = new LinkedBool[0];
+    SyncToMetaState();
   }
 
   public void OnMetaStateChange()
@@ -61,35 +61,35 @@ public class ItemClickMultiplexer : ItemUser, IManagedInput, IMetaStateControlle
 
   public void SyncToMetaState()
   {
-    if (!((Object) this.Controller != (Object) null))
+    if (Controller == null)
       return;
-    this.Controller.StandardSync<LinkedBool>((Object) this, ref this.m_info);
+    Controller.StandardSync<LinkedBool>(this, ref m_info);
   }
 
   public bool OnManagedInputUp()
   {
     InventoryItem currentlySelectedItem = InventoryDisplay.CurrentlySelectedItem;
-    if ((Object) currentlySelectedItem == (Object) null || !this.m_info[this.Controller.State].val)
+    if (currentlySelectedItem == null || !m_info[Controller.State].val)
       return false;
-    if ((Object) this.m_specialItem == (Object) currentlySelectedItem && (Object) this.m_actionQueue != (Object) null)
+    if (m_specialItem == currentlySelectedItem && m_actionQueue != null)
     {
       InventoryDisplay.UsedSelectedItem = true;
-      if (this.m_keepItemSelected)
+      if (m_keepItemSelected)
         InventoryDisplay.KeepCurrentItemSelected = true;
-      this.m_actionQueue.StartActionQueue();
+      m_actionQueue.StartActionQueue();
       return true;
     }
-    else if (this.m_acceptedItems.Contains(currentlySelectedItem) && this.OnItemAccepted != null)
+    else if (m_acceptedItems.Contains(currentlySelectedItem) && OnItemAccepted != null)
     {
       InventoryDisplay.UsedSelectedItem = true;
-      if (this.m_keepItemSelected)
+      if (m_keepItemSelected)
         InventoryDisplay.KeepCurrentItemSelected = true;
-      this.OnItemAccepted.Invoke(this, currentlySelectedItem);
+      OnItemAccepted(this, currentlySelectedItem);
       return true;
     }
-    else if ((Object) this.m_wrongItemActionQueue != (Object) null)
+    else if (m_wrongItemActionQueue != null)
     {
-      this.m_wrongItemActionQueue.StartActionQueue();
+      m_wrongItemActionQueue.StartActionQueue();
       return true;
     }
     else
@@ -99,25 +99,25 @@ public class ItemClickMultiplexer : ItemUser, IManagedInput, IMetaStateControlle
   public override List<InventoryItem> DesiredItems()
   {
     List<InventoryItem> all = new List<InventoryItem>();
-    if ((Object) this.m_specialItem != (Object) null && (Object) this.m_actionQueue != (Object) null && Layer.IsActiveLayer(this.gameObject) && this.m_info[this.Controller.State].val)
-      all.Add(this.m_specialItem);
+    if (m_specialItem != null && m_actionQueue != null && Layer.IsActiveLayer(gameObject) && m_info[Controller.State].val)
+      all.Add(m_specialItem);
     return all;
   }
 
   protected void Awake()
   {
-    InventoryDisplay.SelectedItemChanged += new InventoryDisplay.SelectedItemChangedHandler(this.OnSelectedItemChanged);
+    InventoryDisplay.SelectedItemChanged += OnSelectedItemChanged;
   }
 
   protected void OnSelectedItemChanged(InventoryItem newItem)
   {
-    this.GetComponent<ClickLauncher>().OnMetaStateChange();
+    GetComponent<ClickLauncher>().OnMetaStateChange();
   }
 
   protected override void OnDestroy()
   {
     base.OnDestroy();
-    InventoryDisplay.SelectedItemChanged -= new InventoryDisplay.SelectedItemChangedHandler(this.OnSelectedItemChanged);
+    InventoryDisplay.SelectedItemChanged -= OnSelectedItemChanged;
   }
 
   public delegate void ItemAccepted(ItemClickMultiplexer icm, InventoryItem item);
