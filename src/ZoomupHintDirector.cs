@@ -10,29 +10,29 @@ public class ZoomupHintDirector : HiddenObjectHintDirector, IMetaStateControlled
   {
     get
     {
-      if ((UnityEngine.Application.isEditor && !UnityEngine.Application.isPlaying || !(bool)((Object) this.m_controller)))
-        this.m_controller = MetaState.FindController(this.transform);
-      return this.m_controller;
+      if ((UnityEngine.Application.isEditor && !UnityEngine.Application.isPlaying || !m_controller))
+        m_controller = MetaState.FindController(transform);
+      return m_controller;
     }
     set
     {
-      this.m_controller = value;
+      m_controller = value;
     }
   }
 
   public override GameObject GetHintTarget()
   {
-    if (Layer.IsInputLayer(this.gameObject))
-      return this.gameObject;
+    if (Layer.IsInputLayer(gameObject))
+      return gameObject;
     else
-      return this.m_zoomupHotspots[this.Controller.State].GameObject;
+      return m_zoomupHotspots[Controller.State].GameObject;
   }
 
   public void SyncToMetaState()
   {
-    if (!((Object) this.Controller != (Object) null))
+    if (Controller == null)
       return;
-    this.Controller.StandardSync<LinkedGameObject>((Object) this, ref this.m_zoomupHotspots);
+    Controller.StandardSync<LinkedGameObject>(this, ref m_zoomupHotspots);
   }
 
   public void OnMetaStateChange()
@@ -41,7 +41,7 @@ public class ZoomupHintDirector : HiddenObjectHintDirector, IMetaStateControlled
 
   protected void Reset()
   {
-    this.m_zoomupHotspots = new LinkedGameObject[0];
-    this.SyncToMetaState();
+    m_zoomupHotspots = new LinkedGameObject[0];
+    SyncToMetaState();
   }
 }
