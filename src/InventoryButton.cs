@@ -9,7 +9,7 @@ public class InventoryButton : GameGUIItem
   {
     get
     {
-      return this.m_slotNumber;
+      return m_slotNumber;
     }
   }
 
@@ -17,13 +17,13 @@ public class InventoryButton : GameGUIItem
   {
     if (!GameGUIManager.Interactive)
       return;
-    InventoryDisplay.MouseDownOnSlot(this.m_slotNumber);
+    InventoryDisplay.MouseDownOnSlot(m_slotNumber);
   }
 
   protected override void Update()
   {
-    if (!((Object) HybridInput.LastHovered == (Object) this.gameObject))
+    if (HybridInput.LastHovered != gameObject)
       return;
-    InventoryDisplay.MouseOverSlot(this.m_slotNumber);
+    InventoryDisplay.MouseOverSlot(m_slotNumber);
   }
 }
