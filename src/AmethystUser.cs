@@ -93,7 +93,7 @@ public class AmethystUser : MonoBehaviour, IMetaStateControlled
 	}
 	private void Start()
 	{
-		m_bActiveLayer = Layer.IsActiveLayer(this.gameObject);
+		m_bActiveLayer = Layer.IsActiveLayer(gameObject);
 		Amethyst.RegisterUser(this);
 	}
 	private void OnDestroy()
@@ -102,7 +102,7 @@ public class AmethystUser : MonoBehaviour, IMetaStateControlled
 	}
 	void Update()
 	{
-		if (m_bActiveLayer != Layer.IsActiveLayer(this.gameObject))
+		if (m_bActiveLayer != Layer.IsActiveLayer(gameObject))
 		{
 			m_bActiveLayer = !m_bActiveLayer;
 			Amethyst.UserActiveChanged();

@@ -24,6 +24,6 @@ public class ClearCurrentItemAction : Action
 
     public override Coroutine Skip(ActionProcessor processor)
     {
-        return this.StartAction(processor);
+        return StartAction(processor);
     }
 }

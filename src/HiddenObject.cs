@@ -66,7 +66,7 @@ public class HiddenObject : MetaStateActivated
     protected override void Activate()
     {
         Layer.SetLayerRecursive(gameObject, Layer.GetDefault(gameObject));
-        this.renderer.enabled = true;
+        renderer.enabled = true;
         if (HiddenObjectScene.IsActive)
         {
             HiddenObjectScene.UpdateLabel(this);
@@ -76,7 +76,7 @@ public class HiddenObject : MetaStateActivated
     protected override void Deactivate()
     {
         Layer.SetLayerRecursive(gameObject, Layer.GetIgnore(gameObject));
-        this.renderer.enabled = false;
+        renderer.enabled = false;
         if (HiddenObjectScene.IsActive)
         {
             HiddenObjectScene.UpdateLabel(this);
