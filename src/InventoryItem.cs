@@ -93,13 +93,13 @@ public class InventoryItem : ScriptableObject
 
     public int VarQuantityEffect(StateVariable stateVar)
     {
-        int num = 0;
+        int count = 0;
 
         foreach (StateBool sb in m_enablers)
         {
             if (sb == stateVar)
             {
-                num++;
+                count++;
             }
         }
 
@@ -107,11 +107,11 @@ public class InventoryItem : ScriptableObject
         {
             if (si == stateVar)
             {
-                num++;
+                count++;
             }
         }
 
-        return num;
+        return count;
     }
 
     public InventoryItem()
