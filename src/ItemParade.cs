@@ -32,7 +32,7 @@ public class ItemParade : MonoBehaviour
 	protected int m_currentSFX = 0;
 
 	public static bool ItemParadeExists {
-		get {return (bool) m_instance;}
+		get {return m_instance != null;}
 	}
 
 	// Called from the sequence object to kick things off.
