@@ -149,8 +149,8 @@ public class Zoomup : MonoBehaviour
 
         if ( Application.isPlaying )
         {
-            m_blocker.layer = 2;
-            m_renderer.layer = 2;
+            m_blocker.layer = ( int )Layers.IgnoreRaycast;
+            m_renderer.layer = ( int )Layers.IgnoreRaycast;
 
             m_zoomupCamera.enabled = false;
 
@@ -169,7 +169,7 @@ public class Zoomup : MonoBehaviour
         m_root.BroadcastMessage( "OnZoomupBeganOpening", null, SendMessageOptions.DontRequireReceiver );
         
         m_zoomupCamera.enabled = true;
-        m_blocker.layer = 0;
+        m_blocker.layer = ( int )Layers.Default;
 
         float startTime = Time.time, endTime = startTime + m_zoomTime;
 
@@ -180,7 +180,7 @@ public class Zoomup : MonoBehaviour
         }
 
         OpenParam = 1.0f;
-        m_renderer.layer = 0;
+        m_renderer.layer = ( int )Layers.Default;
         
         Current = this;
         
@@ -198,7 +198,7 @@ public class Zoomup : MonoBehaviour
         
         Current = null;
         
-        m_renderer.layer = 2;
+        m_renderer.layer = ( int )Layers.IgnoreRaycast;
 
         float startTime = Time.time, endTime = startTime + m_zoomTime;
 
@@ -209,7 +209,7 @@ public class Zoomup : MonoBehaviour
         }
 
         OpenParam = 0.0f;
-        m_blocker.layer = 2;
+        m_blocker.layer = ( int )Layers.IgnoreRaycast;
 
         m_zoomupCamera.enabled = false;
 
@@ -225,14 +225,14 @@ public class Zoomup : MonoBehaviour
 
     protected void SwitchToZoomupLayer( GameObject parent )
     {
-        if ( parent.layer == 0 ||
-             parent.layer == 8 ||
-             parent.layer == 10 )
+        if ( parent.layer == ( int )Layers.Default ||
+             parent.layer == ( int )Layers.Zoomup ||
+             parent.layer == ( int )Layers.InactiveZoomup )
         {
-            parent.layer = 8;
+            parent.layer = ( int )Layers.Zoomup;
         }
         else
-            parent.gameObject.layer = 9;
+            parent.gameObject.layer = ( int )Layers.ZoomupIgnore;
 
         foreach ( Transform child in parent.transform )
             SwitchToZoomupLayer( child.gameObject );
@@ -240,14 +240,14 @@ public class Zoomup : MonoBehaviour
 
     protected void SwitchFromZoomupLayer( GameObject parent )
     {
-        if ( parent.layer == 0 ||
-             parent.layer == 8 ||
-             parent.layer == 10 )
+        if ( parent.layer == ( int )Layers.Default ||
+             parent.layer == ( int )Layers.Zoomup ||
+             parent.layer == ( int )Layers.InactiveZoomup )
         {
-            parent.layer = 10;
+            parent.layer = ( int )Layers.InactiveZoomup;
         }
         else
-            parent.layer = 11;
+            parent.layer = ( int )Layers.InactiveZoomupIgnore;
 
         foreach ( Transform child in parent.transform )
             SwitchFromZoomupLayer( child.gameObject );
