@@ -26,7 +26,7 @@ public class HOListTouchScroller : MonoBehaviour, IInputInterloper
         m_dragging = false;
         m_velocity = inputPosition.x - m_lastInputPosition.x;
         HybridInput.RegisterInterloper(null);
-        gameObject.layer = 0; // Default
+        gameObject.layer = (int)Layers.Default; // Default
         return m_movedDuringDrag;
     }
 
@@ -55,7 +55,7 @@ public class HOListTouchScroller : MonoBehaviour, IInputInterloper
     private void OnInputDown()
     {
         m_dragging = true;
-        gameObject.layer = 2; // Catches touches above
+        gameObject.layer = (int)Layers.IgnoreRaycast; // Catches touches above
         m_movedDuringDrag = false;
         HybridInput.RegisterInterloper(this);
         m_startInputPosition = HybridInput.GetInputPosition(m_inCamera);

@@ -130,7 +130,7 @@ public class ItemParade : MonoBehaviour
 			itemParadeItem.m_item = m_items[i].item;
 			itemParadeItem.m_sprite = itemSprite;
 			itemParadeItem.m_stateVariable = m_items[i].m_stateVariable;
-			itemSprite.gameObject.layer = 2;
+			itemSprite.gameObject.layer = (int)Layers.IgnoreRaycast;
 			BoxCollider itemCollider = itemSprite.GetComponent<BoxCollider>();
 			itemCollider.size = new Vector3(itemSprite.m_spriteUV.size.x, itemSprite.m_spriteUV.size.y, 0.0f);
 
@@ -163,7 +163,7 @@ public class ItemParade : MonoBehaviour
 			}
 
 			// And put it back in the regular layer, so it won't conflict with other items.
-			itemSprite.gameObject.layer = 0;
+			itemSprite.gameObject.layer = (int)Layers.Default;
 		}
 
 		// Mark down when the intro ended.
