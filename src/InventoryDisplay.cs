@@ -1,6 +1,4 @@
-using
-
-UnityEngine;
+using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
