@@ -16,7 +16,7 @@ public class InventoryScrollButton : MonoBehaviour
 
     protected void Update()
     {
-        gameObject.layer = GameGUIManager.Interactive && !Hidden && !InventoryDisplay.Hidden ? 0 : 2;
+        gameObject.layer = GameGUIManager.Interactive && !Hidden && !InventoryDisplay.Hidden ? (int)Layers.Default : (int)Layers.IgnoreRaycast;
 
         bool hide = (Hidden || InventoryDisplay.Hidden || !GameGUIManager.Visible);
         if (hide)
