@@ -8,11 +8,11 @@ public class ScrollerData
 	{
 		get
 		{
-			if (this.m_CMaterial == null)
+			if (m_CMaterial == null)
 			{
-				this.m_CMaterial = this.Scroller.material;
+				m_CMaterial = Scroller.material;
 			}
-			return this.m_CMaterial;
+			return m_CMaterial;
 		}
 	}
 
@@ -20,13 +20,13 @@ public class ScrollerData
 	{
 		get
 		{
-			return this.Scroller.transform.localScale.x;
+			return Scroller.transform.localScale.x;
 		}
 	}
 
 	public void Update()
 	{
-		this.AttachedMaterial.SetTextureOffset("_MainTex", this.AttachedMaterial.GetTextureOffset("_MainTex") + this.ScrollRate * Time.deltaTime);
+		AttachedMaterial.SetTextureOffset("_MainTex", AttachedMaterial.GetTextureOffset("_MainTex") + ScrollRate * Time.deltaTime);
 	}
 
 	public Renderer Scroller;
