@@ -78,7 +78,7 @@ public class PinchZoom : MonoBehaviour, IInputInterloper
 
     public bool InputDown(Vector3 inputPosition, GameObject hitObject)
     {
-        Debug.LogError("Pinchzoom got InputDown as interloper", this.gameObject);
+        Debug.LogError("Pinchzoom got InputDown as interloper", gameObject);
         return false;
     }
 

@@ -34,7 +34,7 @@ public class PlayButton : MonoBehaviour
 		{
 			if (GUILayout.Button(LocalText.Get(kNewGameButtonKey)))
 			{
-				ConfirmNewGameWindow.StartGame = new ConfirmNewGameWindow.StartGameAction(this.StartGame);
+				ConfirmNewGameWindow.StartGame = StartGame;
 				SystemGUI.PushState("confirmNewGame");
 			}
 		}

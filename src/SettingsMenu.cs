@@ -349,7 +349,7 @@ public class SettingsMenu : SystemGUIModule
     {
         foreach (SystemGUIMenuSignup signup in m_menus)
         {
-            signup.menu.AddButton(this.Button, signup.drawOrder);
+            signup.menu.AddButton(Button, signup.drawOrder);
         }
     }
 }

@@ -35,6 +35,6 @@ public class ToTitleButton : MonoBehaviour
     /// </summary>
     protected void Awake()
     {
-        m_menu.menu.AddButton(this.Button, m_menu.drawOrder);
+        m_menu.menu.AddButton(Button, m_menu.drawOrder);
     }
 }
