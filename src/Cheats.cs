@@ -50,7 +50,7 @@ public class Cheats : MonoBehaviour
 	protected Vector2		m_cheatPointA;
 	protected Vector2		m_cheatPointB;
 	
-	protected KeyCode		m_pendingKeyCode = 0;
+	protected KeyCode		m_pendingKeyCode = KeyCode.None;
 	
 	protected CheatGUIState	m_guiState = CheatGUIState.NONE;
 	
@@ -103,7 +103,7 @@ public class Cheats : MonoBehaviour
 	{
 		if(!m_cheatsEnabled)
 		{
-			if(m_pendingKeyCode == 0)
+			if(m_pendingKeyCode == KeyCode.None)
 			{
 				GetPendingKeyCode();
 			}
