@@ -189,7 +189,7 @@ public class ArtGallery : MonoBehaviour
             yield return StartCoroutine(_HideTrophy());
         }
         m_black.renderer.enabled = true;
-        Layer.SetLayerRecursive(m_black.gameObject, 0);
+        Layer.SetLayerRecursive(m_black.gameObject, (int)Layers.Default);
         
         m_currentTrophy = trophy;
         if (m_trophyVars[trophy].Value)
@@ -297,7 +297,7 @@ public class ArtGallery : MonoBehaviour
             }
             m_black.renderer.enabled = false;
             m_currentTrophy = -1;
-            Layer.SetLayerRecursive(m_black.gameObject, 2);
+            Layer.SetLayerRecursive(m_black.gameObject, (int)Layers.IgnoreRaycast);
         }
     }
     
@@ -327,11 +327,11 @@ public class ArtGallery : MonoBehaviour
             m_largePageLeftButton.FadeToSpriteUV(show && CanPrev ? m_pageLeftUV : null, 0.2f);
             m_largePageRightButton.FadeToSpriteUV(show && CanNext ? m_pageRightUV : null, 0.2f);
         }
-        Layer.SetLayerRecursive(m_pageDownButton.gameObject, show ? 0 : 2);
-        Layer.SetLayerRecursive(m_pageLeftButton.gameObject, (show && CanPrev) ? 0 : 2);
-        Layer.SetLayerRecursive(m_pageRightButton.gameObject, (show && CanNext) ? 0 : 2);
-        Layer.SetLayerRecursive(m_largePageDownButton.gameObject, show ? 0 : 2);
-        Layer.SetLayerRecursive(m_largePageLeftButton.gameObject, (show && CanPrev) ? 0 : 2);
-        Layer.SetLayerRecursive(m_largePageRightButton.gameObject, (show && CanNext) ? 0 : 2);
+        Layer.SetLayerRecursive(m_pageDownButton.gameObject, show ? (int)Layers.Default : (int)Layers.IgnoreRaycast);
+        Layer.SetLayerRecursive(m_pageLeftButton.gameObject, (show && CanPrev) ? (int)Layers.Default : (int)Layers.IgnoreRaycast);
+        Layer.SetLayerRecursive(m_pageRightButton.gameObject, (show && CanNext) ? (int)Layers.Default : (int)Layers.IgnoreRaycast);
+        Layer.SetLayerRecursive(m_largePageDownButton.gameObject, show ? (int)Layers.Default : (int)Layers.IgnoreRaycast);
+        Layer.SetLayerRecursive(m_largePageLeftButton.gameObject, (show && CanPrev) ? (int)Layers.Default : (int)Layers.IgnoreRaycast);
+        Layer.SetLayerRecursive(m_largePageRightButton.gameObject, (show && CanNext) ? (int)Layers.Default : (int)Layers.IgnoreRaycast);
     }
 }

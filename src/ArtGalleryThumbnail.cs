@@ -18,7 +18,7 @@ public class ArtGalleryThumbnail : MonoBehaviour
 
     public void Show(int index)
     {
-        Layer.SetLayerRecursive(gameObject, 0);
+        Layer.SetLayerRecursive(gameObject, (int)Layers.Default);
         m_graphic.enabled = true;
         m_texture = Resources.Load("Concept Art/ce concept " + index) as Texture2D;
         m_graphic.material.mainTexture = m_texture;
@@ -31,7 +31,7 @@ public class ArtGalleryThumbnail : MonoBehaviour
 
     public void Hide()
     {
-        Layer.SetLayerRecursive(gameObject, 2);
+        Layer.SetLayerRecursive(gameObject, (int)Layers.IgnoreRaycast);
         m_graphic.enabled = false;
         if (m_texture)
         {

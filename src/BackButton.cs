@@ -94,7 +94,7 @@ public class BackButton : GameGUIItem
 			m_fadeParam = Mathf.Max(0.0f, m_fadeParam - Time.deltaTime / m_fadeTime);
 		}
 
-		gameObject.layer = (GameGUIManager.Interactive && Available ? 0 : 2);		
+		gameObject.layer = (GameGUIManager.Interactive && Available ? (int)Layers.Default : (int)Layers.IgnoreRaycast);		
 		renderer.material.color = Color.Lerp(Color.clear, m_startColor, m_fadeParam);
 
 		if (m_label)
@@ -128,7 +128,7 @@ public class BackButton : GameGUIItem
 	
 	protected bool BackAvailable
 	{
-		get { return (m_backHotspot != null) && (m_backHotspot.gameObject.layer != 2); }
+		get { return (m_backHotspot != null) && (m_backHotspot.gameObject.layer != (int)Layers.IgnoreRaycast); }
 	}
 	
 	protected bool CloseZoomupAvailable

@@ -37,13 +37,13 @@ public class GameGUIItem : MonoBehaviour
 		if (m_onGUIText)
 			m_onGUIText.Visible = GameGUIManager.Visible && !FullscreenFader.Visible;
 
-		if (GameGUIManager.Interactive && gameObject.layer != 0)
+		if (GameGUIManager.Interactive && gameObject.layer != (int)Layers.Default)
 		{
-			gameObject.layer = 0;
+			gameObject.layer = (int)Layers.Default;
 		}
-		else if (!GameGUIManager.Interactive && gameObject.layer != 2)
+		else if (!GameGUIManager.Interactive && gameObject.layer != (int)Layers.IgnoreRaycast)
 		{
-			gameObject.layer = 2;
+			gameObject.layer = (int)Layers.IgnoreRaycast;
 		}
 	}
 }

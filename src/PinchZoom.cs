@@ -66,11 +66,11 @@ public class PinchZoom : MonoBehaviour, IInputInterloper
 
         if((m_redoInput) && (hitObject == gameObject))
         {
-            gameObject.layer = 2;
+            gameObject.layer = (int)Layers.IgnoreRaycast;
             HybridInput.ProcessInput(HybridInput.InputDown | HybridInput.InputUp,
                                                 m_redoInputPosition,
                                                 new Camera[]{m_targetCamera});
-            gameObject.layer = 0;
+            gameObject.layer = (int)Layers.Default;
         }
         
         return true;
@@ -108,6 +108,6 @@ public class PinchZoom : MonoBehaviour, IInputInterloper
 
     protected void Start ()
     {        
-        gameObject.layer = 2;
+        gameObject.layer = (int)Layers.IgnoreRaycast;
     }
 }
