@@ -6,89 +6,89 @@ public class LensMover : MonoBehaviour
 	{
 		get
 		{
-			return (null == this.ActiveVar || this.ActiveVar.Value) && this.m_bActive;
+			return (null == ActiveVar || ActiveVar.Value) && m_bActive;
 		}
 	}
 
 	private void UpdateOffset()
 	{
-		if (!this.m_bActive)
+		if (!m_bActive)
 		{
 			return;
 		}
-		this.Offset = (this.Offset + 1f) % 1f;
-		if (this.LimitMovement)
+		Offset = (Offset + 1f) % 1f;
+		if (LimitMovement)
 		{
-			if (this.Offset < this.LeftLimit)
+			if (Offset < LeftLimit)
 			{
-				this.Offset = this.LeftLimit;
+				Offset = LeftLimit;
 			}
-			else if (this.Offset > this.RightLimit)
+			else if (Offset > RightLimit)
 			{
-				this.Offset = this.RightLimit;
+				Offset = RightLimit;
 			}
 		}
-		float num = this.Offset - this.m_fOldOffset;
-		foreach (ScrollerData scrollerData in this.Scrollers)
+		float delta = Offset - m_fOldOffset;
+		foreach (ScrollerData scrollerData in Scrollers)
 		{
 			Vector2 textureOffset = scrollerData.AttachedMaterial.GetTextureOffset("_MainTex");
-			textureOffset.x += num;
+			textureOffset.x += delta;
 			scrollerData.AttachedMaterial.SetTextureOffset("_MainTex", textureOffset);
 		}
-		num *= base.transform.localScale.x;
-		foreach (Transform transform in this.Movers)
+		delta *= transform.localScale.x;
+		foreach (Transform mover in Movers)
 		{
-			float num2 = transform.position.x - num;
-			num2 += ((num2 <= base.transform.localScale.x * 0.5f) ? ((num2 >= base.transform.localScale.x * -0.5f) ? 0f : base.transform.localScale.x) : (-base.transform.localScale.x));
-			transform.position = new Vector3(num2, transform.position.y, transform.position.z);
+			float x = mover.position.x - delta;
+			x += ((x <= transform.localScale.x * 0.5f) ? ((x >= transform.localScale.x * -0.5f) ? 0f : transform.localScale.x) : (-transform.localScale.x));
+			mover.position = new Vector3(x, mover.position.y, mover.position.z);
 		}
-		float num3 = 2f * (0.5f - Mathf.Abs(this.Offset - this.GoalOffset));
-		float speed = num3 * this.MaxAnimSpeed;
-		foreach (Animation animation in this.ProximityAnimations)
+		float proximity = 2f * (0.5f - Mathf.Abs(Offset - GoalOffset));
+		float speed = proximity * MaxAnimSpeed;
+		foreach (Animation animation in ProximityAnimations)
 		{
 			foreach (AnimationState animationState in animation)
 			{
 				animationState.speed = speed;
 			}
 		}
-		if (Mathf.Abs(num) > 0f)
+		if (Mathf.Abs(delta) > 0f)
 		{
-			this.m_volumePitchCapacitor += this.m_volumePitchIncreaseRate * Time.deltaTime;
+			m_volumePitchCapacitor += m_volumePitchIncreaseRate * Time.deltaTime;
 		}
 		else
 		{
-			this.m_volumePitchCapacitor -= this.m_volumePitchDecreaseRate * Time.deltaTime;
+			m_volumePitchCapacitor -= m_volumePitchDecreaseRate * Time.deltaTime;
 		}
-		this.m_volumePitchCapacitor = Mathf.Clamp01(Mathf.Abs(this.m_volumePitchCapacitor));
-		this.SetVolumeAndPitch(this.m_volumePitchCapacitor);
-		bool bOnGoal = this.m_bOnGoal;
-		this.m_bOnGoal = (Mathf.Abs(this.Offset - this.GoalOffset) < this.GoalRadius);
-		if (this.m_bOnGoal && !bOnGoal)
+		m_volumePitchCapacitor = Mathf.Clamp01(Mathf.Abs(m_volumePitchCapacitor));
+		SetVolumeAndPitch(m_volumePitchCapacitor);
+		bool bWasOnGoal = m_bOnGoal;
+		m_bOnGoal = (Mathf.Abs(Offset - GoalOffset) < GoalRadius);
+		if (m_bOnGoal && !bWasOnGoal)
 		{
-			this.m_fGoalEnteredTime = Time.time;
-			if (null != this.OnGoalEntered)
+			m_fGoalEnteredTime = Time.time;
+			if (null != OnGoalEntered)
 			{
-				this.OnGoalEntered.StartActionQueue();
+				OnGoalEntered.StartActionQueue();
 			}
 		}
-		else if (!this.m_bOnGoal && bOnGoal && null != this.OnGoalLeft)
+		else if (!m_bOnGoal && bWasOnGoal && null != OnGoalLeft)
 		{
-			this.OnGoalLeft.StartActionQueue();
+			OnGoalLeft.StartActionQueue();
 		}
-		this.m_fOldOffset = this.Offset;
+		m_fOldOffset = Offset;
 	}
 
 	protected virtual void Update()
 	{
-		this.UpdateOffset();
-		if (this.Active)
+		UpdateOffset();
+		if (Active)
 		{
-			if (this.m_bOnGoal && Time.time > this.m_fGoalEnteredTime + this.GoalActivateTime && null != this.OnComplete)
+			if (m_bOnGoal && Time.time > m_fGoalEnteredTime + GoalActivateTime && null != OnComplete)
 			{
-				this.OnComplete.StartActionQueue();
-				this.m_bActive = false;
+				OnComplete.StartActionQueue();
+				m_bActive = false;
 			}
-			foreach (ScrollerData scrollerData in this.Scrollers)
+			foreach (ScrollerData scrollerData in Scrollers)
 			{
 				scrollerData.Update();
 			}
@@ -97,35 +97,35 @@ public class LensMover : MonoBehaviour
 
 	protected virtual void Start()
 	{
-		this.m_bActive = true;
-		this.m_bOnGoal = false;
-		this.Offset = this.StartOffset;
-		this.m_CSound = base.GetComponent<AudioSource>();
-		this.m_CVolume = base.GetComponent<RespectGameSFXVolume>();
-		if (this.m_CSound != null && this.Active)
+		m_bActive = true;
+		m_bOnGoal = false;
+		Offset = StartOffset;
+		m_CSound = GetComponent<AudioSource>();
+		m_CVolume = GetComponent<RespectGameSFXVolume>();
+		if (m_CSound != null && Active)
 		{
-			this.SetVolumeAndPitch(0f);
-			this.m_CSound.Play();
+			SetVolumeAndPitch(0f);
+			m_CSound.Play();
 		}
 	}
 
 	private void SetVolumeAndPitch(float a_fValue)
 	{
-		if (this.ActiveVar != null && !this.ActiveVar.Value)
+		if (ActiveVar != null && !ActiveVar.Value)
 		{
 			a_fValue = 0f;
 		}
-		if (this.m_CVolume != null)
+		if (m_CVolume != null)
 		{
-			this.m_CVolume.m_volumeMultiplier = a_fValue;
+			m_CVolume.m_volumeMultiplier = a_fValue;
 		}
-		else if (this.m_CSound != null)
+		else if (m_CSound != null)
 		{
-			this.m_CSound.volume = a_fValue;
+			m_CSound.volume = a_fValue;
 		}
-		if (this.m_CSound != null)
+		if (m_CSound != null)
 		{
-			this.m_CSound.pitch = a_fValue;
+			m_CSound.pitch = a_fValue;
 		}
 	}
 
