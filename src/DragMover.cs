@@ -4,55 +4,55 @@ public class DragMover : LensMover
 {
 	public void OnInputDown(Vector3 a_vPoint)
 	{
-		this.m_fLastX = a_vPoint.x;
-		this.m_bMouseDown = true;
+		m_fLastX = a_vPoint.x;
+		m_bMouseDown = true;
 	}
 
 	public void OnInputDrag(Vector3 a_vPoint)
 	{
-		if (base.Active)
+		if (Active)
 		{
-			this.Offset -= (a_vPoint.x - this.m_fLastX) / base.transform.localScale.x * 0.5f;
-			this.SetVolume(Mathf.Abs(a_vPoint.x - this.m_fLastX) / 10f);
+			Offset -= (a_vPoint.x - m_fLastX) / transform.localScale.x * 0.5f;
+			SetVolume(Mathf.Abs(a_vPoint.x - m_fLastX) / 10f);
 		}
-		this.m_fLastX = a_vPoint.x;
+		m_fLastX = a_vPoint.x;
 	}
 
 	public void OnInputUp()
 	{
-		this.m_bMouseDown = false;
+		m_bMouseDown = false;
 	}
 
 	protected override void Update()
 	{
 		base.Update();
-		if (!this.m_bMouseDown || !base.Active)
+		if (!m_bMouseDown || !Active)
 		{
-			this.SetVolume(0f);
+			SetVolume(0f);
 		}
 	}
 
 	private void SetVolume(float a_fValue)
 	{
-		if (this.m_CSound != null)
+		if (m_CSound != null)
 		{
-			float num = Time.deltaTime;
-			if (this.m_CSound.pitch > a_fValue + num)
+			float maxStep = Time.deltaTime;
+			if (m_CSound.pitch > a_fValue + maxStep)
 			{
-				a_fValue = this.m_CSound.pitch - num;
+				a_fValue = m_CSound.pitch - maxStep;
 			}
-			else if (this.m_CSound.pitch < a_fValue - num)
+			else if (m_CSound.pitch < a_fValue - maxStep)
 			{
-				a_fValue = this.m_CSound.pitch + num;
+				a_fValue = m_CSound.pitch + maxStep;
 			}
-			this.m_CSound.pitch = a_fValue;
-			if (this.m_CVolume != null)
+			m_CSound.pitch = a_fValue;
+			if (m_CVolume != null)
 			{
-				this.m_CVolume.m_volumeMultiplier = a_fValue;
+				m_CVolume.m_volumeMultiplier = a_fValue;
 			}
-			else if (this.m_CSound != null)
+			else if (m_CSound != null)
 			{
-				this.m_CSound.volume = a_fValue;
+				m_CSound.volume = a_fValue;
 			}
 		}
 	}
@@ -60,12 +60,12 @@ public class DragMover : LensMover
 	protected override void Start()
 	{
 		base.Start();
-		this.m_CSound = base.GetComponent<AudioSource>();
-		this.m_CVolume = base.GetComponent<RespectGameSFXVolume>();
-		if (this.m_CSound != null)
+		m_CSound = GetComponent<AudioSource>();
+		m_CVolume = GetComponent<RespectGameSFXVolume>();
+		if (m_CSound != null)
 		{
-			this.SetVolume(0f);
-			this.m_CSound.Play();
+			SetVolume(0f);
+			m_CSound.Play();
 		}
 	}
 

@@ -4,30 +4,30 @@ public class HoldMover : LensMover
 {
 	public void OnInputDown(Vector3 a_vPoint)
 	{
-		if (this.m_bInputDown)
+		if (m_bInputDown)
 		{
-			this.OnInputUp();
+			OnInputUp();
 		}
-		this.m_bInputDown = true;
-		this.m_fPointX = a_vPoint.x;
+		m_bInputDown = true;
+		m_fPointX = a_vPoint.x;
 	}
 
 	public void OnInputDrag(Vector3 a_vPoint)
 	{
-		this.m_fPointX = a_vPoint.x;
+		m_fPointX = a_vPoint.x;
 	}
 
 	public void OnInputUp()
 	{
-		this.m_bInputDown = false;
+		m_bInputDown = false;
 	}
 
 	protected override void Update()
 	{
 		base.Update();
-		if (this.m_bInputDown && base.Active)
+		if (m_bInputDown && Active)
 		{
-			this.Offset += this.m_fPointX * Time.deltaTime * this.SpeedFactor;
+			Offset += m_fPointX * Time.deltaTime * SpeedFactor;
 		}
 	}
 
