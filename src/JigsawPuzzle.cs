@@ -11,7 +11,7 @@ public class JigsawPuzzle : Puzzle, ICaughtItemUser
 	{
 		get
 		{
-			return this.m_dragger.GetComponent<Draggable>().m_inCamera;
+			return m_dragger.GetComponent<Draggable>().m_inCamera;
 		}
 	}
 
@@ -19,7 +19,7 @@ public class JigsawPuzzle : Puzzle, ICaughtItemUser
 	{
 		get
 		{
-			if (!Layer.IsActiveLayer(base.gameObject))
+			if (!Layer.IsActiveLayer(gameObject))
 			{
 				return false;
 			}
@@ -59,19 +59,19 @@ public class JigsawPuzzle : Puzzle, ICaughtItemUser
 		int index = 0;
 		for (int i = 0; i < m_pieces.Length; i++)
 		{
-			if (this.m_pieces[i].m_item == null)
+			if (m_pieces[i].m_item == null)
 			{
 				continue;
 			}
-			if (this.m_pieces[i].m_item == item && !this.m_pieces[i].Placed)
+			if (m_pieces[i].m_item == item && !m_pieces[i].Placed)
 			{
-				this.m_pieces[i].Placed = true;
-				Vector3 inputPosition = HybridInput.GetInputPosition(this.InCamera);
-				inputPosition.z = this.m_pieces[i].transform.position.z;
-				this.m_pieces[i].transform.position = inputPosition;
-				this.m_pieces[i].m_itemConsumedCountVar.Value++;
-				this.m_pieces[i].CheckProximity();
-				this.SaveState();
+				m_pieces[i].Placed = true;
+				Vector3 inputPosition = HybridInput.GetInputPosition(InCamera);
+				inputPosition.z = m_pieces[i].transform.position.z;
+				m_pieces[i].transform.position = inputPosition;
+				m_pieces[i].m_itemConsumedCountVar.Value++;
+				m_pieces[i].CheckProximity();
+				SaveState();
 				return true;
             }
             index++;
@@ -81,33 +81,33 @@ public class JigsawPuzzle : Puzzle, ICaughtItemUser
 
 	public void CheckCompleted()
 	{
-		if (this.m_floatingAssembly && !this.m_absoluteAssembly)
+		if (m_floatingAssembly && !m_absoluteAssembly)
 		{
-			for (int i = 0; i < this.m_pieces.Length - 1; i++)
+			for (int i = 0; i < m_pieces.Length - 1; i++)
 			{
-				if (this.m_pieces[i].ClusterRoot != this.m_pieces[i + 1].ClusterRoot)
+				if (m_pieces[i].ClusterRoot != m_pieces[i + 1].ClusterRoot)
 				{
 					return;
 				}
 			}
 		}
-		if (this.m_absoluteAssembly)
+		if (m_absoluteAssembly)
 		{
-			for (int j = 0; j < this.m_pieces.Length; j++)
+			for (int j = 0; j < m_pieces.Length; j++)
 			{
-				if (!this.m_pieces[j].ClusterRoot.AbsoluteInPlace)
+				if (!m_pieces[j].ClusterRoot.AbsoluteInPlace)
 				{
 					return;
 				}
 			}
 		}
-		base.StartCoroutine(this.OnCompleted());
+		StartCoroutine(OnCompleted());
 	}
 
 	public void SortPieces()
 	{
-		JigsawPiece[] unsortedPieces = new JigsawPiece[this.m_pieces.Length];
-		Array.Copy(this.m_pieces, unsortedPieces, this.m_pieces.Length);
+		JigsawPiece[] unsortedPieces = new JigsawPiece[m_pieces.Length];
+		Array.Copy(m_pieces, unsortedPieces, m_pieces.Length);
 
 		Array.Sort(
 				unsortedPieces, 
@@ -143,18 +143,18 @@ public class JigsawPuzzle : Puzzle, ICaughtItemUser
 
 			if (p.Placed)
 			{
-				if (this.m_finalPieceParent != null)
+				if (m_finalPieceParent != null)
 				{
-					p.transform.parent = this.m_finalPieceParent.transform;
+					p.transform.parent = m_finalPieceParent.transform;
 				}
 
 				if (p.AbsoluteInPlace)
 				{
-					p.transform.position = new Vector3(p.transform.position.x, p.transform.position.y, this.m_lockedPieceZ);
+					p.transform.position = new Vector3(p.transform.position.x, p.transform.position.y, m_lockedPieceZ);
 				}
 				else
 				{
-					p.transform.position = new Vector3(p.transform.position.x, p.transform.position.y, this.m_loosePieceZ - (i*2));			
+					p.transform.position = new Vector3(p.transform.position.x, p.transform.position.y, m_loosePieceZ - (i*2));			
 				}
 			}
 		}
@@ -173,47 +173,47 @@ public class JigsawPuzzle : Puzzle, ICaughtItemUser
 
 	public override void Skip()
 	{
-		for (int i = 0; i < this.m_pieces.Length; i++)
+		for (int i = 0; i < m_pieces.Length; i++)
 		{
-			if (!this.m_pieces[i].Placed)
+			if (!m_pieces[i].Placed)
 			{
-				this.m_pieces[i].m_itemConsumedCountVar.Value++;
-				this.m_pieces[i].Placed = true;
+				m_pieces[i].m_itemConsumedCountVar.Value++;
+				m_pieces[i].Placed = true;
 			}
 		}
-		for (int j = 0; j < this.m_pieces.Length; j++)
+		for (int j = 0; j < m_pieces.Length; j++)
 		{
-			this.m_pieces[j].MoveToGoalPoint();
-			this.m_pieces[j].LockTo(this.m_pieces[j]);
+			m_pieces[j].MoveToGoalPoint();
+			m_pieces[j].LockTo(m_pieces[j]);
 		}
-		this.SaveState();
+		SaveState();
 		base.Skip();
 	}
 
 	public void Drag(JigsawPiece jp, Vector2 position)
 	{
-		this.m_dragger.transform.position = jp.transform.position;
+		m_dragger.transform.position = jp.transform.position;
 		JigsawPiece clusterRoot = jp.ClusterRoot;
-		clusterRoot.transform.parent = this.m_dragger.transform;
-		clusterRoot.transform.position = new Vector3(clusterRoot.transform.position.x, clusterRoot.transform.position.y, this.m_activePieceZ);
+		clusterRoot.transform.parent = m_dragger.transform;
+		clusterRoot.transform.position = new Vector3(clusterRoot.transform.position.x, clusterRoot.transform.position.y, m_activePieceZ);
 		clusterRoot.Timestamp = Time.time;
-		this.m_dragger.GetComponent<Draggable>().OnInputDown(position);
+		m_dragger.GetComponent<Draggable>().OnInputDown(position);
 	}
 
 	public void CorrectPlacementSFX()
 	{
-		if (this.m_correctPlacementSFX != null)
+		if (m_correctPlacementSFX != null)
 		{
-			AudioManager.PlaySFX(this.m_correctPlacementSFX);
+			AudioManager.PlaySFX(m_correctPlacementSFX);
 		}
 	}
 
 	[ContextMenu("Anchor all pieces")]
 	public void AnchorAll()
 	{
-		for (int i = 0; i < this.m_pieces.Length; i++)
+		for (int i = 0; i < m_pieces.Length; i++)
 		{
-			this.m_pieces[i].SetGoalAtCurrent();
+			m_pieces[i].SetGoalAtCurrent();
 		}
 	}
 
@@ -245,7 +245,7 @@ public class JigsawPuzzle : Puzzle, ICaughtItemUser
 			}
 		}
 
-		this.m_serializedState.Value = serializedState;
+		m_serializedState.Value = serializedState;
 	}
 
 	public JigsawPiece[] m_pieces;
@@ -262,54 +262,54 @@ public class JigsawPuzzle : Puzzle, ICaughtItemUser
 
 	protected override void Start()
     {
-		this.GetComponent<ItemCatcher>().User = this;
-		this.m_dragger.ParentPuzzle = this;
+		GetComponent<ItemCatcher>().User = this;
+		m_dragger.ParentPuzzle = this;
 
-		for (int i = 0; i < this.m_pieces.Length; i++)
+		for (int i = 0; i < m_pieces.Length; i++)
 		{
-			this.m_pieces[i].ParentPuzzle = this;
-			this.m_pieces[i].FloatingAssembly = this.m_floatingAssembly;
-			this.m_pieces[i].AbsoluteAssembly = this.m_absoluteAssembly;
-			this.m_pieces[i].Index = i;
+			m_pieces[i].ParentPuzzle = this;
+			m_pieces[i].FloatingAssembly = m_floatingAssembly;
+			m_pieces[i].AbsoluteAssembly = m_absoluteAssembly;
+			m_pieces[i].Index = i;
 		}
 
-		if (this.m_serializedState.Value == string.Empty)
+		if (m_serializedState.Value == string.Empty)
 		{
-			for (int j = 0; j < this.m_pieces.Length; j++)
+			for (int j = 0; j < m_pieces.Length; j++)
 			{
-				if (this.m_pieces[j].m_item == null)
+				if (m_pieces[j].m_item == null)
 				{
-					this.m_pieces[j].Placed = true;
+					m_pieces[j].Placed = true;
 				}
 				else
 				{
-					this.m_pieces[j].Placed = false;
+					m_pieces[j].Placed = false;
 				}
 			}
 		}
 		else
 		{
-			string[] tokens = this.m_serializedState.Value.Split(' ');
-			for (int k = 0; k < this.m_pieces.Length; k++)
+			string[] tokens = m_serializedState.Value.Split(' ');
+			for (int k = 0; k < m_pieces.Length; k++)
 			{
 				if (tokens[k] == "x")
 				{
-					this.m_pieces[k].Placed = false;
+					m_pieces[k].Placed = false;
 				}
 				else if (tokens[k] == "p")
 				{
-					this.m_pieces[k].Placed = true;
+					m_pieces[k].Placed = true;
 				}
 				else // floating, indexed
 				{
-					this.m_pieces[k].Placed = true;
+					m_pieces[k].Placed = true;
 					int index = int.Parse(tokens[k]);
-					this.m_pieces[k].LockTo(this.m_pieces[index]);
+					m_pieces[k].LockTo(m_pieces[index]);
 				}
 			}
 		}
 
-		this.SortPieces();
+		SortPieces();
 		base.Start();
 		return;
 	}
@@ -317,19 +317,19 @@ public class JigsawPuzzle : Puzzle, ICaughtItemUser
 	protected override IEnumerator OnCompleted()
 	{
 		SkippableLockout.Add();
-		if (this.m_floatingAssembly && !this.m_absoluteAssembly && m_moveToAbsoluteOnComplete)
+		if (m_floatingAssembly && !m_absoluteAssembly && m_moveToAbsoluteOnComplete)
 		{
-			yield return this.m_pieces[0].ClusterRoot.FlyToGoalPoint();
+			yield return m_pieces[0].ClusterRoot.FlyToGoalPoint();
 			foreach(JigsawPiece jp in m_pieces)
 			{
 				jp.LockTo(jp);
-				if (this.m_finalPieceParent != null)
+				if (m_finalPieceParent != null)
 				{
-					jp.transform.parent = this.m_finalPieceParent.transform;
+					jp.transform.parent = m_finalPieceParent.transform;
 				}
 			}
 		}
-		this.Active = false;
+		Active = false;
 		SkippableLockout.Subtract();
 		if (m_actionQueueOnCompleted)
 		{
