@@ -8,37 +8,37 @@ public class LeverSimonLever : MonoBehaviour
 	{
 		get
 		{
-			return this.m_CSpriteAnim.m_secondsPerFrame * (float)this.m_CSpriteAnim.m_sequence.sprites.Length;
+			return m_CSpriteAnim.m_secondsPerFrame * (float)m_CSpriteAnim.m_sequence.sprites.Length;
 		}
 	}
 
 	private void Awake()
 	{
-		this.m_CSpriteAnim = base.GetComponent<SpriteAnimation>();
+		m_CSpriteAnim = GetComponent<SpriteAnimation>();
 	}
 
 	private void Start()
 	{
-		this.Puzzle.RegisterLever(this);
+		Puzzle.RegisterLever(this);
 	}
 
 	public void OnInputDown()
 	{
-		if (this.Puzzle.WaitingForInput)
+		if (Puzzle.WaitingForInput)
 		{
-			base.StartCoroutine(this.Puzzle.PullLever(this));
-			base.StartCoroutine(this.Pull());
+			StartCoroutine(Puzzle.PullLever(this));
+			StartCoroutine(Pull());
 		}
 		else
 		{
-			this.Puzzle.OnInputDown();
+			Puzzle.OnInputDown();
 		}
 	}
 
 	public IEnumerator Pull()
 	{
-		this.m_CSpriteAnim.Play();
-		yield return new WaitForSeconds(this.AnimationTime);
+		m_CSpriteAnim.Play();
+		yield return new WaitForSeconds(AnimationTime);
 		yield break;
 	}
 

@@ -7,18 +7,18 @@ public class LeverSimonPuzzle : Puzzle
 {
 	private void Awake()
 	{
-		this.m_bWaitingForInput = false;
-		this.m_CLevers = new List<LeverSimonLever>();
-		this.m_nCurrentSequence = 0;
-		this.m_nCurrentLever = 0;
-		this.m_CCurrentSequence = null;
+		m_bWaitingForInput = false;
+		m_CLevers = new List<LeverSimonLever>();
+		m_nCurrentSequence = 0;
+		m_nCurrentLever = 0;
+		m_CCurrentSequence = null;
 	}
 
 	protected override void Start()
 	{
 		base.Start();
-		this.m_CMetaState = MetaState.FindController(base.transform);
-		foreach (LeverSimonSequence leverSimonSequence in this.GoalSequences)
+		m_CMetaState = MetaState.FindController(transform);
+		foreach (LeverSimonSequence leverSimonSequence in GoalSequences)
 		{
 			leverSimonSequence.GoalSpriteUV = leverSimonSequence.GoalSprite.m_spriteUV;
 			leverSimonSequence.GoalSprite.SetSpriteUV(null);
@@ -29,116 +29,116 @@ public class LeverSimonPuzzle : Puzzle
 	{
 		get
 		{
-			return this.CanBeActive && this.m_bWaitingForInput;
+			return CanBeActive && m_bWaitingForInput;
 		}
 	}
 
 	public void RegisterLever(LeverSimonLever a_CLever)
 	{
-		this.m_CLevers.Add(a_CLever);
+		m_CLevers.Add(a_CLever);
 	}
 
 	public IEnumerator PullLever(LeverSimonLever a_CLever)
 	{
 		SkippableLockout.Add();
-		if (this.PullSound != null)
+		if (PullSound != null)
 		{
-			AudioManager.PlaySFX(this.PullSound);
+			AudioManager.PlaySFX(PullSound);
 		}
 		yield return new WaitForSeconds(a_CLever.AnimationTime);
 		SkippableLockout.Subtract();
-		if (a_CLever == this.m_CCurrentSequence[this.m_nCurrentLever])
+		if (a_CLever == m_CCurrentSequence[m_nCurrentLever])
 		{
-			if (++this.m_nCurrentLever >= this.m_CCurrentSequence.Count)
+			if (++m_nCurrentLever >= m_CCurrentSequence.Count)
 			{
-				this.m_nCurrentLever = 0;
-				this.m_bWaitingForInput = false;
-				if (++this.m_nCurrentSequence >= this.GoalSequences.Length)
+				m_nCurrentLever = 0;
+				m_bWaitingForInput = false;
+				if (++m_nCurrentSequence >= GoalSequences.Length)
 				{
-					yield return new WaitForSeconds(this.SequenceDelay);
-					base.StartCoroutine(this.OnCompleted());
+					yield return new WaitForSeconds(SequenceDelay);
+					StartCoroutine(OnCompleted());
 				}
 				else
 				{
-					if (this.SequenceCorrectSound != null)
+					if (SequenceCorrectSound != null)
 					{
-						AudioManager.PlaySFX(this.SequenceCorrectSound);
+						AudioManager.PlaySFX(SequenceCorrectSound);
 					}
-					yield return new WaitForSeconds(this.SequenceDelay);
-					this.m_CCurrentSequence.Clear();
-					this.LoadSequence();
-					base.StartCoroutine(this.ShowSequence());
+					yield return new WaitForSeconds(SequenceDelay);
+					m_CCurrentSequence.Clear();
+					LoadSequence();
+					StartCoroutine(ShowSequence());
 				}
 			}
-			else if (this.CorrectSounds.Length >= this.m_nCurrentLever && null != this.CorrectSounds[this.m_nCurrentLever - 1])
+			else if (CorrectSounds.Length >= m_nCurrentLever && null != CorrectSounds[m_nCurrentLever - 1])
 			{
-				AudioManager.PlaySFX(this.CorrectSounds[this.m_nCurrentLever - 1]);
+				AudioManager.PlaySFX(CorrectSounds[m_nCurrentLever - 1]);
 			}
 		}
 		else
 		{
-			this.m_bWaitingForInput = false;
-			if (this.ErrorSound != null)
+			m_bWaitingForInput = false;
+			if (ErrorSound != null)
 			{
-				AudioManager.PlaySFX(this.ErrorSound);
+				AudioManager.PlaySFX(ErrorSound);
 			}
-			yield return new WaitForSeconds(this.ErrorDelay);
-			this.m_nCurrentLever = 0;
-			if (this.ErrorRepeatAll)
+			yield return new WaitForSeconds(ErrorDelay);
+			m_nCurrentLever = 0;
+			if (ErrorRepeatAll)
 			{
-				this.m_nCurrentSequence = 0;
-				this.m_CCurrentSequence.Clear();
-				this.LoadSequence();
+				m_nCurrentSequence = 0;
+				m_CCurrentSequence.Clear();
+				LoadSequence();
 			}
-			base.StartCoroutine(this.ShowSequence());
+			StartCoroutine(ShowSequence());
 		}
 		yield break;
 	}
 
 	public void LoadSequence()
 	{
-		for (int i = 0; i < this.GoalSequences[this.m_nCurrentSequence].Levers.Length; i++)
+		for (int i = 0; i < GoalSequences[m_nCurrentSequence].Levers.Length; i++)
 		{
-			this.m_CCurrentSequence.Add(this.GoalSequences[this.m_nCurrentSequence].Levers[i]);
+			m_CCurrentSequence.Add(GoalSequences[m_nCurrentSequence].Levers[i]);
 		}
 	}
 
 	public IEnumerator ShowSequence()
 	{
-		if (this.SequenceShowSound != null)
+		if (SequenceShowSound != null)
 		{
-			AudioManager.PlaySFX(this.SequenceShowSound);
+			AudioManager.PlaySFX(SequenceShowSound);
 		}
-		this.m_bWaitingForInput = false;
-		if (this.SequenceFadeTime > 0f)
+		m_bWaitingForInput = false;
+		if (SequenceFadeTime > 0f)
 		{
-			this.GoalSequences[this.m_nCurrentSequence].GoalSprite.FadeToSpriteUV(this.GoalSequences[this.m_nCurrentSequence].GoalSpriteUV, this.SequenceFadeTime);
-		}
-		else
-		{
-			this.GoalSequences[this.m_nCurrentSequence].GoalSprite.SetSpriteUV(this.GoalSequences[this.m_nCurrentSequence].GoalSpriteUV);
-		}
-		yield return new WaitForSeconds(this.SequenceShowTime + this.SequenceFadeTime);
-		if (this.SequenceFadeTime > 0f)
-		{
-			this.GoalSequences[this.m_nCurrentSequence].GoalSprite.FadeToSpriteUV(null, this.SequenceFadeTime);
+			GoalSequences[m_nCurrentSequence].GoalSprite.FadeToSpriteUV(GoalSequences[m_nCurrentSequence].GoalSpriteUV, SequenceFadeTime);
 		}
 		else
 		{
-			this.GoalSequences[this.m_nCurrentSequence].GoalSprite.SetSpriteUV(null);
+			GoalSequences[m_nCurrentSequence].GoalSprite.SetSpriteUV(GoalSequences[m_nCurrentSequence].GoalSpriteUV);
 		}
-		yield return new WaitForSeconds(this.SequenceFadeTime);
-		this.m_bWaitingForInput = true;
+		yield return new WaitForSeconds(SequenceShowTime + SequenceFadeTime);
+		if (SequenceFadeTime > 0f)
+		{
+			GoalSequences[m_nCurrentSequence].GoalSprite.FadeToSpriteUV(null, SequenceFadeTime);
+		}
+		else
+		{
+			GoalSequences[m_nCurrentSequence].GoalSprite.SetSpriteUV(null);
+		}
+		yield return new WaitForSeconds(SequenceFadeTime);
+		m_bWaitingForInput = true;
 		yield break;
 	}
 
 	public void OnInputDown()
 	{
-		if (base.Active && this.m_CCurrentSequence == null)
+		if (Active && m_CCurrentSequence == null)
 		{
-			this.m_CCurrentSequence = new List<LeverSimonLever>();
-			this.LoadSequence();
-			base.StartCoroutine(this.ShowSequence());
+			m_CCurrentSequence = new List<LeverSimonLever>();
+			LoadSequence();
+			StartCoroutine(ShowSequence());
 		}
 	}
 
@@ -146,13 +146,13 @@ public class LeverSimonPuzzle : Puzzle
 	{
 		get
 		{
-			return base.CanBeActive && (null == this.m_CMetaState || this.m_CMetaState.State == 1);
+			return base.CanBeActive && (null == m_CMetaState || m_CMetaState.State == 1);
 		}
 	}
 
 	protected override void Update()
 	{
-		this.Active = this.CanBeActive;
+		Active = CanBeActive;
 		base.Update();
 	}
 
