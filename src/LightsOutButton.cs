@@ -5,16 +5,16 @@ public class LightsOutButton : MonoBehaviour
 {
 	public void Awake()
 	{
-		this.m_COnSprite = base.GetComponent<Sprite>().m_spriteUV;
-		this.On = false;
+		m_COnSprite = GetComponent<Sprite>().m_spriteUV;
+		On = false;
 	}
 
 	public void OnInputDown()
 	{
 		if (LightsOutPuzzle.IsActive)
 		{
-			this.On = !this.On;
-			foreach (LightsOutButton lightsOutButton in this.ConnectedButtons)
+			On = !On;
+			foreach (LightsOutButton lightsOutButton in ConnectedButtons)
 			{
 				lightsOutButton.On = !lightsOutButton.On;
 			}
@@ -27,12 +27,12 @@ public class LightsOutButton : MonoBehaviour
 	{
 		get
 		{
-			return this.m_bOn;
+			return m_bOn;
 		}
 		set
 		{
-			this.m_bOn = value;
-			base.GetComponent<Sprite>().SetSpriteUV(this.m_bOn ? this.m_COnSprite : null);
+			m_bOn = value;
+			GetComponent<Sprite>().SetSpriteUV(m_bOn ? m_COnSprite : null);
 		}
 	}
 

@@ -4,55 +4,55 @@ public class LightsOutPuzzle : Puzzle
 {
 	private void Awake()
 	{
-		if (LightsOutPuzzle.s_CInstance != null)
+		if (s_CInstance != null)
 		{
 			Debug.LogWarning("An instance of LightsOutPuzzle already exists");
 		}
 		else
 		{
-			LightsOutPuzzle.s_CInstance = this;
+			s_CInstance = this;
 		}
 	}
 
 	public static void CheckComplete()
 	{
-		if (LightsOutPuzzle.s_CInstance.SwitchSound != null)
+		if (s_CInstance.SwitchSound != null)
 		{
-			AudioManager.PlaySFX(LightsOutPuzzle.s_CInstance.SwitchSound);
+			AudioManager.PlaySFX(s_CInstance.SwitchSound);
 		}
-		foreach (LightsOutButton lightsOutButton in LightsOutPuzzle.s_CInstance.Buttons)
+		foreach (LightsOutButton lightsOutButton in s_CInstance.Buttons)
 		{
 			if (!lightsOutButton.On)
 			{
 				return;
 			}
 		}
-		LightsOutPuzzle.s_CInstance.StartCoroutine(LightsOutPuzzle.s_CInstance.OnCompleted());
+		s_CInstance.StartCoroutine(s_CInstance.OnCompleted());
 	}
 
 	public static void SaveState()
 	{
-		if (LightsOutPuzzle.s_CInstance.StateVar != null)
+		if (s_CInstance.StateVar != null)
 		{
-			LightsOutPuzzle.s_CInstance.StateVar.Value = string.Empty;
-			for (int i = 0; i < LightsOutPuzzle.s_CInstance.Buttons.Length; i++)
+			s_CInstance.StateVar.Value = string.Empty;
+			for (int i = 0; i < s_CInstance.Buttons.Length; i++)
 			{
-				LightsOutPuzzle.s_CInstance.StateVar.Value += LightsOutPuzzle.s_CInstance.Buttons[i].On ? "1" : "0";
+				s_CInstance.StateVar.Value += s_CInstance.Buttons[i].On ? "1" : "0";
 			}
 		}
 	}
 
 	public override void Skip()
 	{
-		if (LightsOutPuzzle.s_CInstance.SwitchSound != null)
+		if (s_CInstance.SwitchSound != null)
 		{
-			AudioManager.PlaySFX(LightsOutPuzzle.s_CInstance.SwitchSound);
+			AudioManager.PlaySFX(s_CInstance.SwitchSound);
 		}
-		foreach (LightsOutButton lightsOutButton in LightsOutPuzzle.s_CInstance.Buttons)
+		foreach (LightsOutButton lightsOutButton in s_CInstance.Buttons)
 		{
 			lightsOutButton.On = true;
 		}
-		LightsOutPuzzle.SaveState();
+		SaveState();
 		base.Skip();
 	}
 
@@ -60,29 +60,29 @@ public class LightsOutPuzzle : Puzzle
 	{
 		get
 		{
-			return base.CanBeActive && base.GetComponent<MetaState>().State == 1;
+			return base.CanBeActive && GetComponent<MetaState>().State == 1;
 		}
 	}
 
 	protected override void Update()
 	{
-		if (this.CanBeActive)
+		if (CanBeActive)
 		{
-			if (!base.Active)
+			if (!Active)
 			{
-				base.Active = true;
-				if (this.StateVar != null && this.StateVar.Value.Length == this.Buttons.Length)
+				Active = true;
+				if (StateVar != null && StateVar.Value.Length == Buttons.Length)
 				{
-					for (int i = 0; i < this.Buttons.Length; i++)
+					for (int i = 0; i < Buttons.Length; i++)
 					{
-						this.Buttons[i].On = this.StateVar.Value[i] != '0';
+						Buttons[i].On = StateVar.Value[i] != '0';
 					}
 				}
 			}
 		}
 		else
 		{
-			base.Active = false;
+			Active = false;
 		}
 		base.Update();
 	}
@@ -91,7 +91,7 @@ public class LightsOutPuzzle : Puzzle
 	{
 		get
 		{
-			return LightsOutPuzzle.s_CInstance.Active;
+			return s_CInstance.Active;
 		}
 	}
 
