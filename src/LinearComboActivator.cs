@@ -6,11 +6,11 @@ public class LinearComboActivator : MonoBehaviour
 {
 	protected void OnInputUp()
 	{
-		if (this.m_sfx)
+		if (m_sfx)
 		{
-			AudioManager.PlaySFX(this.m_sfx);
+			AudioManager.PlaySFX(m_sfx);
 		}
-		this.m_puzzle.CheckCompleted();
+		m_puzzle.CheckCompleted();
 	}
 
 	public LinearComboPuzzle m_puzzle;
