@@ -146,7 +146,7 @@ public class LeverSimonPuzzle : Puzzle
 	{
 		get
 		{
-			return base.CanBeActive && (null == m_CMetaState || m_CMetaState.State == 1);
+			return base.CanBeActive && (null == m_CMetaState || m_CMetaState.State == (int)MetaState.PostState.Unsolved);
 		}
 	}
 

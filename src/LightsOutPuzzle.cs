@@ -60,7 +60,7 @@ public class LightsOutPuzzle : Puzzle
 	{
 		get
 		{
-			return base.CanBeActive && GetComponent<MetaState>().State == 1;
+			return base.CanBeActive && GetComponent<MetaState>().State == (int)MetaState.PostState.Unsolved;
 		}
 	}
 

@@ -42,7 +42,7 @@ public class MeddlePart : MonoBehaviour
 	protected virtual void Update ()
 	{
 		transform.localRotation = Quaternion.RotateTowards(transform.localRotation, Quaternion.Euler(0, 0, State*360f/m_numStates), Time.deltaTime*m_rotationSpeed);
-		if (m_metaState && m_metaState.State != 1)
+		if (m_metaState && m_metaState.State != (int)MetaState.PostState.Unsolved)
 		{
 			Layer.SetLayerRecursive(gameObject, Layer.GetIgnore(gameObject));
 		}
@@ -54,7 +54,7 @@ public class MeddlePart : MonoBehaviour
 	
 	protected void OnInputDown ()
 	{
-		if (m_metaState && m_metaState.State != 1)
+		if (m_metaState && m_metaState.State != (int)MetaState.PostState.Unsolved)
 			return;
 		
 		State = Mathfx.Repeat(State+1, m_numStates);
