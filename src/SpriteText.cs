@@ -52,19 +52,19 @@ public class SpriteText : MonoBehaviour, IDynamicFontUser
 		}
 		set
 		{
-			if (!(m_font != value))
+			if (m_font == value)
 			{
 				return;
 			}
 			if (Application.isPlaying)
 			{
-				if ((bool)m_font && m_registered)
+				if (m_font != null && m_registered)
 				{
 					m_registered = false;
 					DynamicFontManager.Deregister(this);
 				}
 				m_font = value;
-				if ((bool)m_font)
+				if (m_font != null)
 				{
 					DynamicFontManager.Register(this);
 					m_registered = true;
@@ -291,27 +291,27 @@ public class SpriteText : MonoBehaviour, IDynamicFontUser
 			m_markup = null;
 		}
 		Mesh mesh = BuildMesh(m_parsedText, Alignment, Anchor, LineSpacing, PixelCorrect, WrapWidth, m_markup);
-		MeshFilter component = GetComponent<MeshFilter>();
-		if (!(component != null))
+		MeshFilter meshFilter = GetComponent<MeshFilter>();
+		if (meshFilter == null)
 		{
 			return;
 		}
 		if (Application.isEditor && !Application.isPlaying)
 		{
-			if (IsIdenticalMesh(mesh, component.sharedMesh))
+			if (IsIdenticalMesh(mesh, meshFilter.sharedMesh))
 			{
-				UnityEngine.Object.DestroyImmediate(mesh);
+				DestroyImmediate(mesh);
 			}
 			else
 			{
-				UnityEngine.Object.DestroyImmediate(component.sharedMesh);
-				component.sharedMesh = mesh;
+				DestroyImmediate(meshFilter.sharedMesh);
+				meshFilter.sharedMesh = mesh;
 			}
 		}
 		else
 		{
-			UnityEngine.Object.Destroy(component.sharedMesh);
-			component.sharedMesh = mesh;
+			Destroy(meshFilter.sharedMesh);
+			meshFilter.sharedMesh = mesh;
 		}
 	}
 
@@ -422,7 +422,7 @@ public class SpriteText : MonoBehaviour, IDynamicFontUser
 				triangles[triangleIndex + 3] = vertexIndex + 1;
 				triangles[triangleIndex + 4] = vertexIndex + 3;
 				triangles[triangleIndex + 5] = vertexIndex + 2;
-				xOffset += (float)info.width;
+				xOffset += info.width;
 				if (text[j] == ' ' || text[j] == '\u00a0')
 				{
 					xOffset += SpaceWidthModifier;
@@ -571,7 +571,7 @@ public class SpriteText : MonoBehaviour, IDynamicFontUser
 		{
 			return;
 		}
-		if ((bool)m_font && !m_registered)
+		if (m_font != null && !m_registered)
 		{
 			DynamicFontManager.Register(this);
 			m_registered = true;
