@@ -19,7 +19,7 @@ public class Atlas : ScriptableObject
 		{
 			m_materials[index] = new Material(Sprite.GetShaderForMaterial(m));
 			m_materials[index].mainTexture = texture;
-			m_materials[index].name = base.name + ": " + m;
+			m_materials[index].name = name + ": " + m;
 		}
 		return m_materials[index];
 	}
