@@ -8,14 +8,14 @@ public class SpriteTextFeeder : MonoBehaviour
 
 	protected void Awake()
 	{
-		SpriteText component = GetComponent<SpriteText>();
-		if ((bool)component && (bool)m_text)
+		SpriteText spriteText = GetComponent<SpriteText>();
+		if (spriteText != null && m_text != null)
 		{
-			component.Text = LocalText.Get(Stringx.InterpretEscapeStrings(m_text.text));
+			spriteText.Text = LocalText.Get(Stringx.InterpretEscapeStrings(m_text.text));
 		}
 		else
 		{
-			Debug.LogWarning("Can't set text, missing SpriteText component or text object", base.gameObject);
+			Debug.LogWarning("Can't set text, missing SpriteText component or text object", gameObject);
 		}
 	}
 
