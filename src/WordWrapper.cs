@@ -16,13 +16,13 @@ public class WordWrapper
 		{
 			if (char.IsWhiteSpace(current))
 			{
-				return 2;
+				return BreakAndDrop;
 			}
-			return 0;
+			return NonBreak;
 		}
 		if (char.IsWhiteSpace(current))
 		{
-			return 2;
+			return BreakAndDrop;
 		}
 		switch (current)
 		{
@@ -107,7 +107,7 @@ public class WordWrapper
 		case '︵':
 		case '︹':
 		case '﹃':
-			return 0;
+			return NonBreak;
 		}
 		switch (prev)
 		{
@@ -153,13 +153,13 @@ public class WordWrapper
 		case '（':
 		case '．':
 		case '［':
-			return 0;
+			return NonBreak;
 		default:
 			if (current <= '\u00ff' && prev <= '\u00ff')
 			{
-				return 0;
+				return NonBreak;
 			}
-			return 1;
+			return Break;
 		}
 	}
 
@@ -201,7 +201,7 @@ public class WordWrapper
 			}
 			if (breaking)
 			{
-				if (IsBreakableUnicode(text[i - 1], text[i]) == 2)
+				if (IsBreakableUnicode(text[i - 1], text[i]) == BreakAndDrop)
 				{
 					breakLength++;
 					continue;
@@ -217,7 +217,7 @@ public class WordWrapper
 			if (wrapWidth > 0f && width + (float)info.width > wrapWidth)
 			{
 				int wrapBreak = IsBreakableUnicode(text[i - 1], text[i]);
-				if (wrapBreak == 2)
+				if (wrapBreak == BreakAndDrop)
 				{
 					breaking = true;
 					if (i == breakIndex + breakLength)
@@ -230,7 +230,7 @@ public class WordWrapper
 					breakLength = 1;
 					continue;
 				}
-				if (wrapBreak == 1)
+				if (wrapBreak == Break)
 				{
 					breakIndex = i;
 					breakLength = 0;
@@ -245,9 +245,9 @@ public class WordWrapper
 				continue;
 			}
 			int breakType = IsBreakableUnicode(text[i - 1], text[i]);
-			if (breakType != 0)
+			if (breakType != NonBreak)
 			{
-				if (breakType == 2 && i == breakIndex + breakLength)
+				if (breakType == BreakAndDrop && i == breakIndex + breakLength)
 				{
 					breakLength++;
 				}
@@ -255,7 +255,7 @@ public class WordWrapper
 				{
 					lineWidth = width;
 					breakIndex = i;
-					breakLength = ((breakType != 2) ? 0 : 1);
+					breakLength = ((breakType != BreakAndDrop) ? 0 : 1);
 				}
 			}
 			width += (float)info.width;
@@ -274,7 +274,7 @@ public class WordWrapper
 		for (int i = text.Length - 1; i > 0; i--)
 		{
 			int breakType = IsBreakableUnicode(text[i - 1], text[i]);
-			if (breakType == 1)
+			if (breakType == Break)
 			{
 				if (breakLength > 0)
 				{
@@ -282,7 +282,7 @@ public class WordWrapper
 				}
 				return i;
 			}
-			if (breakType == 2)
+			if (breakType == BreakAndDrop)
 			{
 				breakLength++;
 			}
