@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using UnityEngine;
 
 public class WordWrapper
@@ -163,7 +162,7 @@ public class WordWrapper
 		}
 	}
 
-	public static bool GetWrap(string text, int startIndex, Font font, float wrapWidth, out int breakIndex, out int breakLength, out float lineWidth, [Optional][DefaultParameterValue(0)] int fontSize, [DefaultParameterValue(FontStyle.Normal)][Optional] FontStyle fontStyle, List<RichTextMarkup.Markup> markup = null)
+	public static bool GetWrap(string text, int startIndex, Font font, float wrapWidth, out int breakIndex, out int breakLength, out float lineWidth, int fontSize = 0, FontStyle fontStyle = FontStyle.Normal, List<RichTextMarkup.Markup> markup = null)
 	{
 		lineWidth = 0f;
 		breakIndex = -1;
@@ -210,11 +209,11 @@ public class WordWrapper
 			}
 			if (i == startIndex)
 			{
-				width += (float)info.width;
+				width += info.width;
 				lineWidth = width;
 				continue;
 			}
-			if (wrapWidth > 0f && width + (float)info.width > wrapWidth)
+			if (wrapWidth > 0f && width + info.width > wrapWidth)
 			{
 				int wrapBreak = IsBreakableUnicode(text[i - 1], text[i]);
 				if (wrapBreak == BreakAndDrop)
@@ -240,7 +239,7 @@ public class WordWrapper
 				{
 					break;
 				}
-				width += (float)info.width;
+				width += info.width;
 				lineWidth = width;
 				continue;
 			}
@@ -258,7 +257,7 @@ public class WordWrapper
 					breakLength = ((breakType != BreakAndDrop) ? 0 : 1);
 				}
 			}
-			width += (float)info.width;
+			width += info.width;
 		}
 		if (breakIndex >= 0 && i < text.Length)
 		{
