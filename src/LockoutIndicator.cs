@@ -6,14 +6,14 @@ public class LockoutIndicator : MonoBehaviour
 {
 	protected static List<Object> m_suppressors = new List<Object>();
 	
-	public static void AddSuppressor(UnityEngine.Object obj)
+	public static void AddSuppressor(UnityEngine.Object suppressor)
 	{
-		m_suppressors.Add(obj);
+		m_suppressors.Add(suppressor);
 	}
 
-	public static void RemoveSuppressor(UnityEngine.Object obj)
+	public static void RemoveSuppressor(UnityEngine.Object suppressor)
 	{
-		m_suppressors.Remove(obj);
+		m_suppressors.Remove(suppressor);
 	}
 	
 	public Camera m_inCamera;
