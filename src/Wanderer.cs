@@ -42,7 +42,7 @@ public class Wanderer : MonoBehaviour
 	SpriteAnimation m_CSpriteAnim;
 
 	private void Awake() {
-		m_CSpriteAnim = this.GetComponent<SpriteAnimation>();
+		m_CSpriteAnim = GetComponent<SpriteAnimation>();
     	m_vWaypoints = new List<Vector3>();
     	m_nCurrentWaypoint = 0;
 	}
