@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using UnityEngine;
 
 public class WordWrapper
@@ -16,13 +15,13 @@ public class WordWrapper
 		{
 			if (char.IsWhiteSpace(current))
 			{
-				return 2;
+				return BreakAndDrop;
 			}
-			return 0;
+			return NonBreak;
 		}
 		if (char.IsWhiteSpace(current))
 		{
-			return 2;
+			return BreakAndDrop;
 		}
 		switch (current)
 		{
@@ -107,7 +106,7 @@ public class WordWrapper
 		case '︵':
 		case '︹':
 		case '﹃':
-			return 0;
+			return NonBreak;
 		}
 		switch (prev)
 		{
@@ -153,17 +152,17 @@ public class WordWrapper
 		case '（':
 		case '．':
 		case '［':
-			return 0;
+			return NonBreak;
 		default:
 			if (current <= '\u00ff' && prev <= '\u00ff')
 			{
-				return 0;
+				return NonBreak;
 			}
-			return 1;
+			return Break;
 		}
 	}
 
-	public static bool GetWrap(string text, int startIndex, Font font, float wrapWidth, out int breakIndex, out int breakLength, out float lineWidth, [Optional][DefaultParameterValue(0)] int fontSize, [DefaultParameterValue(FontStyle.Normal)][Optional] FontStyle fontStyle, List<RichTextMarkup.Markup> markup = null)
+	public static bool GetWrap(string text, int startIndex, Font font, float wrapWidth, out int breakIndex, out int breakLength, out float lineWidth, int fontSize = 0, FontStyle fontStyle = FontStyle.Normal, List<RichTextMarkup.Markup> markup = null)
 	{
 		lineWidth = 0f;
 		breakIndex = -1;
@@ -201,7 +200,7 @@ public class WordWrapper
 			}
 			if (breaking)
 			{
-				if (IsBreakableUnicode(text[i - 1], text[i]) == 2)
+				if (IsBreakableUnicode(text[i - 1], text[i]) == BreakAndDrop)
 				{
 					breakLength++;
 					continue;
@@ -210,14 +209,14 @@ public class WordWrapper
 			}
 			if (i == startIndex)
 			{
-				width += (float)info.width;
+				width += info.width;
 				lineWidth = width;
 				continue;
 			}
-			if (wrapWidth > 0f && width + (float)info.width > wrapWidth)
+			if (wrapWidth > 0f && width + info.width > wrapWidth)
 			{
 				int wrapBreak = IsBreakableUnicode(text[i - 1], text[i]);
-				if (wrapBreak == 2)
+				if (wrapBreak == BreakAndDrop)
 				{
 					breaking = true;
 					if (i == breakIndex + breakLength)
@@ -230,7 +229,7 @@ public class WordWrapper
 					breakLength = 1;
 					continue;
 				}
-				if (wrapBreak == 1)
+				if (wrapBreak == Break)
 				{
 					breakIndex = i;
 					breakLength = 0;
@@ -240,14 +239,14 @@ public class WordWrapper
 				{
 					break;
 				}
-				width += (float)info.width;
+				width += info.width;
 				lineWidth = width;
 				continue;
 			}
 			int breakType = IsBreakableUnicode(text[i - 1], text[i]);
-			if (breakType != 0)
+			if (breakType != NonBreak)
 			{
-				if (breakType == 2 && i == breakIndex + breakLength)
+				if (breakType == BreakAndDrop && i == breakIndex + breakLength)
 				{
 					breakLength++;
 				}
@@ -255,10 +254,10 @@ public class WordWrapper
 				{
 					lineWidth = width;
 					breakIndex = i;
-					breakLength = ((breakType != 2) ? 0 : 1);
+					breakLength = ((breakType != BreakAndDrop) ? 0 : 1);
 				}
 			}
-			width += (float)info.width;
+			width += info.width;
 		}
 		if (breakIndex >= 0 && i < text.Length)
 		{
@@ -274,7 +273,7 @@ public class WordWrapper
 		for (int i = text.Length - 1; i > 0; i--)
 		{
 			int breakType = IsBreakableUnicode(text[i - 1], text[i]);
-			if (breakType == 1)
+			if (breakType == Break)
 			{
 				if (breakLength > 0)
 				{
@@ -282,7 +281,7 @@ public class WordWrapper
 				}
 				return i;
 			}
-			if (breakType == 2)
+			if (breakType == BreakAndDrop)
 			{
 				breakLength++;
 			}
