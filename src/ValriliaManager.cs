@@ -385,7 +385,7 @@ public class ValriliaManager : MonoBehaviour
 
 		// checking for collectable matches
 		var gemCount = new Dictionary<int, int>();
-		bool noMatches = false;
+		bool matchesLeft = false;
 		Action<Bucket> addMatchableGems = (b) =>
 		{
 			foreach (Gem g in b.Gems)
@@ -407,11 +407,11 @@ public class ValriliaManager : MonoBehaviour
 		{
 			if (c >= 3)
 			{
-				noMatches = true;
+				matchesLeft = true;
 				break;
 			}
 		}
-		if (!noMatches && !m_timerPaused)
+		if (!matchesLeft && !m_timerPaused)
 		{
 			StartCoroutine(NextLevel());
 		}
