@@ -238,7 +238,7 @@ public class Bucket : MonoBehaviour {
 		if (gems.Count == 0) {
 			return;
 		}
-		var cmp1 = new CompareByDistanceFromPoint(this.transform.position);
+		var cmp1 = new CompareByDistanceFromPoint(transform.position);
 		gems.Sort(cmp1.Compare);
 		Vector3 furthest = gems[gems.Count - 1].transform.position;
 		
