@@ -40,7 +40,7 @@ public class FadingButton3DValriliaOverride : FadingGUIItem
         }
 
         gameObject.layer = (GameGUIManager.Interactive || InValrilia) ?
-                    0   // Default
-                :   2;  // Ignore Raycast
+                    (int)Layers.Default
+                :   (int)Layers.IgnoreRaycast;
     }
 }
