@@ -3,12 +3,11 @@ using UnityEngine;
 /// <summary>
 /// The pages shown before the first Valrilia game; its buttons are ValriliaTutorialButtons.
 /// </summary>
-[AddComponentMenu("Valrilia/Tutorial")]
 public class ValriliaTutorial : MonoBehaviour
 {
 	[SerializeField] protected GameObject[] m_pages = new GameObject[0];
 
-	protected int m_page;
+	private int m_page;
 
 	public void Go()
 	{
