@@ -60,7 +60,7 @@ public static class TitleScene
 		Add<PlayButton>(main.gameObject, "m_menu", On(main, 0f), "m_startScene", kStart, "m_profileLocationVar", location);
 		Add<StateChangeButton>(main.gameObject, "m_menu", On(main, 1f), "m_buttonLabel", Text("Profiles"), "m_statePushed", "profiles");
 		Add<QuitButton>(main.gameObject, "m_menu", On(main, 3f));
-		// The Big Fish buttons, between Options and Exit; "UNLOCK NOW!" draws nothing in the first commit.
+		// The Big Fish buttons, between Options and Exit; "UNLOCK NOW!" draws nothing, its Button being empty.
 		System.Type[] bigFish = { typeof(RatingButton), typeof(SupportButton), typeof(TermsOfUseButton), typeof(TellFriendButton),
 			typeof(PrivacyPolicyButton), typeof(FreeGamesButton), typeof(PurchaseButton) };
 		for (int i = 0; i < bigFish.Length; i++)
@@ -83,7 +83,7 @@ public static class TitleScene
 		Cam("EngineTitleInitPrefabs/InputCamera").depth = 1f;
 		Add<FullscreenFader>(Prefab("EngineTitleInitPrefabs/FullscreenFader")).renderer.sharedMaterial = new Material((Shader)null);
 		GameObject lockout = Box("EngineTitleInitPrefabs/SkippableLockout", 8f);
-		lockout.layer = 2;
+		lockout.layer = (int)Layers.IgnoreRaycast;
 		Add<SkippableLockout>(lockout);
 
 		GameObject popup = Box("EngineTitleInitPrefabs/PopupMessageDisplay", 7f);

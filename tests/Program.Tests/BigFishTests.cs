@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The Big Fish extras on the title menu and the paywall (jobs M8-M9).</summary>
+/// <summary>The Big Fish extras on the title menu and the paywall.</summary>
 public class BigFishTests
 {
 	const string kRate = "Like Empress 3?";

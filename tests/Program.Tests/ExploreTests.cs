@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Exploring a scene (jobs W1–W8): nodes, travel, map, hotspots and sequences, meta states, close-ups, tips, story state.</summary>
+/// <summary>Exploring a scene: nodes, travel, map, hotspots and sequences, meta states, close-ups, tips, story state.</summary>
 public class ExploreTests
 {
 	static Camera s_cam;
@@ -21,7 +21,7 @@ public class ExploreTests
 		fader.AddComponent<FullscreenFader>().renderer.sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
 		Engine.RegisterResource("GameInitPrefabs/Fader", fader);
 		GameObject lockout = Engine.Prefab("Lockout");
-		lockout.layer = 2;
+		lockout.layer = (int)Layers.IgnoreRaycast;
 		lockout.transform.position = new Vector3(0, 0, -5);
 		Scene.Add<BoxCollider>(lockout, "size", new Vector3(2000, 2000, 1));
 		lockout.AddComponent<DontDestroyOnLoad>();
@@ -156,7 +156,7 @@ public class ExploreTests
 		Assert.Equal(1f, Time.timeScale);
 	}
 
-	// S5: the move pauses the game while the next node loads; the leaving level's looping bell stops with it,
+	// The move pauses the game while the next node loads; the leaving level's looping bell stops with it,
 	// while rain kept across levels, paused by the load, plays on from where it was.
 	[Fact]
 	public void ALevelsLoopingSoundStopsWhenThePlayerLeavesItAndOnePausedByTheLoadResumes()
@@ -220,7 +220,7 @@ public class ExploreTests
 	{
 		Camera zoomCam = Scene.Add<Camera>("ZoomCamera", "orthographicSize", 150f);
 		zoomCam.transform.position = new Vector3(3000, 0, -10);
-		zoomCam.gameObject.layer = 8;
+		zoomCam.gameObject.layer = (int)Layers.Zoomup;
 		GameObject window = new GameObject("Window");
 		window.transform.position = new Vector3(0, 0, -2);
 		GameObject view = new GameObject("View");
@@ -481,8 +481,8 @@ public class ExploreTests
 		Assert.Equal(new Vector3(300, 0, -101), map.MapHintEffect.transform.position);
 		Assert.Equal("Harbour", map.PhotoCaption.Text);
 		Assert.Same(harbourPhoto, map.PhotoSprite.GetSpriteUV());
-		Assert.True(harbourIcon.GetSpriteUV() == icon && harbourIcon.gameObject.layer == 0);
-		Assert.True(templeIcon.GetSpriteUV() == null && templeIcon.gameObject.layer == 2);
+		Assert.True(harbourIcon.GetSpriteUV() == icon && harbourIcon.gameObject.layer == (int)Layers.Default);
+		Assert.True(templeIcon.GetSpriteUV() == null && templeIcon.gameObject.layer == (int)Layers.IgnoreRaycast);
 		Vector2 temple = Scene.MousePosition(s_cam, new Vector3(300, 0, 0));
 		Engine.MouseMove(temple.x, temple.y);
 		Engine.Frame();

@@ -3,14 +3,14 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Valrilia, its high scores, the credits, the concept-art gallery and the cheat console (jobs V1-V5).</summary>
+/// <summary>Valrilia, its high scores, the credits, the concept-art gallery and the cheat console.</summary>
 public class ExtrasTests
 {
 	static Camera s_cam;
 	static SystemGUI s_gui;
 
 	// What the title init prefabs leave standing (kept across loads): a camera with HybridInput, the state manager,
-	// the lockout, the fader, a minimal SystemGUI with the menus these jobs use, and a chosen profile; and a title node.
+	// the lockout, the fader, a minimal SystemGUI with the menus these tests use, and a chosen profile; and a title node.
 	static void World(params string[] bools)
 	{
 		Scene.Fresh();
@@ -47,7 +47,7 @@ public class ExtrasTests
 
 	static Collider Blocker(GameObject g)
 	{
-		g.layer = 2;
+		g.layer = (int)Layers.IgnoreRaycast;
 		g.transform.position = new Vector3(0, 0, -100);
 		BoxCollider c = g.AddComponent<BoxCollider>();
 		c.size = new Vector3(4000, 4000, 1);
@@ -97,7 +97,7 @@ public class ExtrasTests
 		return Engine.FindControl(text) != null;
 	}
 
-	// ---- V1: Valrilia ----
+	// ---- Valrilia ----
 
 	static ValriliaToast Toast(string name)
 	{
@@ -540,7 +540,7 @@ public class ExtrasTests
 		Assert.True(Bool("trophy").Value);
 	}
 
-	// ---- V2: high scores ----
+	// ---- high scores ----
 
 	[Fact]
 	public void HighScoresShowTheTopTenAndTheProfilesBestThenPlayOrGoBack()
@@ -570,7 +570,7 @@ public class ExtrasTests
 		Assert.False(SystemGUI.IsOpen);
 	}
 
-	// ---- V3: credits ----
+	// ---- credits ----
 
 	[Fact]
 	public void CreditsRollWithTheCollectorsLineByOptionThenLeaveThroughWhite()
@@ -601,7 +601,7 @@ public class ExtrasTests
 		Assert.Equal("Title", Application.loadedLevelName);
 	}
 
-	// ---- V4: concept-art gallery ----
+	// ---- concept-art gallery ----
 
 	static SpriteUV UV(float w, float h)
 	{
@@ -696,7 +696,7 @@ public class ExtrasTests
 		Assert.False(GameObject.Find("Black").renderer.enabled);
 	}
 
-	// ---- V5: cheat console ----
+	// ---- cheat console ----
 
 	static void Keys(string word)
 	{

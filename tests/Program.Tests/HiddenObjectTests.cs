@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Hidden-object, morphing-object and detail-placement scenes, and the hint button (jobs H1-H5).</summary>
+/// <summary>Hidden-object, morphing-object and detail-placement scenes, and the hint button.</summary>
 public class HiddenObjectTests
 {
 	static Camera s_cam;
@@ -18,7 +18,7 @@ public class HiddenObjectTests
 			s_cam.gameObject.AddComponent<HybridInput>();
 			Scene.States(vars);
 			GameObject lockout = new GameObject("Lockout");
-			lockout.layer = 2;
+			lockout.layer = (int)Layers.IgnoreRaycast;
 			lockout.AddComponent<SkippableLockout>();
 			lockout.AddComponent<BoxCollider>().size = new Vector3(2000, 2000, 1);
 			Painted(new GameObject("Fader")).AddComponent<FullscreenFader>();

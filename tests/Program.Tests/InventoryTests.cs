@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Inventory jobs I1–I3: the in-game inventory (three slots, scroll arrows, tab) and hotspots, played with the mouse.</summary>
+/// <summary>The in-game inventory (three slots, scroll arrows, tab) and hotspots, played with the mouse.</summary>
 public class InventoryTests
 {
 	Camera m_cam;
@@ -153,7 +153,7 @@ public class InventoryTests
 		return null;
 	}
 
-	// ---- I1 receiving items ----
+	// ---- receiving items ----
 
 	[Fact]
 	public void StateVariablesPutItemsInTheirSlotsWithTheirQuantity()
@@ -289,7 +289,7 @@ public class InventoryTests
 		Assert.Contains("got key\tTrue", Scene.SavedVars());
 	}
 
-	// ---- I2 browsing ----
+	// ---- browsing ----
 
 	[Fact]
 	public void ArrowsScrollTheSlotsHoverShowsTheNameAndTheTabSlidesOnClick()
@@ -333,7 +333,7 @@ public class InventoryTests
 		Assert.Equal(0f, m_slide.Position);
 	}
 
-	// ---- I3 using items ----
+	// ---- using items ----
 
 	GameObject m_done, m_nope;
 

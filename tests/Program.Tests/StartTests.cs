@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The start and its menus (jobs M1-M7), played from the example's title scene.</summary>
+/// <summary>The start and its menus, played from the example's title scene.</summary>
 public class StartTests
 {
 	static void Start()

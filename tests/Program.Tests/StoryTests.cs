@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs S1-S6: the book and journal, quests, amethyst, dialogue, music and ambience, localisation and text.</summary>
+/// <summary>The book and journal, quests, amethyst, dialogue, music and ambience, localisation and text.</summary>
 public class StoryTests
 {
 	// The game-init objects every level has: the state variables and a camera that takes the player's clicks.

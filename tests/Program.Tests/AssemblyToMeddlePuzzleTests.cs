@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Puzzles P1–P11: each built as a scene holds it, played with the player's clicks and drags.</summary>
-public class PuzzleTests1
+/// <summary>The puzzles from assembly to meddle: each built as a scene holds it, played with the player's clicks and drags.</summary>
+public class AssemblyToMeddlePuzzleTests
 {
 	Camera m_cam;
 	GameObject m_banner;
@@ -11,7 +11,7 @@ public class PuzzleTests1
 	readonly StateBool m_solved;
 	readonly List<StateVariable> m_vars = new List<StateVariable>();
 
-	public PuzzleTests1()
+	public AssemblyToMeddlePuzzleTests()
 	{
 		Scene.Fresh();
 		m_solved = Var<StateBool>("solved");
@@ -111,7 +111,6 @@ public class PuzzleTests1
 		Assert.False(m_banner.activeSelf);
 	}
 
-	// P1
 	[Fact]
 	public void AssemblyJoinsADraggedPartWithItsMateAndDropsItBackOnAMiss()
 	{
@@ -131,13 +130,13 @@ public class PuzzleTests1
 		Assert.True(puzzle.Active);
 		Drag(held, new Vector3(900, 700, 0));
 		Assert.Equal(new Vector3(200, 200, 0), held.transform.position);
-		Assert.Equal(0, held.gameObject.layer);
+		Assert.Equal((int)Layers.Default, held.gameObject.layer);
 		AssertUnsolved();
 		rest.gameObject.SetActive(false); // its close-up shut and opened again
 		rest.gameObject.SetActive(true);
 		Drag(held, rest.transform.position);
 		Assert.True(joined.Value);
-		Assert.Equal(2, rest.gameObject.layer);
+		Assert.Equal((int)Layers.IgnoreRaycast, rest.gameObject.layer);
 		AssertSolved(puzzle, "joined\tTrue");
 	}
 
@@ -155,7 +154,6 @@ public class PuzzleTests1
 		AssertSolved(puzzle, "joined\tTrue");
 	}
 
-	// P2
 	[Fact]
 	public void ButtonSequenceIsPressedInOrderAndAWrongButtonStartsAgain()
 	{
@@ -195,7 +193,6 @@ public class PuzzleTests1
 		AssertSolved(puzzle);
 	}
 
-	// P3
 	[Fact]
 	public void CodeInputTakesTheCodeAndAWrongKeyStartsAgain()
 	{
@@ -216,7 +213,6 @@ public class PuzzleTests1
 		Assert.False(puzzle.Interactive);
 	}
 
-	// P4
 	[Fact]
 	public void EyeShellsAreFollowedThroughTheirSwapsLevelByLevel()
 	{
@@ -254,7 +250,6 @@ public class PuzzleTests1
 		AssertSolved(puzzle, "shell level\t2");
 	}
 
-	// P5
 	[Fact]
 	public void HexBoardPiecesTurnUntilEveryTileIsLitAndTheirTurnsAreSaved()
 	{
@@ -280,7 +275,6 @@ public class PuzzleTests1
 		AssertSolved(puzzle, "hex turns\t03");
 	}
 
-	// P6
 	[Fact]
 	public void TileSwapSwapsTwoChosenTilesUntilEachIsInPlace()
 	{
@@ -330,7 +324,7 @@ public class PuzzleTests1
 		Assert.Equal(new Vector3(300, 300, 0), puzzle.Tiles[0].transform.position);
 	}
 
-	// P7: pieces already on the board (no inventory item) are dragged onto their goal points.
+	// Pieces already on the board (no inventory item) are dragged onto their goal points.
 	[Fact]
 	public void JigsawPiecesDraggedOntoTheirPlacesLockAndCompleteThePicture()
 	{
@@ -383,7 +377,6 @@ public class PuzzleTests1
 		Assert.Equal(new Vector2(500, 400), (Vector2)puzzle.m_pieces[0].transform.position);
 	}
 
-	// P8
 	[Fact]
 	public void LeverSimonRepeatsTheShownSequencesAndAWrongLeverShowsItAgain()
 	{
@@ -422,7 +415,6 @@ public class PuzzleTests1
 		AssertSolved(puzzle);
 	}
 
-	// P9
 	[Fact]
 	public void LightsOutTogglesNeighboursUntilAllAreLitAndSavesTheBoard()
 	{
@@ -474,7 +466,6 @@ public class PuzzleTests1
 		AssertSolved(puzzle, "lights\t11");
 	}
 
-	// P10
 	[Fact]
 	public void LinearComboOpensOnTheGoalSymbolsAndAWrongTryScramblesTheDials()
 	{
@@ -501,7 +492,6 @@ public class PuzzleTests1
 		AssertSolved(puzzle);
 	}
 
-	// P11
 	[Fact]
 	public void MeddleTurnsAPartWithItsLinkedPartsUntilAllPointAtTheirGoals()
 	{

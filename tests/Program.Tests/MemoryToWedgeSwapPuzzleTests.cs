@@ -3,8 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Puzzles P12–P22: each built as its scene holds it and solved by the player's clicks and drags.</summary>
-public class PuzzleTests2
+/// <summary>The puzzles from memory to wedge swap, the code console, the telescope, the lenses and the help button: each built as its scene holds it and solved by the player's clicks and drags.</summary>
+public class MemoryToWedgeSwapPuzzleTests
 {
 	// The scene around a puzzle: camera, HybridInput, HintStatus, the state variables in a StateManager, a "Test"
 	// profile, the puzzle's root under a MetaState (closed, open and unsolved, then solved once `solved` is set) and its completion queue.
