@@ -32,7 +32,7 @@ public class FadingGUIItem : GameGUIItem
         }
 
         gameObject.layer = GameGUIManager.Interactive ? 
-                    0   // Default
-                :   2;  // Ignore Raycast
+                    (int)Layers.Default
+                :   (int)Layers.IgnoreRaycast;
     }
 }
